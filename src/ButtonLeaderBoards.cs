@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ButtonLeaderBoards : ButtonBase
+{
+	protected override void Action()
+	{
+        InnerGameCenterManager.ShowGameCenterDialog();
+	}
+}

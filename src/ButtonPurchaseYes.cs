@@ -1,0 +1,12 @@
+using UnityEngine;
+using System.Timers;
+
+/// <summary>
+/// Purchase screen button whose Action adds no behaviour of its own.
+/// </summary>
+public class ButtonPurchaseYes : ButtonBase
+{
+    protected override void Action()
+    {
+    }
+}

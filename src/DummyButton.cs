@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DummyButton : ButtonBase {
+
+    protected override void Action()
+    {
+
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class IPadStoreKitPurchaseWrapper : StoreKitPurchaseWrapper
+{
+    #region Overrides of PurchaseWrapper
+
+    public IPadStoreKitPurchaseWrapper(MonoBehaviour parent) : base(parent) {}
+
+    protected override void SetIdentifiers()
+    {
+        ProductIdentifiers.Add(StoreProducts.Donate0, "totaldefense3d_donate1");
+        ProductIdentifiers.Add(StoreProducts.Donate1, "totaldefense3d_donate2");
+        ProductIdentifiers.Add(StoreProducts.Donate2, "totaldefense3d_donate3");
+        ProductIdentifiers.Add(StoreProducts.AllPlanets, "totaldefense3d_unlock_all_planets");
+        ProductIdentifiers.Add(StoreProducts.RedPlanet, "totaldefense3d_unlock_planet_red");
+        ProductIdentifiers.Add(StoreProducts.BrownPlanet, "totaldefense3d_unlock_planet_brown");
+        ProductIdentifiers.Add(StoreProducts.BlackPlanet, "totaldefense3d_unlock_planet_black");
+        ProductIdentifiers.Add(StoreProducts.GateRestoration, "totaldefense3d_reload_base_hp");
+    }
+
+    protected override void SetDefaultPrices()
+    {
+        Prices.Add(StoreProducts.Donate0, 0.99F);
+        Prices.Add(StoreProducts.Donate1, 4.99F);
+        Prices.Add(StoreProducts.Donate2, 9.99F);
+        Prices.Add(StoreProducts.AllPlanets, 1.99F);
+        Prices.Add(StoreProducts.RedPlanet, 0.99F);
+        Prices.Add(StoreProducts.BrownPlanet, 0.99F);
+        Prices.Add(StoreProducts.BlackPlanet, 0.99F);
+        Prices.Add(StoreProducts.GateRestoration, 0.99F);
+    }
+
+    #endregion
+}

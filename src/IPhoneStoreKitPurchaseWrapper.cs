@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class IPhoneStoreKitPurchaseWrapper : StoreKitPurchaseWrapper
+{
+    #region Overrides of PurchaseWrapper
+
+    public IPhoneStoreKitPurchaseWrapper(MonoBehaviour parent) : base(parent) {}
+
+    protected override void SetIdentifiers()
+    {
+        ProductIdentifiers.Add(StoreProducts.Donate0, "totaldefense3diphone_donate1");
+        ProductIdentifiers.Add(StoreProducts.Donate1, "totaldefense3diphone_donate2");
+        ProductIdentifiers.Add(StoreProducts.Donate2, "totaldefense3diphone_donate3");
+        ProductIdentifiers.Add(StoreProducts.AllPlanets, "totaldefense3diphone_unlock_all_planets");
+        ProductIdentifiers.Add(StoreProducts.RedPlanet, "totaldefense3diphone_unlock_planet_red");
+        ProductIdentifiers.Add(StoreProducts.BrownPlanet, "totaldefense3diphone_unlock_planet_brown");
+        ProductIdentifiers.Add(StoreProducts.BlackPlanet, "totaldefense3diphone_unlock_planet_black");
+        ProductIdentifiers.Add(StoreProducts.GateRestoration, "totaldefense3diphone_reload_base_hp");
+    }
+
+    protected override void SetDefaultPrices()
+    {
+        Prices.Add(StoreProducts.Donate0, 0.99F);
+        Prices.Add(StoreProducts.Donate1, 4.99F);
+        Prices.Add(StoreProducts.Donate2, 9.99F);
+        Prices.Add(StoreProducts.AllPlanets, 1.99F);
+        Prices.Add(StoreProducts.RedPlanet, 0.99F);
+        Prices.Add(StoreProducts.BrownPlanet, 0.99F);
+        Prices.Add(StoreProducts.BlackPlanet, 0.99F);
+        Prices.Add(StoreProducts.GateRestoration, 0.99F);
+    }
+    #endregion
+}
