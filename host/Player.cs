@@ -1,0 +1,77 @@
+// The host's player: the scenes, the frame loop and the typed commands of design.md
+// (click, tap, cell, key, alert, wait, show). Output goes to standard output.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public class Player
+{
+	public Player(string dataPath)
+	{
+		Engine.Reset();
+		Application.persistentDataPath = dataPath;
+		Scenes.Register();
+		Engine.LoadScene(Engine.Scenes[0]);
+		Engine.Frame();
+	}
+
+	public void Frames(int count)
+	{
+		for (int i = 0; i < count && !Engine.QuitRequested; i++) Engine.Frame();
+	}
+
+	public void Run(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		Console.WriteLine("> " + line.Trim());
+		switch (w[0])
+		{
+			case "click": Click(string.Join(" ", w.Skip(1))); break;
+			case "tap": Tap(new Vector2(F(w[1]), F(w[2]))); break;
+			case "key": Input.Feed(null, new[] { (KeyCode)Enum.Parse(typeof(KeyCode), w[1]) }); Frames(1); break;
+			case "wait": Frames(Mathf.RoundToInt(F(w[1]) / Engine.FrameTime)); break;
+			case "show": Show(); break;
+			default: Console.WriteLine("unknown command: " + w[0]); break;
+		}
+	}
+
+	private static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	/// <summary>A touch down at the point, and up on the next frame.</summary>
+	public void Tap(Vector2 point)
+	{
+		Input.Feed(new[] { new Touch(0, point, Vector2.zero, TouchPhase.Began) }, null);
+		Frames(1);
+		Input.Feed(new[] { new Touch(0, point, Vector2.zero, TouchPhase.Ended) }, null);
+		Frames(1);
+	}
+
+	/// <summary>Taps the screen point of the active object's collider, as seen by the camera that draws its layer.</summary>
+	public void Click(string name)
+	{
+		var target = Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<Collider>() != null);
+		if (target == null) { Console.WriteLine("no active object with a collider named " + name); return; }
+		var camera = Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>())
+			.FirstOrDefault(c => c != null && c.enabled && (c.cullingMask & (1 << target.layer)) != 0);
+		if (camera == null) { Console.WriteLine("no camera draws " + name); return; }
+		Tap(camera.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center));
+	}
+
+	/// <summary>Prints the screen: the active menus, then every visible text.</summary>
+	public void Show()
+	{
+		foreach (var g in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+			foreach (var c in g.GetComponents<MonoBehaviour>())
+				if (IsMenu(c.GetType())) Console.WriteLine("[menu] " + g.name);
+		foreach (var t in Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<tk2dTextMesh>()))
+			if (t.enabled && !string.IsNullOrEmpty(t.text)) Console.WriteLine("[text] " + t.text);
+	}
+
+	private static bool IsMenu(Type t)
+	{
+		for (; t != null; t = t.BaseType) if (t.Name == "MenuBase") return true;
+		return false;
+	}
+}

@@ -1,0 +1,32 @@
+// Runs the host as its own process (the game keeps static state, as a player would) with a
+// command script and a save folder, and returns what it printed.
+using System;
+using System.Diagnostics;
+using System.IO;
+
+public static class HostRun
+{
+	public static string NewSaveFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	public static string Run(string commands, string saveFolder = null)
+	{
+		string script = Path.GetTempFileName();
+		File.WriteAllText(script, commands);
+		var info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --data \"{1}\" \"{2}\"",
+			Path.Combine(AppContext.BaseDirectory, "Host.dll"), saveFolder ?? NewSaveFolder(), script))
+		{ RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
+		using (var p = Process.Start(info))
+		{
+			p.ErrorDataReceived += (s, e) => { };
+			p.BeginErrorReadLine();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+}
