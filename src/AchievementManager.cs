@@ -37,16 +37,16 @@ public class AchievementManager
         // Sized from the enum count; a type with no checker assigned below leaves a null slot, and
         // Check on it would throw.
         _checkers = new AchievementChecker[Enum.GetValues(typeof(AchievementType)).Length];
-        _checkers[(int)AchievementType.Planet1GreenComplete] = CheckGreenPlanetComplete;
-        _checkers[(int)AchievementType.Planet3BrownComplete] = CheckBrownPlanetComplete;
-        _checkers[(int)AchievementType.Planet2RedComplete] = CheckRedPlanetComplete;
-        _checkers[(int)AchievementType.Planet1GreenCompleteGold] = CheckGreenPlanetCompleteGold;
-        _checkers[(int)AchievementType.Planet3BrownCompleteGold] = CheckBrownPlanetCompleteGold;
-        _checkers[(int)AchievementType.Planet2RedCompleteGold] = CheckRedPlanetCompleteGold;
-        _checkers[(int)AchievementType.Planet4BlackFail] = CheckBlackPlanetFail;
-        _checkers[(int)AchievementType.Planet4BlackCompleteGold] = CheckBlackPlanetCompleteGold;
-        _checkers[(int)AchievementType.MaximizedRadarOrBaseSkill] = CheckMaxBaseRadarSkill;
-        _checkers[(int)AchievementType.MaximizedSkillBranch] = CheckMaxSkillBranch;
+        _checkers[(int)AchievementType.GreenPlanetCompleted] = CheckGreenPlanetComplete;
+        _checkers[(int)AchievementType.BrownPlanetCompleted] = CheckBrownPlanetComplete;
+        _checkers[(int)AchievementType.RedPlanetCompleted] = CheckRedPlanetComplete;
+        _checkers[(int)AchievementType.GreenPlanetCompletedGold] = CheckGreenPlanetCompleteGold;
+        _checkers[(int)AchievementType.BrownPlanetCompletedGold] = CheckBrownPlanetCompleteGold;
+        _checkers[(int)AchievementType.RedPlanetCompletedGold] = CheckRedPlanetCompleteGold;
+        _checkers[(int)AchievementType.BlackPlanetFailed] = CheckBlackPlanetFail;
+        _checkers[(int)AchievementType.BlackPlanetCompletedGold] = CheckBlackPlanetCompleteGold;
+        _checkers[(int)AchievementType.MaxBaseRadarSkill] = CheckMaxBaseRadarSkill;
+        _checkers[(int)AchievementType.MaxSkillBranch] = CheckMaxSkillBranch;
         _checkers[(int)AchievementType.TrikeKilled] = CheckTrikeKill;
         _checkers[(int)AchievementType.BuggyKilled] = CheckBuggyKill;
         _checkers[(int)AchievementType.BMPKilled] = CheckBMPKill;

@@ -17,7 +17,7 @@ public class ButtonByuStars : BlinkingButton
 
     protected override void Action()
     {
-        MenuDonate.Precursor = myGUI.IsActiveMenu("MenuPlanets") ? MenuDonate.PrecursorType.PlanetsMenu : MenuDonate.PrecursorType.MissionsMenu;
+        MenuDonate.Precursor = myGUI.IsActiveMenu("MenuPlanets") ? MenuDonate.PrecursorType.MenuPlanets : MenuDonate.PrecursorType.MenuMissionSelection;
 
         myGUI.HideAllMenus();
         myGUI.ShowMenu("MenuDonate");

@@ -8,7 +8,7 @@ public class ButtonDonateBack : ButtonBase
 
 		// Returns to wherever the donate menu was opened from: planet selection or that planet's
 		// missions.
-		if (MenuDonate.Precursor == DonatePrecursor.Main)
+		if (MenuDonate.Precursor == MenuDonate.PrecursorType.MenuPlanets)
 		{
 			myGUI.ShowMenu("MenuPlanets");
 		}

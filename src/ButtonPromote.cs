@@ -1,5 +1,4 @@
 using System.Globalization;
-using Ziggurat;
 using UnityEngine;
 
 /// <summary>
@@ -33,9 +32,9 @@ public sealed class ButtonPromote : ButtonBase
             // frame.
             if (turretUpgradeMenu.SelectedTurretScript.Ranking.canPromote())
             {
-                if (buttonName.Mesh.text != Strings.Get(Strings.Index.Promote))
+                if (buttonName.Mesh.text != Strings.Get(Const.StringIdPromote))
                 {
-                    SetButtonName(Strings.Get(Strings.Index.Promote), FontType.Big);
+                    SetButtonName(Strings.Get(Const.StringIdPromote), FontType.Big);
                     buttonName.SetBlink(Color.white, Color.white / 2, 0.5f);
                 }
             }
@@ -45,7 +44,7 @@ public sealed class ButtonPromote : ButtonBase
                 // limit in brackets, for example "Exp:40(100)".
                 float curExp = turretUpgradeMenu.SelectedTurretScript.Ranking.Experience;
                 string txt =
-                    Strings.Get(Strings.Index.Exp) + ":" + curExp.ToString(CultureInfo.InvariantCulture) + "(" +
+                    Strings.Get(Const.StringIdExp) + ":" + curExp.ToString(CultureInfo.InvariantCulture) + "(" +
                     turretUpgradeMenu.SelectedTurretScript.Ranking.nextExperienceLimit.ToString(CultureInfo.InvariantCulture) +
                     ")";
 

@@ -142,14 +142,14 @@ public class ButtonRestoreGate : BlinkingButton
     
     protected override void Pressed()
     {
-        // Presses are ignored outside the GAME state, for example while paused or in menus.
-        if (GamePlay.State != GamePlayState.GAME) return;
+        // Presses are ignored outside the Game state, for example while paused or in menus.
+        if (GamePlay.State != GameState.Game) return;
         base.Pressed();
     }
 
     protected override void Released()
     {
-        if (GamePlay.State != GamePlayState.GAME) return;
+        if (GamePlay.State != GameState.Game) return;
         base.Released();
     }
 

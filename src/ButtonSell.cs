@@ -1,4 +1,3 @@
-using Ziggurat;
 using UnityEngine;
 
 /// <summary>
@@ -42,7 +41,7 @@ public class ButtonSell : ButtonBase
     {
         // Here the kit's cost times the sell rate is cut to an int, so the label and the deposit
         // always agree.
-        sellCost = GameSettings.settings.parsed_building_list[towerType].kit_list[rank].cost * sellPriceMultiplier;
+        sellCost = GameSettings.settings.parsed_building_list[towerType].parsed_kit_list[rank].cost * sellPriceMultiplier;
         return (int)sellCost;
     }
 

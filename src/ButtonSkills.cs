@@ -52,12 +52,12 @@ public class ButtonSkills : ButtonBase
    
     private void CheckButton()
     {
-        ChangeSkill changeSkill = (buttonSkillType == ButtonSkillType.Minus) ? ChangeSkill.Down : ChangeSkill.Up;
+        ChangeSkill changeSkill = (buttonSkillType == ButtonSkillType.Down) ? ChangeSkill.Down : ChangeSkill.Up;
 
-        // Minus means lowering and Plus means raising. Plus also locks when no skill point is
+        // Down means lowering and Up means raising. Up also locks when no skill point is
         // left.
         if (!GamePlay.SkillManager.IsAllowed(skillBlock.GetSkill(), changeSkill) ||
-            ((buttonSkillType == ButtonSkillType.Plus) && !GamePlay.SkillManager.HasSkillPoints(1)))
+            ((buttonSkillType == ButtonSkillType.Up) && !GamePlay.SkillManager.HasSkillPoints(1)))
             State = ButtonState.Locked;
         else
             State = ButtonState.Up;

@@ -1,4 +1,3 @@
-using Ziggurat;
 using UnityEngine;
 
 /// <summary>

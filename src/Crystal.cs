@@ -1,6 +1,5 @@
 using System.Globalization;
 using UnityEngine;
-using SystemKit.Communication;
 
 /// <summary>
 /// Minable crystal: pays money as it is damaged and swaps meshes as HP falls.

@@ -13,7 +13,7 @@ public class DestroyableObjectHp : HP
 {
     [SerializeField] private float _hitpointsMultiplier = 1f;
 
-    private Cell _currentCell = null;
+    private Cell _currentCell;
     private Tile _currentTile = null;
 
     private bool _spawnDisabled = false;

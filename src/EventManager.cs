@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public delegate void ContainerEventHandler (Container cont);
-public delegate void TransformEventHandler (Transform trans);
-public delegate void VoidEventHandler ();
-public delegate void NumberEventHandler (int num);
-public delegate void BoolEventHandler (bool val);
-public delegate void SkillTitleEventHandler (SkillTitles type);
-
 /// <summary>
 /// Static multicast delegates shared by the whole game; subscribers add themselves with += and
 /// callers must check for null before invoking.

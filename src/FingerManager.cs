@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Lib.Shared.Source.Core;
 using UnityEngine;
 using System.Collections;
 

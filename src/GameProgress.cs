@@ -429,7 +429,7 @@ public class GameProgress
         MissionInfo nextMission = new MissionInfo() { Planet = planet, Mission = missionIndex };
 
         // After a loss or with no result the player stays on the same mission.
-        if (state == GameState.Loose || state == GameState.None) { return nextMission; }
+        if (state == GameState.Loose || state == GameState.Idle) { return nextMission; }
         if (missionIndex < Const.PlanetMissionDict[planet].Count() - 1)
         {
             nextMission = new MissionInfo() { Planet = planet, Mission = missionIndex + 1 };

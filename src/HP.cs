@@ -437,7 +437,7 @@ public class HP : ContainerComponent, iHP
         Color ColorX = new Color(1f, 0f, 0f, 0.7f);
     	if (ComboDamage > 0f)
         {
-            var message = "+" + ((int)ComboDamage).ToString(CultureInfo.InvariantCulture)+Strings.Get(STRINGS.PTS);
+            var message = "+" + ((int)ComboDamage).ToString(CultureInfo.InvariantCulture)+Strings.Get(Const.StringIdPts);
             Vector3 offSet = new Vector3(-5f, 14f);
             myGUI.HUD.ShowPopupStringMessage(message, myTransform.position, offSet, ColorX);
         }

@@ -39,7 +39,7 @@ public class LoadedLevelTextBox : TextBox
 	{
 		base.WakeUp_DontCallMeManually();
 		InstantiatePrefabs(Headers, HeadersPos, out _headers);
-		if (GamePlay.VictoryTrigger.MissionTask == XmlTagsMissiontTask.WAVE_PASS)
+		if (GamePlay.VictoryTrigger.MissionTask == VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled)
 		{
 			// Keys exist only for wave-pass missions; elsewhere _keys stays null, which
 			// DestroyInstances allows.
@@ -64,7 +64,7 @@ public class LoadedLevelTextBox : TextBox
 		currentTextBox = _headers[4].myTransform.GetComponent<TextBox>();
 		currentTextBox.Text = string.Format(Strings.Get(Const.StringIdMisionTargetTemplate), Strings.Get(Const.MissionTargetsDictionary[currentMission.task]));
 		// Without the waves row, the target line is moved up by 10 units.
-		if (GamePlay.VictoryTrigger.MissionTask != XmlTagsMissiontTask.WAVE_PASS)
+		if (GamePlay.VictoryTrigger.MissionTask != VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled)
 		{
 			currentTextBox.transform.Translate(0,10,0);
 		}
@@ -72,7 +72,7 @@ public class LoadedLevelTextBox : TextBox
 		currentTextBox.UpdateText();
 
 		currentTextBox = _vals[0].myTransform.GetComponent<TextBox>();
-		currentTextBox.TextParamList.Add(GamePlay.VictoryTrigger.MissionTask == XmlTagsMissiontTask.WAVE_PASS ? UnitsWave.getRemainingWavesCount().ToString() : string.Empty);
+		currentTextBox.TextParamList.Add(GamePlay.VictoryTrigger.MissionTask == VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled ? UnitsWave.getRemainingWavesCount().ToString() : string.Empty);
 		currentTextBox.UpdateText();
 		
 		int currentTipIndex;

@@ -470,7 +470,7 @@ public sealed class Map : MonoBehaviour {
         var d = Convert.FromBase64String(layerContent);
 
         var cur = 0;
-        for (var i = 0; i <= d.Length - 5 && cur < result.Length; i = i + 4) {
+        for (var i = 0; i <= d.Length - 4 && cur < result.Length; i = i + 4) {
             result[cur] = (d[i + 3] << 24) |
                           (d[i + 2] << 16) |
                           (d[i + 1] << 8) |
@@ -615,7 +615,7 @@ public sealed class Map : MonoBehaviour {
     }
 
     public static void SaveMap() {
-        if (GamePlay.State != GameState.Normal) return;
+        if (GamePlay.State != GameState.Game) return;
         Persist.SetValue(SavedParam.MapName.ToString(), Application.loadedLevelName);
         Persist.SetValue(SavedParam.CurrentWave.ToString(), UnitsWave.CurrentWave);
         for (var Cx = 0; Cx < Width; Cx++) {

@@ -299,7 +299,7 @@ public sealed class MenuBuildTurret : MenuBase
 			RangeMarker.SetRange(
 				(int)(GameSettings.settings
 					.parsed_building_list[c.Shoot.UnitType]
-					.kit_list[kitIndex].radius
+					.parsed_kit_list[kitIndex].radius
 					+ GamePlay.SkillManager
 						.GetSkillBonusRadiusFactor(c.Shoot.UnitType)));
 			RangeMarker.SetPosition(_pointToBuild);

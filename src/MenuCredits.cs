@@ -11,7 +11,7 @@ public class MenuCredits : MenuBase
     /// <summary>
     /// Static, so it lasts across menu instances; it is not read in this class.
     /// </summary>
-    public static CreditsPreceeder Preceeder = CreditsPreceeder.None;
+    public static CreditsPreceeder Preceeder = CreditsPreceeder.MainMenu;
 
     public GameObject screenNoisePrefab;
     public GameObject screenFramePrefab;

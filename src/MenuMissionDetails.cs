@@ -203,9 +203,9 @@ public class MenuMissionDetails : FadeableContainerComponent {
 		var scoreEarned = GamePlay.GameProgress.GetScores(xmlMission.planet, xmlMission.code);
         var completedDifficulty = GamePlay.GameProgress.GetMaxDifficulty(xmlMission.planet, xmlMission.code);
         int maxDifficulty = Const.StringIdUnknownDifficulty;
-        // Difficulties below Unknown have a configured title; otherwise the unknown-difficulty
+        // Difficulties below Undefined have a configured title; otherwise the unknown-difficulty
         // string is shown. First throws if no entry matches.
-        if (completedDifficulty < DifficultyType.Unknown) {
+        if (completedDifficulty < DifficultyType.Undefined) {
             maxDifficulty = GameSettings.settings.difficulty_list.First(x => x.value == completedDifficulty).title_string_id;
         }
 

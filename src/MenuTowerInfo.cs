@@ -1,7 +1,5 @@
 using System.Globalization;
-using Ziggurat;
 using UnityEngine;
-using InteractiveTutorial;
 
 /// <summary>
 /// Info panel for one tower: pooled picture, description, money and tech lines, and an optional

@@ -1,5 +1,4 @@
 using System.Collections;
-using Ziggurat;
 using UnityEngine;
 
 /// <summary>

@@ -64,7 +64,7 @@ public class PurchaseManager : MonoBehaviour
 		if (Const.DebugPurchased) return true;
 
 		// planet type is "inner" (0 element in enum)
-		if (planet == PlanetType.Planet1)return true;
+		if (planet == PlanetType.Planet1Green)return true;
 
 		// no connection with store
 		if (_purchaseWrapper == null)return false;

@@ -74,7 +74,7 @@ public class RallyPoint : ContainerComponent
         set
         {
             orient = value;
-            if (orient == Orientation.horizont)
+            if (orient == Orientation.horizontal)
                 myTransform.eulerAngles += new Vector3(0, 90, 0);
         }
     }

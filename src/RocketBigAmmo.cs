@@ -94,7 +94,7 @@ public class RocketBigAmmo : iAmmo {
 
         Transform aimTransform = target.myTransform;
         if(target.Move != null) {
-            if(target.Move.Behaviour == UnitBehaviour.Guarding) {
+            if(target.Move.Behaviour == UnitBehave.Idle) {
                 targetCell = new Cell(target.myTransform);
             } else {
                 targetCell = target.Move.NextCell;

@@ -99,7 +99,7 @@ public class RocketMediumAmmo : iAmmo {
 
         // A moving unit is aimed at the cell it is heading into, so the rocket lands where it is
         // going.
-        if(targetContainer.Move != null && targetContainer.Move.Behaviour != UnitBehaviour.Guarding) {
+        if(targetContainer.Move != null && targetContainer.Move.Behaviour != UnitBehave.Idle) {
 
             targetPoint = Map.Tiles[targetContainer.Move.NextCell].Center;
 

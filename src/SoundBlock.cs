@@ -95,7 +95,7 @@ public class SoundBlock : ContainerComponent
         {
             var textBox = TextBoxSoundBlockName.transform.GetComponent<TextBox>();
             // Block types other than Sfx and Music keep the prefab's own StringID.
-            if (BlockType == SoundType.Sfx)
+            if (BlockType == SoundType.FX)
             {
                 textBox.StringID = SfxStringId;
             }
@@ -175,7 +175,7 @@ public class SoundBlock : ContainerComponent
     {
         int index;
 
-        if (BlockType == SoundType.Sfx)
+        if (BlockType == SoundType.FX)
         {
             index = (int) (SoundManager.instance.fx.GetVolume()*_buttonLampSoundList.Count);
         }

@@ -126,7 +126,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
                                   Transform anchor, Vector3 localPosition, 
                                   HorizontalAlign horizontalAlign, VerticalAlign verticalAlign,
                                   Single scale,
-                                  params Object[] textParams)
+                                  params object[] textParams)
     {
         String text = textValue;
         if (textParams != null && textParams.Length > 0)

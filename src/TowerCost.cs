@@ -30,7 +30,7 @@ public static class TowerCost
 		// and 5 towers, it is 100 * 1.1^2 = 121.
 		int towerCount = GetNumberOfTurretsByType(tower);
 
-		float base_tower_price = (float) GameSettings.settings.parsed_building_list[tower].kit_list[0].cost;
+		float base_tower_price = (float) GameSettings.settings.parsed_building_list[tower].parsed_kit_list[GameSettings.settings.parsed_building_list[tower].minKit].cost;
 		float finalPrice = 0;
 
 		// If we bought more towers than limit - lets up cost!
@@ -57,7 +57,7 @@ public static class TowerCost
 		// Here be HARDCODE! My count goes in architect count only.
 		// XXX: FUCK THAT IF I CAN'T PLAY, PUT THEM IN NATURALS
 		// BUT ALWAYS PLAY WITH ORIGINAL TURRET
-		if (unitType == XmlTagsUnitType.kate || unitType == XmlTagsUnitType.topol)
+		if (unitType == XmlTagsUnitType.grad || unitType == XmlTagsUnitType.topol)
 		{
 			unitType = XmlTagsUnitType.rlauncher;
 		}
@@ -96,7 +96,7 @@ public static class TowerCost
 		// Here be HARDCODE! My count goes in architect count only.
 		// XXX: FUCK THAT IF I CAN'T PLAY, PUT THEM IN NATURALS
 		// BUT ALWAYS PLAY WITH ORIGINAL TURRET
-		if (unitType == XmlTagsUnitType.kate || unitType == XmlTagsUnitType.topol)
+		if (unitType == XmlTagsUnitType.grad || unitType == XmlTagsUnitType.topol)
 		{
 			unitType = XmlTagsUnitType.rlauncher;
 		}
@@ -132,16 +132,16 @@ public static class TowerCost
 
 	public static int GetUpgradeCostForKitByType(XmlTagsUnitType unitType, int rank)
 	{
-		return (int) GameSettings.settings.parsed_building_list[unitType].kit_list[rank].cost_upgrade;
+		return (int) GameSettings.settings.parsed_building_list[unitType].parsed_kit_list[rank].cost_upgrade;
 	}
 
 	public static int GetPromoteCostForKitByType(XmlTagsUnitType unitType, int rank)
 	{
 		int result = 0;
 		// The last rank has no next kit, so the promote cost is 0.
-		if (GameSettings.settings.parsed_building_list[unitType].kit_list.Length > rank + 1)
+		if (GameSettings.settings.parsed_building_list[unitType].parsed_kit_list.ContainsKey(rank + 1))
 		{
-			result = (int) GameSettings.settings.parsed_building_list[unitType].kit_list[rank + 1].cost_promote;
+			result = (int) GameSettings.settings.parsed_building_list[unitType].parsed_kit_list[rank + 1].cost_promote;
 		}
 
 		return result;
@@ -149,6 +149,6 @@ public static class TowerCost
 
 	public static int GetTechUpgradeCostForKitByType(XmlTagsUnitType unitType, int rank)
 	{
-		return (int) GameSettings.settings.parsed_building_list[unitType].kit_list[rank].tech_upgrade;
+		return (int) GameSettings.settings.parsed_building_list[unitType].parsed_kit_list[rank].tech_upgrade;
 	}
 }

@@ -323,7 +323,7 @@ public class XmlUnit
     public XmlEffect[] effect_list;
 
     [XmlArrayAttribute]
-    [XmlArrayItemAttribute(typeof(XmlUnitKit))]
+    [XmlArrayItemAttribute("kit", typeof(XmlUnitKit))]
     public XmlUnitKit[] kit_list;
 
     [XmlIgnoreAttribute]
@@ -365,7 +365,7 @@ public class XmlUnit
     }
 }
 
-[XmlTypeAttribute("kit")]
+[XmlTypeAttribute("unitkit")]
 public class XmlUnitKit
 {
     [XmlElementAttribute]
@@ -432,7 +432,7 @@ public class XmlSkill
     public int desc_string_id;
 
     [XmlArrayAttribute]
-    [XmlArrayItemAttribute(typeof(XmlSkillKit))]
+    [XmlArrayItemAttribute("kit", typeof(XmlSkillKit))]
     public XmlSkillKit[] kit_list;
 
     /// <summary>
@@ -443,7 +443,7 @@ public class XmlSkill
     public string[] target_list;
 }
 
-[XmlTypeAttribute("kit")]
+[XmlTypeAttribute("skillkit")]
 public class XmlSkillKit
 {
     [XmlElementAttribute]

@@ -74,12 +74,6 @@ public abstract class BlinkingButton : ButtonBase, IBlinkable
 
     }
 }
-public enum ButtonState
-{
-    Down,
-    Up,
-    Locked,
-}
 /// <summary>
 /// Base class for button
 /// </summary>
@@ -140,7 +134,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
     /// <summary>
     /// Event for notification to Flurry tracking service about button pressed.
     /// </summary>
-    public FlurryEvents FlurryEvent = FlurryEvents.None;
+    public FlurryEvents FlurryEvent = FlurryEvents.Empty;
     /// <summary>
     /// Button action when it is pressed
     /// </summary>
@@ -149,7 +143,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
     [SerializeField]
     private float _substringScale = 1.0f;
     [SerializeField]
-    private CustomColor _customStringColor = CustomColor.none;
+    private CustomColor _customStringColor = CustomColor.None;
     /// <summary>
     /// parent menu component
     /// </summary>
@@ -232,7 +226,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
                 }
                 // A locked button shows its label grey; otherwise a custom colour, when set, wins
                 // over StringColor.
-                SetButtonName(s, FontType.Big, (value == ButtonState.Locked) ? Color.gray : ((_customStringColor != CustomColor.none) ? Const.SelectCustomColor(_customStringColor) : StringColor));
+                SetButtonName(s, FontType.Big, (value == ButtonState.Locked) ? Color.gray : ((_customStringColor != CustomColor.None) ? Const.SelectCustomColor(_customStringColor) : StringColor));
             }
             if (newImage != null)
             {
@@ -505,7 +499,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
         {
             State = ButtonState.Up;
             // The stats event is logged before Action runs.
-            if (FlurryEvent != FlurryEvents.None)
+            if (FlurryEvent != FlurryEvents.Empty)
                 GlobalStats.Log(FlurryEvent);
             Action();
         }

@@ -217,9 +217,9 @@ public enum FontType
 }
 
 /// <summary>
-/// Player is last, after the three CPU sides, so it has the value 3.
+/// Player comes after the three CPU sides, so it has the value 3.
 /// </summary>
-public enum FriendlyStatuses { CPU1, CPU2, CPU3, Player }
+public enum FriendlyStatuses { CPU1, CPU2, CPU3, Player, Neutral }
 
 
 public enum GUIState
@@ -240,7 +240,8 @@ public enum GameState
 {
     Idle,
     Win,
-    Loose
+    Loose,
+    Game
 }
 
 public enum HorizontalAlign
@@ -328,7 +329,10 @@ public enum MenuTowerButtonLedStates {
     YellowActive,
     RedActive,
     WhiteInactive,
-    BlueActive
+    BlueActive,
+    Idle,
+    IdleActiveBlink,
+    RedActiveBlink
 };
 
 
@@ -602,7 +606,8 @@ public enum SpriteLayer
     l29_MenuIcons,
     l30_MenuText,
     l31_MenuText,
-    l32_MenuText
+    l32_MenuText,
+    Over
 }
 
 public enum SpriteMaterials
@@ -784,5 +789,6 @@ public enum XmlTagsUnitType
     crystal,
     destructableParts,
     roadDestructableParts,
-    mainDestroyable
+    mainDestroyable,
+    NO_TYPE
 }

@@ -1,0 +1,70 @@
+// Stands in for the iOS Game Center plugin (GameCenterBinding, GameCenterManager,
+// GameCenterLeaderboardTimeScope). Headless stand-in written from the game's calls: the player is
+// signed in; each achievement and score reported and each board shown is printed and recorded.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+public enum GameCenterLeaderboardTimeScope
+{
+	Today,
+	Week,
+	AllTime
+}
+
+public static class GameCenterManager
+{
+	// Never raised: every report succeeds.
+#pragma warning disable 0067
+	public static event Action<string> reportAchievementFailed;
+#pragma warning restore 0067
+	public static event Action<string> reportAchievementFinished;
+
+	internal static void RaiseReportAchievementFinished(string achievementId)
+	{
+		if (reportAchievementFinished != null) reportAchievementFinished(achievementId);
+	}
+}
+
+public static class GameCenterBinding
+{
+	// Read by tests.
+	public static readonly List<KeyValuePair<string, float>> ReportedAchievements = new List<KeyValuePair<string, float>>();
+	public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
+	public static readonly List<string> BoardsShown = new List<string>();
+	public static bool CompletionBannersOn { get; private set; }
+
+	public static bool isGameCenterAvailable() { return true; }
+
+	public static bool isPlayerAuthenticated() { return true; }
+
+	public static void reportAchievement(string achievementId, float percentComplete)
+	{
+		ReportedAchievements.Add(new KeyValuePair<string, float>(achievementId, percentComplete));
+		Console.WriteLine("[gamecenter] achievement " + achievementId + " " + percentComplete.ToString(CultureInfo.InvariantCulture) + "%");
+		GameCenterManager.RaiseReportAchievementFinished(achievementId);
+	}
+
+	public static void showCompletionBannerForAchievements()
+	{
+		CompletionBannersOn = true;
+	}
+
+	public static void reportScore(long score, string leaderboardId)
+	{
+		ReportedScores.Add(new KeyValuePair<string, long>(leaderboardId, score));
+		Console.WriteLine("[gamecenter] score " + score + " -> " + leaderboardId);
+	}
+
+	public static void showAchievements()
+	{
+		BoardsShown.Add("achievements");
+		Console.WriteLine("[gamecenter] achievements board shown");
+	}
+
+	public static void showLeaderboardWithTimeScopeAndLeaderboard(GameCenterLeaderboardTimeScope timeScope, string leaderboardId)
+	{
+		BoardsShown.Add(leaderboardId);
+		Console.WriteLine("[gamecenter] leaderboard " + leaderboardId + " (" + timeScope + ") shown");
+	}
+}
