@@ -31,7 +31,7 @@ public class Container : MonoBehaviour
 	public bool alive { get { return this.isAlive; } }
 
 	public Shooter Shoot { get; private set; }
-	public HP HP { get; private set; }
+	public iHP HP { get; private set; }
 	public iMove Move { get; private set; }
 	public TowerController Tower { get; private set; }
 	public UnitController Unit { get; private set; }
@@ -58,7 +58,7 @@ public class Container : MonoBehaviour
 		this.components = this.myGameObject.GetComponentsInChildren<ContainerComponent>(true);
 
 		this.Shoot = this.Part<Shooter>();
-		this.HP = this.Part<HP>();
+		this.HP = this.Part<iHP>();
 		this.Move = this.Part<iMove>();
 		this.Tower = this.Part<TowerController>();
 		this.Unit = this.Part<UnitController>();
@@ -168,7 +168,7 @@ public class Container : MonoBehaviour
 		return this.Flags == other.Flags;
 	}
 
-	private T Part<T>() where T : ContainerComponent
+	private T Part<T>() where T : class
 	{
 		for (int i = 0; i < this.components.Length; i++)
 		{

@@ -4,6 +4,15 @@ public sealed class MenuSkills : MenuCleanRobotHand
 {
 	public static MenuSkillsPreceeder Preceeder;
 
+    /// <summary>
+    /// Done saves before the menu hides; leaving any other way drops the changes.
+    /// </summary>
+    protected override void OnMenuHide()
+    {
+        base.OnMenuHide();
+        GamePlay.LoadSkills();
+    }
+
     void Update()
     {
         if (myGUI.IsActiveMenu("MenuSkills") && Input.GetKeyDown(KeyCode.Escape))

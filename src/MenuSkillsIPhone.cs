@@ -43,6 +43,8 @@ public class MenuSkillsIPhone : MenuBase
         StartCoroutine(Hide(1));
 
         base.OnMenuHide();
+        // Done saves before the menu hides; leaving any other way drops the changes.
+        GamePlay.LoadSkills();
     }
 
     IEnumerator Hide(float delay)
