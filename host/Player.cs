@@ -51,7 +51,7 @@ public class Player
 	/// <summary>Taps the screen point of the active object's collider, as seen by the camera that draws its layer.</summary>
 	public void Click(string name)
 	{
-		var target = Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy && g.GetComponent<Collider>() != null);
+		var target = Engine.SceneObjects().FirstOrDefault(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy && g.GetComponent<Collider>() != null);
 		if (target == null) { Console.WriteLine("no active object with a collider named " + name); return; }
 		var camera = Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>())
 			.FirstOrDefault(c => c != null && c.enabled && (c.cullingMask & (1 << target.layer)) != 0);
@@ -59,19 +59,15 @@ public class Player
 		Tap(camera.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center));
 	}
 
-	/// <summary>Prints the screen: the active menus, then every visible text.</summary>
+	/// <summary>Prints the screen: the active menus, the buttons held down or locked (with their screen point), then every visible text.</summary>
 	public void Show()
 	{
-		foreach (var g in Engine.SceneObjects().Where(g => g.activeInHierarchy))
-			foreach (var c in g.GetComponents<MonoBehaviour>())
-				if (IsMenu(c.GetType())) Console.WriteLine("[menu] " + g.name);
+		foreach (var m in Engine.SceneObjects().SelectMany(g => g.GetComponents<MenuBase>()))
+			if (m.parentContainer != null && m.parentContainer.alive && m.IsActive) Console.WriteLine("[menu] " + m.parentContainer.Prefab.name);
+		foreach (var b in Engine.SceneObjects().SelectMany(g => g.GetComponents<ButtonBase>()))
+			if (b.parentContainer != null && b.parentContainer.alive && b.State != ButtonState.Up)
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[button] {0} {1} at {2:0} {3:0}", b.parentContainer.Prefab.name, b.State, b.transform.position.x, b.transform.position.y));
 		foreach (var t in Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<tk2dTextMesh>()))
-			if (t.enabled && !string.IsNullOrEmpty(t.text)) Console.WriteLine("[text] " + t.text);
-	}
-
-	private static bool IsMenu(Type t)
-	{
-		for (; t != null; t = t.BaseType) if (t.Name == "MenuBase") return true;
-		return false;
+			if (t.enabled && !string.IsNullOrEmpty(t.CommittedText)) Console.WriteLine("[text] " + t.CommittedText);
 	}
 }

@@ -20,6 +20,7 @@ public static class Program
 		string line;
 		while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
 			player.Run(line);
+		Engine.Quit();
 		return 0;
 	}
 }

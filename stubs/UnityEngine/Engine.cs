@@ -223,6 +223,13 @@ namespace UnityEngine
 			if (pendingScene != null) LoadScene(pendingScene);
 		}
 
+		/// <summary>The player closes: every live script gets OnApplicationQuit.</summary>
+		public static void Quit()
+		{
+			foreach (var b in objects.Where(g => !g.destroyed).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray())
+				if (b.awoken) Send(b, "OnApplicationQuit");
+		}
+
 		private static bool Running(MonoBehaviour b) { return b.started && b.enabled && !b.destroyed && b.go.activeInHierarchy; }
 
 		// ---------------- coroutines ----------------
