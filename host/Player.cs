@@ -31,6 +31,7 @@ public class Player
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "tap": Tap(new Vector2(F(w[1]), F(w[2]))); break;
 			case "key": Input.Feed(null, new[] { (KeyCode)Enum.Parse(typeof(KeyCode), w[1]) }); Frames(1); break;
+			case "alert": if (!EtceteraBinding.AnswerAlert(int.Parse(w[1]))) Console.WriteLine("no alert button " + w[1]); Frames(1); break;
 			case "wait": Frames(Mathf.RoundToInt(F(w[1]) / Engine.FrameTime)); break;
 			case "show": Show(); break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -59,9 +60,12 @@ public class Player
 		Tap(camera.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center));
 	}
 
-	/// <summary>Prints the screen: the active menus, the buttons held down or locked (with their screen point), then every visible text.</summary>
+	/// <summary>Prints the screen: the open alert, the active menus, the buttons held down or locked (with their screen point), then every visible text.</summary>
 	public void Show()
 	{
+		if (EtceteraBinding.OpenAlert != null)
+			Console.WriteLine("[alert] " + EtceteraBinding.OpenAlert.Title + ": " + EtceteraBinding.OpenAlert.Message + " " +
+				string.Join(" ", EtceteraBinding.OpenAlert.Buttons.Select((b, i) => "[" + (i + 1) + "] " + b)));
 		foreach (var m in Engine.SceneObjects().SelectMany(g => g.GetComponents<MenuBase>()))
 			if (m.parentContainer != null && m.parentContainer.alive && m.IsActive) Console.WriteLine("[menu] " + m.parentContainer.Prefab.name);
 		foreach (var b in Engine.SceneObjects().SelectMany(g => g.GetComponents<ButtonBase>()))
