@@ -27,7 +27,7 @@ public static partial class Scenes
 				"_purchaseRobotHandPrefab", RobotHand("PurchaseHand", Content<FadeableContainerComponent>("PurchaseContent", new[] { Button<ButtonPurchase>(3) }, new[] { Vector2.zero })));
 			var column = new[] { new Vector2(0, 60), new Vector2(0, 0), new Vector2(0, -60) };
 			options = Menu<MainMenuOptions>("OptionsMain", "_robotHandPrefab", RobotHand("OptionsHand", Content<FadeableContainerComponent>("OptionsContent",
-				new[] { Button<ButtonSounds>(28), Button<ButtonLanguage>(4), Button<OptionsMainButtonOk>(27) }, column)));
+				new[] { Button<ButtonSounds>(28), Button<ButtonLanguage>(4), Button<OptionsMainButtonOk>(27), Button<ButtonProfiles>(11) }, column.Concat(new[] { new Vector2(0, -120) }).ToArray())));
 			sound = Menu<MenuCleanRobotHand>("OptionsSound", "_robotHandPrefab", RobotHand("SoundHand", Content<SoundHandContent>("SoundContent",
 				new[] { Button<ButtonBackToMainMenu>(27) }, new[] { new Vector2(0, -160) }, "_soundBlockPrefab", SoundBlock("SoundBlockFx", SoundType.FX),
 				"_soundOffset", new Vector2(0, 80), "_staticContentPrefabs", new[] { SoundBlock("SoundBlockMusic", SoundType.Music) }.ToList(),
@@ -40,6 +40,6 @@ public static partial class Scenes
 				"totalDefenceImagePrefab", Image("GameImage", 256, 128), "lansaRixImagePrefab", Image("StudioImage", 256, 128));
 			Prefab.Add<MeshRenderer>(Prefab.Child(credits, "Line"));
 		});
-		Common(menuMain, options, sound, language, credits);
+		Common(new[] { menuMain, options, sound, language, credits }.Concat(Issue6Menus()).ToArray());
 	}
 }

@@ -7,12 +7,12 @@ using UnityEngine;
 
 public class Player
 {
-	public Player(string dataPath)
+	public Player(string dataPath, string scene = null)
 	{
 		Engine.Reset();
 		Application.persistentDataPath = dataPath;
 		Scenes.Register();
-		Engine.LoadScene(Engine.Scenes[0]);
+		Engine.LoadScene(scene ?? Engine.Scenes[0]);
 		Engine.Frame();
 	}
 
@@ -30,6 +30,8 @@ public class Player
 		{
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "tap": Tap(new Vector2(F(w[1]), F(w[2]))); break;
+			case "cell": Cell(int.Parse(w[1]), int.Parse(w[2])); break;
+			case "drag": Drag(w.Skip(1).Select(F).ToArray()); break;
 			case "key": Input.Feed(null, new[] { (KeyCode)Enum.Parse(typeof(KeyCode), w[1]) }); Frames(1); break;
 			case "alert": if (!EtceteraBinding.AnswerAlert(int.Parse(w[1]))) Console.WriteLine("no alert button " + w[1]); Frames(1); break;
 			case "wait": Frames(Mathf.RoundToInt(F(w[1]) / Engine.FrameTime)); break;
@@ -47,6 +49,27 @@ public class Player
 		Frames(1);
 		Input.Feed(new[] { new Touch(0, point, Vector2.zero, TouchPhase.Ended) }, null);
 		Frames(1);
+	}
+
+	/// <summary>Taps the screen point of map cell X Z, as the game camera projects its centre, and prints that point.</summary>
+	public void Cell(int x, int z)
+	{
+		Vector3 point = CameraGame.Get().WorldToScreenPoint(Map.Tiles[x, z].Center);
+		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "cell {0} {1} at {2:0} {3:0}", x, z, point.x, point.y));
+		Tap(point);
+	}
+
+	/// <summary>One or two fingers (X Y DX DY each) touch down, move by DX DY over half a second, and lift.</summary>
+	public void Drag(float[] a)
+	{
+		const int steps = 15;
+		for (int s = 0; s <= steps + 1; s++)
+		{
+			Input.Feed(Enumerable.Range(0, a.Length / 4).Select(i => new Touch(i, new Vector2(a[4 * i] + a[4 * i + 2] * Math.Min(s, steps) / steps,
+				a[4 * i + 1] + a[4 * i + 3] * Math.Min(s, steps) / steps), new Vector2(a[4 * i + 2], a[4 * i + 3]) / steps,
+				s == 0 ? TouchPhase.Began : s > steps ? TouchPhase.Ended : TouchPhase.Moved)).ToArray(), null);
+			Frames(1);
+		}
 	}
 
 	/// <summary>Taps the screen point of the active object's collider, as seen by the camera that draws its layer.</summary>

@@ -8,6 +8,7 @@ public static partial class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene("MainMenu", MainMenu);
+		foreach (var mission in Const.PlanetMissionDict.Values.SelectMany(m => m)) Engine.RegisterScene(mission.SceneName, Mission);
 	}
 
 	// ---------------- objects every scene holds ----------------

@@ -66,6 +66,8 @@ public class CameraGame : MonoBehaviour
         GameObject skybox = GameObject.Find("CameraSkyBox");
         Camera cam = skybox.GetComponent<Camera>();
         cam.fieldOfView = 21;
+        // The game camera is set up for the map once it is loaded.
+        EventManager.onMapLoadFinished += Init;
     }
 
     private float targetZoom = 50;

@@ -37,6 +37,9 @@ public class LevelInfoMenu : MenuBase
 	{
 		if (_loadedLevelBlock == null)
 			return;
+		// Once only: OnMenuHide raises the same event, which would hide the menu (and reset the
+		// time scale) again and again.
+		EventManager.onInitialRotationFinished -= MoveAndDestroyTextBox;
 		
 		float duration = 0.5f;
 		iTween.MoveTo(_loadedLevelBlock.myGameObject, iTween.Hash("position",new Vector3(Const.ScreenWidth + 1050, YPosition, 0),

@@ -172,6 +172,7 @@ public sealed class Map : MonoBehaviour {
         Pathing.init();
 
         EventManager.onBeforeSave += SaveMap;
+        LoadMap();
     }
 
     /// <summary>

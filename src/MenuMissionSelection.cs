@@ -62,6 +62,11 @@ public class MenuMissionSelection : MenuBase
 	public GameObject LockedMissionPreviewPrefab;
 
 	/// <summary>
+	/// Where the menu's buttons (Prev, Next, Start, ...) stand, by their index in buttonsPrefabs.
+	/// </summary>
+	public Vector2[] ButtonPositions = new Vector2[0];
+
+	/// <summary>
 	/// Previews stand at the screen centre; the others wait off screen to the right.
 	/// </summary>
 	private readonly Vector3 _middlePreviewPosition = new Vector3(Const.ScreenWidth / 2, Const.ScreenHeight / 2, 0f);
@@ -106,6 +111,14 @@ public class MenuMissionSelection : MenuBase
 	{
 		base.OnMenuShow();
 		ShowPlanet(GamePlay.LastSelectedPlanet);
+	}
+
+	protected override void PostWakeUp()
+	{
+		for (int i = 0; i < buttonsPrefabs.Length; i++)
+		{
+			buttons[i].WakeUp(myTransform, ButtonPositions[i]);
+		}
 	}
 
 	protected override void PostHibernate()

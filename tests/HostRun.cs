@@ -13,12 +13,12 @@ public static class HostRun
 		return dir;
 	}
 
-	public static string Run(string commands, string saveFolder = null)
+	public static string Run(string commands, string saveFolder = null, string scene = null)
 	{
 		string script = Path.GetTempFileName();
 		File.WriteAllText(script, commands);
-		var info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --data \"{1}\" \"{2}\"",
-			Path.Combine(AppContext.BaseDirectory, "Host.dll"), saveFolder ?? NewSaveFolder(), script))
+		var info = new ProcessStartInfo("dotnet", string.Format("\"{0}\" --data \"{1}\"{3} \"{2}\"",
+			Path.Combine(AppContext.BaseDirectory, "Host.dll"), saveFolder ?? NewSaveFolder(), script, scene == null ? "" : " --scene " + scene))
 		{ RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
 		using (var p = Process.Start(info))
 		{
