@@ -40,6 +40,6 @@ public static partial class Scenes
 				"totalDefenceImagePrefab", Image("GameImage", 256, 128), "lansaRixImagePrefab", Image("StudioImage", 256, 128));
 			Prefab.Add<MeshRenderer>(Prefab.Child(credits, "Line"));
 		});
-		Common(new[] { menuMain, options, sound, language, credits }.Concat(Issue6Menus()).ToArray());
+		Common(new[] { menuMain, options, sound, language, credits }.Concat(Issue6Menus()).Concat(Issue10Menus(menuMain)).Concat(Issue9MainMenus()).ToArray());
 	}
 }

@@ -39,7 +39,7 @@ public static partial class Scenes
 				"_buttonsPrefabs", new[] { Button<ButtonBackToMainMenu>("ButtonPlanetsBack", 7), Button<ButtonSkill>(18), Button<ButtonSelect>(359) }.ToList(),
 				"_buttonsPositions", new[] { new Vector3(-300, 48, 0), new Vector3(0, 48, 0), new Vector3(300, 48, 0) }.ToList()));
 			menus.Add(Menu<MenuPlanetSelection>("MenuPlanets", "_topSliderPrefab", top, "_bottomSliderPrefab", bottom,
-				"_starsHandPrefab", RobotHand("StarsHand", Content<StarsLabelContent>("StarsContent", new GameObject[0], new Vector2[0],
+				"_starsHandPrefab", RobotHand("StarsHand", Content<StarsLabelContent>("StarsContent", new[] { BuyStarsButton() }, new[] { new Vector2(0, -50) },
 					"_textBoxPrefab", TextBox("StarsCount", -1), "_iconStarsPrefab", Image("StarsIcon", 32, 32), "_iconOffset", new Vector2(-40, 0)))));
 
 			menus.Add(Menu<MenuMissionSelection>("MenuMissions", "MissionPreviewPrefab", MissionPreview("MissionPreview", false),

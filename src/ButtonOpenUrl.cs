@@ -4,12 +4,15 @@ using UnityEngine;
 using Uri = System.Uri;
 
 /// <summary>
-/// Button with no action; pressing it does nothing.
+/// Opens its address in the system browser.
 /// </summary>
 public class ButtonOpenUrl : ButtonBase
 {
+    [SerializeField]
+    private string _url;
 
     protected override void Action()
     {
+        Application.OpenURL(_url);
     }
 }

@@ -201,6 +201,17 @@ public class GamePlay : MonoBehaviour
 			return;
 		}
 
+		// Back in the menu from a won mission: the last mission of the game is congratulated,
+		// another announces the content its stars opened.
+		if (State == GameState.Idle && MenuGameState == GameState.Win)
+		{
+			MenuGameState = GameState.Idle;
+			if (LastVisitedPlanet == PlanetType.Planet4Black && LastPlayedMission == Const.PlanetMissionDict[PlanetType.Planet4Black].Length - 1)
+				myGUI.ShowMenu("MenuCongratulations");
+			else if (GameProgress.CheckForUnlockedContent(_starsBeforeMission).Any())
+				myGUI.Command(new Hashtable { { "ActivateMenu", "MenuContentUnlocked" }, { "LastStarsCount", _starsBeforeMission } });
+		}
+
 		GameTutorial = null;
 		if (State == GameState.Game && TutorialPrefab != null)
 		{
@@ -454,7 +465,7 @@ public class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// No lives left: the mission is lost and the end menu shows.
+	/// No lives left: the mission is lost, the saved mission is dropped and the end menu shows.
 	/// </summary>
 	private static void Loose()
 	{
@@ -467,12 +478,17 @@ public class GamePlay : MonoBehaviour
 			"Difficulty", SelectedDifficult.ToString(),
 			"Level", MissionIndex.ToString(CultureInfo.InvariantCulture));
 		SoundManager.instance.speech.Play(SoundTrack.GameState_Lose);
+		Persist.DeleteKey(SavedParam.MapName.ToString());
 
 		EndMission(EventManager.onLoose);
 	}
 
+	/// <summary>
+	/// The mission is over, so Retry or Continue starts the next one afresh, not from the save.
+	/// </summary>
 	private static void EndMission(VoidEventHandler result)
 	{
+		IsNewGame = true;
 		GameScores.disable();
 		if (result != null)
 			result();

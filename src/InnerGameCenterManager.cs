@@ -15,10 +15,15 @@ public class InnerGameCenterManager : MonoBehaviour
 
 	private void Awake ()
 	{
+        Instance = this;
 	}
 
     public static void ShowGameCenterDialog()
     {
+        GCState = GameCenterState.Initial;
+        EtceteraManager.alertButtonClicked -= DialogButtonClicked;
+        EtceteraManager.alertButtonClicked += DialogButtonClicked;
+        EtceteraBinding.showAlertWithTitleMessageAndButtons(Strings.Get(DialogLeaderboard), string.Empty, Strings.Get(DialogAchievements), Strings.Get(DialogLeaderboard));
     }
      
     private static void DialogButtonClicked(string msg)

@@ -52,6 +52,9 @@ public class MenuScreenshot : MenuBase
         Vector3 pos = new Vector3(Const.ScreenWidth/2f, Const.ScreenHeight/2f, 0f);
         myTransform.position = pos;
 
+        // The picture to share is the screen as the end menu left it.
+        Application.CaptureScreenshot(Const.ScreenshotName);
+
         instantiatePrefabs(commonPrefabs, commonPositions, out commonInstances);
 
         // The format string gets the total score, truncated to int, as argument {0}.

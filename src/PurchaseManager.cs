@@ -38,6 +38,8 @@ public class PurchaseManager : MonoBehaviour
 				_purchaseWrapper = new EditorPurchaseWrapper(this);
 				break;
 		}
+
+		_purchaseWrapper.RestorePurchases();
 	}
 
 	public static bool IsAllPlanetsPurchased()

@@ -384,6 +384,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
         {
             buttonSubString.ReturnToPool();
             buttonSubString = null;
+            buttonSubStringDigital = -999999;
         }
 
         if (background != null)

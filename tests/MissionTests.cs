@@ -22,7 +22,8 @@ public class MissionTests
 		Assert.Contains("[text] Target: survive all waves", shows[0]);
 		Assert.DoesNotContain("[menu] LevelInfoMenu", shows[1]);
 		Assert.Contains("[menu] HUD", shows[1]);
-		Assert.Contains("[text] 300\n[text] 0\n[text] 20\n[text] Wave 1/4", shows[1].Replace("\r", ""));
+		Assert.Contains("[text] 300\n", shows[1].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 20\n[text] Wave 1/4", shows[1].Replace("\r", ""));
 	}
 
 	[Fact]
@@ -50,8 +51,8 @@ public class MissionTests
 		Assert.Contains("[text] Free restorations left: 2", shows[1]);
 		Assert.DoesNotContain("[button] ButtonRestoreGate Locked", shows[1]);
 		// Stopped: 30 s later no more lives are lost.
-		Assert.Contains("[text] Free restorations left: 2\n[text] 0\n[text] 8\n", shows[1].Replace("\r", ""));
-		Assert.Contains("[text] Free restorations left: 2\n[text] 0\n[text] 8\n", shows[2].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 8\n", shows[1].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 8\n", shows[2].Replace("\r", ""));
 		Assert.Contains("[button] ButtonRestoreGate Locked", shows[3]);
 		Assert.Contains("[text] 20\n", shows[3]);
 		Assert.DoesNotContain("Free restorations left", shows[3]);

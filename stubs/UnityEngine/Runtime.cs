@@ -52,6 +52,12 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index)); }
 		public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
+		/// <summary>Saves a blank placeholder image (a white 1x1 PNG) under persistentDataPath as the screen shot.</summary>
+		public static void CaptureScreenshot(string filename)
+		{
+			File.WriteAllBytes(Path.Combine(persistentDataPath, filename), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="));
+			Console.WriteLine("[screenshot] " + filename);
+		}
 		public static void Quit() { Console.WriteLine("[quit]"); Engine.QuitRequested = true; }
 	}
 

@@ -1,0 +1,88 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class EndMissionTests
+{
+	// Map01Green: the intro ends on a tap, wave 1 is called; its four waves (nine units) pass the
+	// base with no tower built, leaving 11 of 20 lives: a win with two stars.
+	private const string Win = "wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 150\n";
+	private const string Play = "wait 3\nclick ButtonPlay\nwait 4\n";
+
+	private static string After(string output, string command) { return output.Substring(output.LastIndexOf("> " + command)); }
+
+	[Fact]
+	public void WonMissionShowsItsStatisticsAndScoreAndContinueLoadsTheNext()
+	{
+		string output = HostRun.Run(Win + "show\nclick ButtonMenuEndMissionContinue\nwait 4\nshow\n", null, "Map01Green");
+		string end = output.Substring(0, output.IndexOf("> click"));
+		Assert.Contains("[menu] MenuEndMission", end);
+		Assert.Contains("[text] Mission complete", end);
+		Assert.Contains("[text] Units missed", end);
+		Assert.Contains("[text] Score", end);
+		Assert.Contains("1.00", end);
+		Assert.Contains("[text] Continue", end);
+		Assert.Contains("[text] Retry", end);
+		Assert.Contains("[text] Menu", end);
+		Assert.Contains("[text] Mission: GREEN ROAD", After(output, "click ButtonMenuEndMissionContinue"));
+	}
+
+	[Fact]
+	public void WinIsKeptInTheSlotOpensTheNextMissionGivesSkillPointsAndIsAnnounced()
+	{
+		string save = HostRun.NewSaveFolder();
+		string won = HostRun.Run(Win + "click ButtonMenuEndMissionEscape\nwait 4\nshow\n", save, "Map01Green");
+		Assert.Contains("[gamecenter] achievement grp.GreenPlanetCompleted", won);
+		string menu = After(won, "show");
+		Assert.Contains("[menu] MenuContentUnlocked", menu);
+		Assert.Contains("New missions on this planet:\nGreen Road", menu.Replace("\r", ""));
+
+		string output = HostRun.Run(Play + "show\nclick PlanetPlanet1Green\nwait 4\nshow\nclick ButtonMissionSkills\nwait 4\nshow\n", save);
+		Assert.Contains("[text] 2", output.Substring(0, output.IndexOf("> click PlanetPlanet1Green")));
+		string missions = After(output, "click PlanetPlanet1Green");
+		// Two stars open mission 2 (2 needed), not missions 3 to 6.
+		Assert.Equal(4, Regex.Matches(missions.Substring(0, missions.IndexOf("> click", 1)), Regex.Escape("[text] Locked")).Count);
+		Assert.Contains("[text] 2", After(output, "click ButtonMissionSkills"));
+	}
+
+	[Fact]
+	public void EscapePausesQuitSavesAndContinueRestoresTheMissionWhichIsLostWithNoLivesAndRetriedAfresh()
+	{
+		string save = HostRun.NewSaveFolder();
+		string paused = HostRun.Run("wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
+		string[] shows = paused.Split("> show");
+		Assert.Contains("[text] Mission: LANDING", shows[1]);
+		Assert.DoesNotContain("[menu] MenuQuit", shows[1]);
+		Assert.Contains("[menu] MenuQuit", shows[2]);
+		Assert.Contains("[menu] MenuMain", shows[3]);
+		string slot = Path.Combine(save, "Slot1.save");
+		Assert.Contains("map_unit_", File.ReadAllText(slot));
+		File.WriteAllText(slot, Regex.Replace(File.ReadAllText(slot), "\nLives\t\\d+", "\nLives\t1"));
+
+		string output = HostRun.Run(Play + "show\nclick ButtonLoadGameOk\nwait 4\ntap 100 100\nwait 0.5\nshow\nwait 30\nshow\nclick ButtonMenuEndMissionRetry\nwait 4\nshow\n", save);
+		Assert.Contains("[menu] MenuLoadGame", output.Substring(0, output.IndexOf("> click ButtonLoadGameOk")));
+		string continued = output.Substring(output.IndexOf("> tap 100 100"), output.IndexOf("> wait 30") - output.IndexOf("> tap 100 100"));
+		Assert.Contains("[text] 0\n[text] 1\n[text] Wave 1/4", continued.Replace("\r", ""));
+		Assert.Contains("[text] 300", continued);
+		string lost = output.Substring(output.IndexOf("> wait 30"), output.IndexOf("> click ButtonMenuEndMissionRetry") - output.IndexOf("> wait 30"));
+		Assert.Contains("[text] Mission failed", lost);
+		Assert.DoesNotContain("[text] Continue", lost);
+		// Retry starts the mission afresh, not from the save it was continued from.
+		Assert.Contains("[text] Waves to hold: 4", After(output, "click ButtonMenuEndMissionRetry"));
+	}
+
+	[Fact]
+	public void TutorialShowsItsHelpAndHintsAndTheGameWaitsWhileOneIsShown()
+	{
+		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nkey Escape\nwait 5\nshow\n", null, "Map02Green");
+		string[] shows = output.Split("> show");
+		Assert.Contains("[text] Sell a tower to get half of its price back.", shows[1]);
+		Assert.Contains("[text] How to play:", shows[2]);
+		Assert.Contains("[text] The enemy is coming! Build towers next to the road.\n", shows[3].Replace("\r", ""));
+		Assert.Contains("[text] 20\n", shows[3].Replace("\r", ""));
+		Assert.Contains("[text] The enemy is coming!", shows[4]);
+		Assert.Contains("[text] 20\n", shows[4].Replace("\r", ""));
+		Assert.DoesNotContain("[text] The enemy is coming!", shows[5]);
+		Assert.DoesNotContain("[text] 20\n", shows[5].Replace("\r", ""));
+	}
+}
