@@ -14,9 +14,7 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+		public static void Destroy(Object obj) { Engine.Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -53,7 +51,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool awakeDeferred;
 		[NonSerialized] private Transform myTransform;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -73,7 +70,7 @@ namespace UnityEngine
 		public bool active { get { return activeSelf; } set { SetActive(value); } }
 		public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
-		public void SetActive(bool value)
+		private void SetActive(bool value)
 		{
 			if (activeSelf == value) return;
 			bool before = activeInHierarchy;
@@ -126,8 +123,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
@@ -159,7 +154,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
@@ -172,8 +166,6 @@ namespace UnityEngine
 		public Camera camera { get { return go.camera; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Collider collider { get { return go.collider; } }
-		public Renderer renderer { get { return go.renderer; } }
-		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName, null); }
@@ -200,11 +192,8 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started, onEnableSent;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+		public bool IsInvoking() { return Engine.IsInvoking(this); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 	}
 
@@ -236,8 +225,6 @@ namespace UnityEngine
 		private static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
@@ -272,8 +259,6 @@ namespace UnityEngine
 			Vector3 r = Quaternion.Inverse(localRot) * (q - localPos);
 			return new Vector3(Div(r.x, localScl.x), Div(r.y, localScl.y), Div(r.z, localScl.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public Transform Find(string path)
 		{

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		private static readonly List<GameObject> objects = new List<GameObject>();
 		private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+		private static readonly List<Object> pendingDestroy = new List<Object>();
 		private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		private static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		private static readonly List<string> sceneOrder = new List<string>();
@@ -214,11 +214,8 @@ namespace UnityEngine
 			foreach (var b in live) if (Running(b)) Send(b, "OnGUI");
 			StepCoroutines(true);
 
-			foreach (var d in pendingDestroy.Where(p => p.Value <= Time.time).ToArray())
-			{
-				pendingDestroy.Remove(d);
-				DestroyNow(d.Key);
-			}
+			foreach (var d in pendingDestroy.ToArray()) DestroyNow(d);
+			pendingDestroy.Clear();
 			Input.Feed(null, null);
 			if (pendingScene != null) LoadScene(pendingScene);
 		}
@@ -247,8 +244,6 @@ namespace UnityEngine
 			if (!c.done) coroutines.Add(c);
 			return c;
 		}
-
-		internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == owner); }
 
 		private static void StepCoroutines(bool endOfFrame)
 		{
@@ -293,14 +288,13 @@ namespace UnityEngine
 		{
 			invokes.Add(new InvokeEntry { target = b, method = method, time = Time.time + time });
 		}
-		internal static bool IsInvoking(MonoBehaviour b, string method) { return invokes.Any(i => i.target == b && (method == null || i.method == method)); }
-		internal static void CancelInvoke(MonoBehaviour b, string method) { invokes.RemoveAll(i => i.target == b && (method == null || i.method == method)); }
+		internal static bool IsInvoking(MonoBehaviour b) { return invokes.Any(i => i.target == b); }
+		internal static void CancelInvoke(MonoBehaviour b, string method) { invokes.RemoveAll(i => i.target == b && i.method == method); }
 
 		// ---------------- Destroy ----------------
-		internal static void Destroy(Object obj, float t)
+		internal static void Destroy(Object obj)
 		{
-			if (obj == null) return;
-			pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			if (obj != null) pendingDestroy.Add(obj);
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -369,7 +363,7 @@ namespace UnityEngine
 		{
 			var copy = new GameObject(src.name, true);
 			copy.isAsset = assetMode;
-			copy.layer = src.layer; copy.tag = src.tag; copy.activeSelf = src.activeSelf;
+			copy.layer = src.layer; copy.activeSelf = src.activeSelf;
 			map[src] = copy;
 			foreach (var c in src.components)
 			{

@@ -71,8 +71,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, ~0); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, ~0); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
 			var hits = new List<RaycastHit>();
@@ -88,12 +86,6 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
-		{
-			var all = RaycastAll(ray, distance, layerMask);
-			hit = all.FirstOrDefault();
-			return all.Length > 0;
-		}
 	}
 
 	/// <summary>Orthographic or perspective; viewport and screen points map to the world and back the same way.</summary>
@@ -108,15 +100,9 @@ namespace UnityEngine
 		public int cullingMask = ~0;
 
 		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
-		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public float pixelWidth { get { return Screen.width; } }
 		public float pixelHeight { get { return Screen.height; } }
-
-		public static Camera main
-		{
-			get { return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
-		}
 
 		private float HalfHeight(float z) { return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * z; }
 
@@ -140,9 +126,7 @@ namespace UnityEngine
 			Vector3 v = WorldToViewportPoint(p);
 			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
 
 		public Ray ViewportPointToRay(Vector3 v)
 		{

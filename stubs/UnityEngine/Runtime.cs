@@ -18,7 +18,7 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad { get; internal set; }
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 
 		internal static void Advance(float step)
 		{
@@ -31,15 +31,11 @@ namespace UnityEngine
 		internal static void Reset() { timeScale = 1f; deltaTime = time = realtimeSinceStartup = timeSinceLevelLoad = 0f; frameCount = 0; }
 	}
 
-	public enum SystemLanguage { English, Russian, Unknown }
-
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.IPhonePlayer; } }
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 
 		private static string dataPath;
 		/// <summary>A folder the host is given, so that runs and tests keep their saves apart.</summary>
@@ -96,10 +92,8 @@ namespace UnityEngine
 
 		public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
 		public static int touchCount { get { return frameTouches.Length; } }
-		public static Touch GetTouch(int index) { return frameTouches[index]; }
 		public static bool GetKeyDown(KeyCode key) { return frameKeys.Contains(key); }
 		public static bool GetKey(KeyCode key) { return frameKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
@@ -147,7 +141,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, value); }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
@@ -170,13 +163,11 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		public override string ToString() { return text; }
 	}
 
@@ -205,7 +196,6 @@ namespace UnityEngine
 		public static void Log(object message) { Console.Error.WriteLine("[log] " + message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("[warning] " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
-		public static void LogException(Exception e) { Engine.Report(e); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
@@ -238,11 +228,8 @@ namespace UnityEngine
 	/// <summary>No network here: every request ends at once with an error, and callers take their local path.</summary>
 	public sealed class WWW : IDisposable
 	{
-		public WWW(string url) { this.url = url; }
-		public string url { get; private set; }
-		public bool isDone { get { return true; } }
+		public WWW(string url) { }
 		public string text { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
 		public string error { get { return "no network in the headless player"; } }
 		public void Dispose() { }
 	}
