@@ -36,7 +36,6 @@ public static class EtceteraBinding
 	private static readonly List<EtceteraAlert> openAlerts = new List<EtceteraAlert>();
 
 	// Read by tests.
-	public static readonly List<string> WebPagesShown = new List<string>();
 
 	/// <summary>The alert the host can answer now, or null.</summary>
 	public static EtceteraAlert OpenAlert
@@ -71,7 +70,6 @@ public static class EtceteraBinding
 
 	public static void showWebPage(string title, string url, bool showControls)
 	{
-		WebPagesShown.Add(url);
 		Console.WriteLine("[url] " + url);
 	}
 }

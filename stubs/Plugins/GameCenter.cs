@@ -28,11 +28,10 @@ public static class GameCenterManager
 
 public static class GameCenterBinding
 {
-	// Read by tests.
+	// Kept as the service would keep them.
 	public static readonly List<KeyValuePair<string, float>> ReportedAchievements = new List<KeyValuePair<string, float>>();
 	public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
 	public static readonly List<string> BoardsShown = new List<string>();
-	public static bool CompletionBannersOn { get; private set; }
 
 	public static bool isGameCenterAvailable() { return true; }
 
@@ -47,7 +46,6 @@ public static class GameCenterBinding
 
 	public static void showCompletionBannerForAchievements()
 	{
-		CompletionBannersOn = true;
 	}
 
 	public static void reportScore(long score, string leaderboardId)

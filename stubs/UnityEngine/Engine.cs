@@ -79,7 +79,7 @@ namespace UnityEngine
 			foreach (var g in objects.ToArray()) DestroyNow(g);
 			objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invokes.Clear(); deferredAwake.Clear();
 			pendingScene = null; fixedAccumulator = 0f; QuitRequested = false; Exceptions.Clear();
-			Time.Reset(); Input.Feed(null, null);
+			Time.Reset(); Input.Feed(null, null); Random.InitState(Random.DefaultSeed);
 		}
 
 		// ---------------- registry ----------------

@@ -267,19 +267,6 @@ namespace UnityEngine
 			return AngleAxis((float)Math.Acos(d) * Mathf.Rad2Deg, Vector3.Cross(a, b));
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			double theta = Math.Acos(d);
-			double sin = Math.Sin(theta);
-			float wa = (float)(Math.Sin((1 - t) * theta) / sin);
-			float wb = (float)(Math.Sin(t * theta) / sin);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -337,8 +324,6 @@ namespace UnityEngine
 		public static float Tan(float f) { return (float)Math.Tan(f); }
 		public static float Asin(float f) { return (float)Math.Asin(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
@@ -455,7 +440,7 @@ namespace UnityEngine
 		public const int DefaultSeed = 12345;
 		private static System.Random rng = new System.Random(DefaultSeed);
 
-		public static void InitState(int seed) { rng = new System.Random(seed); }
+		internal static void InitState(int seed) { rng = new System.Random(seed); }
 
 		/// <summary>A value in [0, 1], both ends included.</summary>
 		public static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
