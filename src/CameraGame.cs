@@ -188,6 +188,8 @@ public class CameraGame : MonoBehaviour
             {
                 currentRotationDuration = 0;
                 isRotatedAtLoading = false;
+                if(EventManager.onInitialRotationFinished != null)
+                    EventManager.onInitialRotationFinished();
             }
         }
     }

@@ -87,6 +87,7 @@ public sealed class UnitMover : iMove
         nextTile.collapseDoodad();
 
         ReservedTile = nextTile;
+        UpdateMoveParameters();
 
         // Height difference under 0.1 counts as flat: the unit snaps to face the tile directly;
         // otherwise it tilts gradually during Move.

@@ -27,6 +27,16 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void IntroEndsByItselfWhenTheCameraHasTurned()
+	{
+		// The opening turn of the camera takes 450 frames (15 s); its end sweeps the intro away.
+		string[] shows = Shows(HostRun.Run("wait 14\nshow\nwait 3\nshow\n", null, "Map01Green"));
+		Assert.Contains("[menu] LevelInfoMenu", shows[0]);
+		Assert.DoesNotContain("[menu] LevelInfoMenu", shows[1]);
+		Assert.Contains("[text] Wave 1/4", shows[1]);
+	}
+
+	[Fact]
 	public void WavesComeOnCountdownOrCallAndDriveToTheBaseAtTheirSpeed()
 	{
 		// Wave 1 (trikes, 0.6 s a cell over 10 cells) is called at once; wave 2 (buggies, 0.5 s)
@@ -41,10 +51,20 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void DiggerCutsAcrossThePlateauWhereTheRoadBends()
+	{
+		// Map03Green's road bends round a plateau block; a digger (1.4 s a road cell, 1.8 s a plateau
+		// cell) drives straight across: 7 road and 3 plateau cells, 15 s, where the road's 16 take 22.
+		string[] shows = Shows(HostRun.Run(Intro + "wait 1\ntap 735 75\nwait 14\nshow\nwait 2\nshow\n", null, "Map03Green"));
+		Assert.Contains("[text] 20\n[text] Wave 1/4", shows[0].Replace("\r", ""));
+		Assert.Contains("[text] 19\n[text] Wave 1/4", shows[1].Replace("\r", ""));
+	}
+
+	[Fact]
 	public void BrokenGateIsRestoredFreeThenOffersTheStoreWhichRefuses()
 	{
 		// Rocket launchers wear the gate down; it falls during wave 3 and the game stops.
-		string output = HostRun.Run(Intro + "wait 34\nshow\nwait 76\nshow\nwait 30\nshow\nclick ButtonRestoreGate\nwait 1\nshow\n" +
+		string output = HostRun.Run(Intro + "wait 33\nshow\nwait 77\nshow\nwait 30\nshow\nclick ButtonRestoreGate\nwait 1\nshow\n" +
 			"wait 75\nclick ButtonRestoreGate\nwait 90\nshow\nclick ButtonRestoreGate\n", null, "Map06Green");
 		string[] shows = Shows(output);
 		Assert.Contains("[text] 19\n", shows[0]);
