@@ -127,6 +127,9 @@ public static partial class Scenes
 				Tower<TowerGunController, TowerController>(XmlTagsUnitType.dizplus, 1, null, Gun(chain)),
 				Tower<TowerGunController, TowerController>(XmlTagsUnitType.panic, 1, null, Gun(lightning)) }, Gun(lightning));
 			var radarTower = Radar(XmlTagsUnitType.radar, new[] { Radar(XmlTagsUnitType.coordinator, null), Radar(XmlTagsUnitType.amplifier, null) });
+			// A continued mission finds the saved towers in the map's object list by name.
+			foreach (TurretUpgrader up in new[] { spark, rockets, diz, radarTower }.Select(t => t.GetComponent<TurretUpgrader>()))
+				mapPart.objectAndDoodadPrefabs.AddRange(new[] { up.gameObject, up.firstUpgradePrefab, up.secondUpgradePrefab });
 
 			// The digger's clip ends in the event that lets it put the tower up.
 			var digger = Prefab.Asset("Digger", g =>

@@ -37,7 +37,8 @@ public class TurretRanking
 		// shows only once per event.
 		if (canPromote ()) {
 			parent.showPromoteSign ();	
-			GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstPromoteEnabled, parent.ParentContainer, new Vector3 (0, 20, 0), 1);
+			if (GamePlay.GameTutorial != null)
+				GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstPromoteEnabled, parent.ParentContainer, new Vector3 (0, 20, 0), 1);
 		}
 		return true;
 	}
@@ -74,7 +75,8 @@ public class TurretRanking
 				parent.showPromoteSign ();
 			} else if (canUpgrade ()) {
 				parent.showUpgradeSign ();
-				GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstUpgradeEnabled, parent.ParentContainer, new Vector3 (0, 20, 0), 1);
+				if (GamePlay.GameTutorial != null)
+					GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstUpgradeEnabled, parent.ParentContainer, new Vector3 (0, 20, 0), 1);
 			} else {
 				parent.hideUpgradeSign ();
 			}
