@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -84,5 +85,49 @@ public class EndMissionTests
 		Assert.Contains("[text] 20\n", shows[4].Replace("\r", ""));
 		Assert.DoesNotContain("[text] The enemy is coming!", shows[5]);
 		Assert.DoesNotContain("[text] 20\n", shows[5].Replace("\r", ""));
+	}
+}
+
+[Collection("engine")]
+public class LastMissionTests
+{
+	[Fact]
+	public void WinningTheLastMissionOfTheGameIsCongratulated()
+	{
+		// The first three planets and three black missions won open the last mission; the black planet is bought.
+		string save = HostRun.NewSaveFolder(), slot = "";
+		for (int planet = 0, n = 0; planet < 4; planet++)
+			for (int mission = 1; mission <= (planet < 3 ? 6 : 3); mission++)
+				slot += n++ + "SavedMissionParameters\t" + planet + "_" + mission + "_1_100_2\n";
+		File.WriteAllText(Path.Combine(save, "Slot1.save"), slot);
+		var output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		try
+		{
+			// The game's statics outlive an earlier in-process run: the slot and its progress are read afresh.
+			UnityEngine.Application.persistentDataPath = save;
+			Persist.LoadActualPersistSlot(PersistSlot.Slot1);
+			if (GamePlay.GameProgress != null) GamePlay.GameProgress.LoadDataForSlots();
+			var player = new Player(save);
+			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_black");
+			// An alert an earlier test in this process left open comes before the restore offer; each is answered with its last button.
+			while (EtceteraBinding.OpenAlert != null) player.Run("alert " + EtceteraBinding.OpenAlert.Buttons.Length);
+			// Mission 4 of 4 is won with no tower built; Menu goes back to the main menu.
+			foreach (string line in ("wait 3\nclick ButtonPlay\nwait 4\nclick PlanetPlanet4Black\nwait 4\nclick ButtonNextMission\nwait 2\n" +
+				"click ButtonNextMission\nwait 2\nclick ButtonNextMission\nwait 2\nclick ButtonStartMission\nwait 6\ntap 100 100\nwait 1\ntap 735 75\nwait 200\n" +
+				"show\nclick ButtonMenuEndMissionEscape\nwait 4\nshow\nclick ButtonCongratulationsOk\nwait 4\nshow\n").Split('\n'))
+				player.Run(line);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		string[] shows = output.ToString().Replace("\r", "").Split("> show");
+		Assert.Contains("SavedMissionParameters\t3_4_", File.ReadAllText(Path.Combine(save, "Slot1.save")));
+		Assert.Contains("[text] Mission complete", shows[1]);
+		Assert.Contains("[menu] MenuCongratulations", shows[2]);
+		Assert.Contains("[text] Congratulations!", shows[2]);
+		Assert.Contains("[menu] MenuCredits", shows[3]);
 	}
 }

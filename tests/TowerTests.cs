@@ -84,6 +84,17 @@ public class TowerTests
 	}
 
 	[Fact]
+	public void AKillDropsATechBoxAndATapOnItGivesItsTech()
+	{
+		// Of wave 1's three trikes killed, one drops a box; the tap on it shows its "{1" and the HUD's tech goes from 0 to 1.
+		string[] shows = Shows(HostRun.Run(Intro + Build("spark", 5, 4) + Build("spark", 5, 6) + Build("spark", 3, 4) +
+			"tap 735 75\nwait 8\nshow\nclick TechBox\nwait 0.5\nshow\n", null, "Map01Green"));
+		Assert.Contains("[text] 0\n[text] 20\n", shows[0]);
+		Assert.Contains("[text] {1\n", shows[1]);
+		Assert.Contains("[text] 1\n[text] 20\n", shows[1]);
+	}
+
+	[Fact]
 	public void TowerMenuOffersPromoteAndSellAndSellPaysBackOnce()
 	{
 		// The tower stands at 6 3; the menu's sell button is above it, its Ok to the left of that.
