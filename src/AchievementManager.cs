@@ -223,14 +223,14 @@ public class AchievementManager
     }
 
     /// <summary>
-    /// Counts as done whenever the current mission is the last one of the black planet, e.g. index
-    /// 4 of a five-mission list.
+    /// Counts as done whenever the current mission is the last one of the black planet, e.g. mission
+    /// 4 of a four-mission list (MissionIndex counts from 1).
     /// </summary>
     static AchievementInfo CheckBlackPlanetFail()
     {
         return new AchievementInfo
         {
-            Completed = GamePlay.PlanetType == PlanetType.Planet4Black && GamePlay.MissionIndex == Const.PlanetMissionDict[PlanetType.Planet4Black].Length - 1,
+            Completed = GamePlay.PlanetType == PlanetType.Planet4Black && GamePlay.MissionIndex == Const.PlanetMissionDict[PlanetType.Planet4Black].Length,
             Percentage = 0,
         };
     }
