@@ -7,10 +7,10 @@ public static partial class Scenes
 	// ---------------- MainMenu ----------------
 	private static void MainMenu()
 	{
-		GameObject menuMain = null, options = null, sound = null, language = null, credits = null;
+		GameObject menuMain = null, top = null, options = null, sound = null, language = null, credits = null;
 		Engine.Assets(() =>
 		{
-			var top = Prefab.Asset("MenuMainTop", g => Prefab.Add<SlidingTopBottomMenuPart>(g, "_isTop", true, "_showLamps", false,
+			top = Prefab.Asset("MenuMainTop", g => Prefab.Add<SlidingTopBottomMenuPart>(g, "_isTop", true, "_showLamps", false,
 				"_topImagePrefab", Image("SliderTop", 1024, 96), "_bottomImagePrefab", Image("SliderTopEdge", 1024, 16)));
 			var bottom = Prefab.Asset("MenuMainBottom", g => Prefab.Add<SlidingTopBottomMenuPart>(g, "_isTop", false, "_showLamps", false,
 				"_topImagePrefab", Image("SliderBottomEdge", 1024, 16), "_bottomImagePrefab", Image("SliderBottom", 1024, 96),
@@ -40,6 +40,6 @@ public static partial class Scenes
 				"totalDefenceImagePrefab", Image("GameImage", 256, 128), "lansaRixImagePrefab", Image("StudioImage", 256, 128));
 			Prefab.Add<MeshRenderer>(Prefab.Child(credits, "Line"));
 		});
-		Common(new[] { menuMain, options, sound, language, credits }.Concat(Issue6Menus()).Concat(Issue10Menus(menuMain)).Concat(Issue9MainMenus()).ToArray());
+		Common(new[] { menuMain, options, sound, language, credits }.Concat(Issue6Menus()).Concat(Issue10Menus(menuMain, top)).Concat(Issue9MainMenus()).ToArray());
 	}
 }

@@ -1,20 +1,18 @@
 // The MainMenu scene's ways out to the services (issue 10): the top slider's Game Center, more-games,
 // invite and site buttons, the cross-promotion hand, the donation menu and the Game Center chooser.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
 	public const string SiteAddress = "http://www.studio.example/";
 
-	private static GameObject[] Issue10Menus(GameObject menuMain)
+	private static GameObject[] Issue10Menus(GameObject menuMain, GameObject top)
 	{
 		var menus = new List<GameObject>();
 		Engine.Assets(() =>
 		{
 			var main = menuMain.GetComponent<MenuMain>();
-			var top = (GameObject)typeof(MainSceneSlidingMenu).GetField("_topSliderPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main);
 			Prefab.Set(top.GetComponent<SlidingTopBottomMenuPart>(),
 				"_buttonsPrefabs", new List<GameObject> { Button<ButtonLeaderBoards>(570), Button<MoreGamesButton>(10001),
 					Button<ButtonInviteChinaFriend>(10002), Button<ButtonOpenUrl>("ButtonSite", 10003, "_url", SiteAddress) },

@@ -82,11 +82,6 @@ public static partial class Scenes
 			Prefab.Child(planet, "Lock").AddComponent<PlanetLocker>();
 		}
 
-		// Stand-ins for the mission scenes until their own builder is registered: Start visibly
-		// leaves the menu scene.
-		foreach (var mission in Const.PlanetMissionDict.Values.SelectMany(m => m))
-			if (!Engine.Scenes.Contains(mission.SceneName)) Engine.RegisterScene(mission.SceneName, () => { });
-
 		return menus.ToArray();
 	}
 
@@ -119,16 +114,9 @@ public static partial class Scenes
 			{
 				var button = Prefab.Child(g, type + title);
 				button.transform.localPosition = new Vector3(type == ButtonSkillType.Up ? 40 : -40, 0, 0);
-				Prefab.Add<ButtonSkills>(button, "BackgroundPrefabUp", buttonImages[0], "BackgroundPrefabDown", buttonImages[1],
-					"ButtonSize", new Vector2(48, 48), "StringID", type == ButtonSkillType.Up ? 22 : 23, "buttonSkillType", type);
+				AddButton<ButtonSkills>(button, type == ButtonSkillType.Up ? 22 : 23, "ButtonSize", new Vector2(48, 48), "buttonSkillType", type);
 			}
 		});
-	}
-
-	/// <summary>A piece of a menu that is itself a menu: it does not slide and keeps its place.</summary>
-	private static T Part<T>(GameObject g, params object[] fields) where T : MenuBase
-	{
-		return Prefab.Set(Prefab.Add<T>(g, "buttonsPrefabs", new GameObject[0], "hideOnFocusLoss", false, "AxisOrigin", MenuBase.Axis.BottomLeft), fields);
 	}
 
 	/// <summary>A mission's preview: its description, record (stars, score, difficulty) and either the difficulty buttons or the lock box.</summary>

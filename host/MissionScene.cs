@@ -99,12 +99,11 @@ public static partial class Scenes
 			"DefaultMaterial", new Material(Shader.Find("Terrain")), "MaterialTileAvailable", new Material(Shader.Find("Terrain")),
 			"MaterialTileUnavailable", new Material(Shader.Find("Terrain")), "PreloadedObjects", new GameObject[0], "PreloadedObjectsQuantity", new int[0]);
 
-		Common(Issue10MissionMenus(new[] { nextWave, hud, levelInfo }.Concat(Issue9Menus()).ToArray()));
-		Prefab.Set(GameObject.Find("GUI").GetComponent<myGUI>(), "StartMenus", new[] { "MenuNextWave", "HUD" }, "PauseMenus", pauseMenus);
+		Common(Issue10MissionMenus(new[] { nextWave, hud, levelInfo }.Concat(Issue9Menus()).ToArray()).Concat(Mission8(map, hud)).ToArray());
+		Prefab.Set(GameObject.Find("GUI").GetComponent<myGUI>(), "StartMenus", new[] { "MenuNextWave", "HUD", "MenuBuildTurret" }, "PauseMenus", pauseMenus);
 		Issue9Tutorial();
 		var frame = new GameObject("MapFrame");
 		Prefab.Child(frame, "Frame").AddComponent<MeshRenderer>();
 		Prefab.Set(GameObject.Find("Main").GetComponent<Main>(), "_mapFrame", frame);
-		Mission8(map);
 	}
 }

@@ -57,17 +57,18 @@ public static partial class Scenes
 	}
 
 	/// <summary>A button of the tower menu at its offset from the tower, with its texts and images.</summary>
-	private static GameObject TowerButton(string name, Vector2 offset, GameObject[] images, GameObject background)
+	private static T TowerButton<T>(string name, Vector2 offset, GameObject[] images, GameObject background) where T : MenuTowerButton
 	{
 		return Prefab.Asset(name, g =>
 		{
 			g.transform.localPosition = offset;
-			Prefab.Add<MenuTowerButton>(g, "imagePrefabs", images, "Background", background, "BackgroundSize", new Vector3(64, 64, 0));
+			Prefab.Add<T>(g, "imagePrefabs", images, "Background", background, "BackgroundSize", new Vector3(64, 64, 0));
 			foreach (string text in new[] { "Text", "TextMoney", "TextTech" }) Prefab.Add<TextBox>(Prefab.Child(g, text), "StringID", -1);
-		});
+		}).GetComponent<T>();
 	}
 
-	private static void Mission8(GameObject map)
+	/// <summary>The towers on the map's prefabs and the HUD's buttons; returns the build and tower menus.</summary>
+	private static GameObject[] Mission8(GameObject map, GameObject hudMenu)
 	{
 		GameObject build = null, tower = null;
 		Map mapPart = map.GetComponent<Map>();
@@ -160,23 +161,19 @@ public static partial class Scenes
 					"IPadPosition", new Vector2(150, 600));
 			});
 			var infoPart = info.GetComponent<MenuTowerInfo>();
-			MenuTowerButton Part(GameObject b) => b.GetComponent<MenuTowerButton>();
 			tower = Menu<MenuTower>("MenuTower", "animateAppear", false,
-				"promoteButtonPrefab", Prefab.Asset("TowerPromote", g => { g.transform.localPosition = new Vector2(0, -80);
-					Prefab.Add<MenuTowerButtonEx>(g, "imagePrefabs", images, "Background", back, "BackgroundSize", new Vector3(64, 64, 0));
-					foreach (string text in new[] { "Text", "TextMoney", "TextTech" }) Prefab.Add<TextBox>(Prefab.Child(g, text), "StringID", -1); }).GetComponent<MenuTowerButton>(),
-				"sellButtonPrefab", Part(TowerButton("TowerSell", new Vector2(0, 80), images, back)),
-				"upgrade1ButtonPrefab", Part(TowerButton("TowerUpgrade1", new Vector2(-80, 0), images, back)),
-				"upgrade2ButtonPrefab", Part(TowerButton("TowerUpgrade2", new Vector2(80, 0), images, back)),
-				"okButtonPrefab", Part(TowerButton("TowerSellOk", new Vector2(-60, 80), images, back)),
-				"cancelButtonPrefab", Part(TowerButton("TowerSellCancel", new Vector2(60, 80), images, back)),
+				"promoteButtonPrefab", TowerButton<MenuTowerButtonEx>("TowerPromote", new Vector2(0, -80), images, back),
+				"sellButtonPrefab", TowerButton<MenuTowerButton>("TowerSell", new Vector2(0, 80), images, back),
+				"upgrade1ButtonPrefab", TowerButton<MenuTowerButton>("TowerUpgrade1", new Vector2(-80, 0), images, back),
+				"upgrade2ButtonPrefab", TowerButton<MenuTowerButton>("TowerUpgrade2", new Vector2(80, 0), images, back),
+				"okButtonPrefab", TowerButton<MenuTowerButton>("TowerSellOk", new Vector2(-60, 80), images, back),
+				"cancelButtonPrefab", TowerButton<MenuTowerButton>("TowerSellCancel", new Vector2(60, 80), images, back),
 				"promoteInfoPrefab", infoPart, "upgradeInfoPrefab", infoPart, "sellInfoPrefab", infoPart, "towerInfoPrefab", infoPart);
 
 			// The HUD: crosshairs, popup strings, and the frenzy and crosshair buttons.
-			var hud = GameObject.Find("GUI").GetComponent<myGUI>().MenuPrefabs.First(m => m.name == "HUD").GetComponent<Hud>();
-			var hudButtons = (GameObject[])typeof(MenuBase).GetField("buttonsPrefabs").GetValue(hud);
-			hudButtons[3] = Button<ButtonFrenzy>(-1, "Duration", 10f);
-			hudButtons[6] = Button<ButtonCrosshair>("ButtonCrosshairHud", -1);
+			var hud = hudMenu.GetComponent<Hud>();
+			hud.buttonsPrefabs[3] = Button<ButtonFrenzy>(-1, "Duration", 10f);
+			hud.buttonsPrefabs[6] = Button<ButtonCrosshair>("ButtonCrosshairHud", -1);
 			Prefab.Set(hud, "PopupStringPrefab", Prefab.Asset("PopupString", g => g.AddComponent<PopupString>()),
 				"CrosshairPrefab", Prefab.Asset("Crosshair", g =>
 				{
@@ -184,7 +181,6 @@ public static partial class Scenes
 					Prefab.Add<Crosshair>(g, "_topLeft", parts[0], "_topRight", parts[1], "_bottomLeft", parts[2], "_bottomRight", parts[3]);
 				}));
 		});
-		var guiPart = GameObject.Find("GUI").GetComponent<myGUI>();
-		Prefab.Set(guiPart, "MenuPrefabs", guiPart.MenuPrefabs.Concat(new[] { build, tower }).ToArray(), "StartMenus", guiPart.StartMenus.Concat(new[] { "MenuBuildTurret" }).ToArray());
+		return new[] { build, tower };
 	}
 }

@@ -65,9 +65,13 @@ public class Player
 		const int steps = 15;
 		for (int s = 0; s <= steps + 1; s++)
 		{
-			Input.Feed(Enumerable.Range(0, a.Length / 4).Select(i => new Touch(i, new Vector2(a[4 * i] + a[4 * i + 2] * Math.Min(s, steps) / steps,
-				a[4 * i + 1] + a[4 * i + 3] * Math.Min(s, steps) / steps), new Vector2(a[4 * i + 2], a[4 * i + 3]) / steps,
-				s == 0 ? TouchPhase.Began : s > steps ? TouchPhase.Ended : TouchPhase.Moved)).ToArray(), null);
+			int done = Math.Min(s, steps);
+			TouchPhase phase = s == 0 ? TouchPhase.Began : s > steps ? TouchPhase.Ended : TouchPhase.Moved;
+			Input.Feed(Enumerable.Range(0, a.Length / 4).Select(i =>
+			{
+				Vector2 start = new Vector2(a[4 * i], a[4 * i + 1]), move = new Vector2(a[4 * i + 2], a[4 * i + 3]);
+				return new Touch(i, start + move * done / steps, move / steps, phase);
+			}).ToArray(), null);
 			Frames(1);
 		}
 	}

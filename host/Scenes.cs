@@ -68,13 +68,16 @@ public static partial class Scenes
 
 	private static GameObject Button<T>(string name, int stringId, params object[] fields) where T : ButtonBase
 	{
+		return Prefab.Asset(name, g => AddButton<T>(g, stringId, fields));
+	}
+
+	/// <summary>Adds a button with its caption and up/down images to the object; the fields follow.</summary>
+	private static T AddButton<T>(GameObject g, int stringId, params object[] fields) where T : ButtonBase
+	{
 		if (buttonImages[0] == null) { buttonImages[0] = Image("ButtonUp", 160, 48); buttonImages[1] = Image("ButtonDown", 160, 48); }
-		return Prefab.Asset(name, g =>
-		{
-			T button = Prefab.Add<T>(g, "BackgroundPrefabUp", buttonImages[0], "BackgroundPrefabDown", buttonImages[1], "ButtonSize", new Vector2(160, 48), "StringID", stringId);
-			if (button is BlinkingButton) Prefab.Set(button, "_blinkPrefab", Image("ButtonBlink", 160, 48));
-			Prefab.Set(button, fields);
-		});
+		T button = Prefab.Add<T>(g, "BackgroundPrefabUp", buttonImages[0], "BackgroundPrefabDown", buttonImages[1], "ButtonSize", new Vector2(160, 48), "StringID", stringId);
+		if (button is BlinkingButton) Prefab.Set(button, "_blinkPrefab", Image("ButtonBlink", 160, 48));
+		return Prefab.Set(button, fields);
 	}
 
 	/// <summary>A robot hand with its parts, holding the content prefab.</summary>
@@ -99,8 +102,13 @@ public static partial class Scenes
 
 	private static GameObject Menu<T>(string name, params object[] fields) where T : MenuBase
 	{
-		return Prefab.Asset(name, g => Prefab.Set(Prefab.Add<T>(g, "hideOnFocusLoss", false, "animateAppear", true, "buttonsPrefabs", new GameObject[0],
-			"InitialPosition", new Vector3(0, -800, 0), "FinalOnscreenPosition", Vector3.zero, "AxisOrigin", MenuBase.Axis.BottomLeft), fields));
+		return Prefab.Asset(name, g => Prefab.Set(Part<T>(g, "animateAppear", true, "InitialPosition", new Vector3(0, -800, 0), "FinalOnscreenPosition", Vector3.zero), fields));
+	}
+
+	/// <summary>A piece of a menu that is itself a menu: it does not slide and keeps its place.</summary>
+	private static T Part<T>(GameObject g, params object[] fields) where T : MenuBase
+	{
+		return Prefab.Set(Prefab.Add<T>(g, "buttonsPrefabs", new GameObject[0], "hideOnFocusLoss", false, "AxisOrigin", MenuBase.Axis.BottomLeft), fields);
 	}
 
 	private static GameObject TextBox(string name, int stringId)

@@ -403,10 +403,7 @@ public class GamePlay : MonoBehaviour
 		_timeScaleBeforePause = 1f;
 		State = GameState.Game;
 
-		GlobalStats.Log(FlurryEvents.Game_Start,
-			"Planet", PlanetType.ToString(),
-			"Difficulty", SelectedDifficult.ToString(),
-			"Level", MissionIndex.ToString(CultureInfo.InvariantCulture));
+		LogMission(FlurryEvents.Game_Start);
 	}
 
 	/// <summary>
@@ -454,10 +451,7 @@ public class GamePlay : MonoBehaviour
 		GameAchievements.Check(AchievementType.MissionMoney);
 		GameAchievements.Check(AchievementType.MissionTime);
 
-		GlobalStats.Log(FlurryEvents.Game_Win,
-			"Planet", PlanetType.ToString(),
-			"Difficulty", SelectedDifficult.ToString(),
-			"Level", MissionIndex.ToString(CultureInfo.InvariantCulture));
+		LogMission(FlurryEvents.Game_Win);
 		SoundManager.instance.speech.Play(SoundTrack.GameState_Win);
 
 		Persist.Save();
@@ -473,10 +467,7 @@ public class GamePlay : MonoBehaviour
 		State = GameState.Loose;
 
 		GameAchievements.Check(AchievementType.BlackPlanetFailed);
-		GlobalStats.Log(FlurryEvents.Game_Lose,
-			"Planet", PlanetType.ToString(),
-			"Difficulty", SelectedDifficult.ToString(),
-			"Level", MissionIndex.ToString(CultureInfo.InvariantCulture));
+		LogMission(FlurryEvents.Game_Lose);
 		SoundManager.instance.speech.Play(SoundTrack.GameState_Lose);
 		Persist.DeleteKey(SavedParam.MapName.ToString());
 
@@ -493,6 +484,14 @@ public class GamePlay : MonoBehaviour
 		if (result != null)
 			result();
 		myGUI.ShowMenu("MenuEndMission");
+	}
+
+	private static void LogMission(FlurryEvents flurryEvent)
+	{
+		GlobalStats.Log(flurryEvent,
+			"Planet", PlanetType.ToString(),
+			"Difficulty", SelectedDifficult.ToString(),
+			"Level", MissionIndex.ToString(CultureInfo.InvariantCulture));
 	}
 
 	#endregion

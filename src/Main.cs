@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -82,7 +81,7 @@ public class Main : MonoBehaviour
 	public static void LoadNextLevel()
 	{
 		GameProgress.MissionInfo next = GamePlay.GameProgress.GetNextMission(GetCurrentPlanet(), GamePlay.MissionIndex - 1, GamePlay.State);
-		if (MenuMissionSelection.IsMissionPurchased(next.Planet, next.Mission) && GamePlay.GameProgress.IsMissionAvailable(next.Planet, next.Mission))
+		if (MenuMissionSelection.IsMissionOpen(next.Planet, next.Mission))
 		{
 			LoadLevel(Const.PlanetMissionDict[next.Planet][next.Mission].SceneName);
 		}
@@ -98,15 +97,11 @@ public class Main : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The planet whose mission list holds the loaded scene; outside a mission, the planet GamePlay
-	/// holds.
+	/// The planet of the loaded mission (GamePlay sets it when the mission starts); outside a
+	/// mission, the planet chosen last.
 	/// </summary>
 	public static PlanetType GetCurrentPlanet()
 	{
-		foreach (var planet in Const.PlanetMissionDict)
-		{
-			if (planet.Value.Any(x => x.SceneName == Application.loadedLevelName)) return planet.Key;
-		}
 		return GamePlay.PlanetType;
 	}
 }

@@ -46,6 +46,14 @@ public class MenuMissionSelection : MenuBase
 	}
 
 	/// <summary>
+	/// Open to play: unlocked by stars and progress, and free or bought.
+	/// </summary>
+	public static bool IsMissionOpen(PlanetType planet, int missionIndex)
+	{
+		return GamePlay.GameProgress.IsMissionAvailable(planet, missionIndex) && IsMissionPurchased(planet, missionIndex);
+	}
+
+	/// <summary>
 	/// The mission Start loads.
 	/// </summary>
 	public class PlanetMission
@@ -91,8 +99,7 @@ public class MenuMissionSelection : MenuBase
 			int index = GetCurrentPlanetMissionIndex(PlanetType);
 			PlanetMissionParam[] missions = Const.PlanetMissionDict[PlanetType];
 			if (index < 0 || index >= missions.Length) return null;
-			if (!GamePlay.GameProgress.IsMissionAvailable(PlanetType, index)) return null;
-			if (!IsMissionPurchased(PlanetType, index)) return null;
+			if (!IsMissionOpen(PlanetType, index)) return null;
 			return new PlanetMission(missions[index].SceneName);
 		}
 	}
@@ -182,8 +189,7 @@ public class MenuMissionSelection : MenuBase
 		foreach (XmlMission mission in GameSettings.settings.system.mission_list.Where(x => x.planet == planet).OrderBy(x => x.code))
 		{
 			int index = mission.code - 1;
-			bool open = GamePlay.GameProgress.IsMissionAvailable(planet, index) && IsMissionPurchased(planet, index);
-			GameObject prefab = open ? MissionPreviewPrefab : LockedMissionPreviewPrefab;
+			GameObject prefab = IsMissionOpen(planet, index) ? MissionPreviewPrefab : LockedMissionPreviewPrefab;
 
 			prefab.GetComponent<MenuMissionDetails>().SetMissionDetailsParams(mission);
 			Container preview = ObjectPool.Get(prefab);

@@ -19,12 +19,12 @@ public static class Persist
 	private static Dictionary<string, string> _values;
 
 	/// <summary>
-	/// The slot named by PlayerPrefs "Slot" (1 when absent) is loaded on first use, since Strings and
-	/// SoundManager read the store in their Awake.
+	/// The slot GamePlay.Slot names is loaded on first use, since Strings and SoundManager read the
+	/// store in their Awake.
 	/// </summary>
 	private static void LoadOnFirstUse()
 	{
-		if (_values == null) LoadActualPersistSlot((PersistSlot)PlayerPrefs.GetInt(SavedParam.Slot.ToString(), 1));
+		if (_values == null) LoadActualPersistSlot(GamePlay.Slot);
 	}
 
 	private static Dictionary<string, string> Values
@@ -128,7 +128,7 @@ public static class Persist
 
 	/// <summary>
 	/// Lets every holder of saved state write it (onBeforeSave), writes the slot file, then raises
-	/// onAfterSave. The flag's meaning is not known from the callers; every form writes at once.
+	/// onAfterSave. The flag changes nothing: every form writes at once.
 	/// </summary>
 	public static void Save(bool flag)
 	{

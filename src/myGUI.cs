@@ -36,7 +36,8 @@ public class myGUI : MonoBehaviour
 	private Container _background;
 
 	/// <summary>
-	/// Set by the game when the next pause should show the gate restoration box; Hud consumes it.
+	/// While set, Hud shows the gate restoration box at the next pause instead of the level info, and
+	/// clears it.
 	/// </summary>
 	public static bool ShowRestoreGateBox;
 
@@ -92,7 +93,7 @@ public class myGUI : MonoBehaviour
 		if (menu == null) return null;
 
 		Container c = menu.parentContainer;
-		if (c.alive && menu.IsActive) return c;
+		if (IsShown(menu)) return c;
 		if (!c.alive) c.WakeUp();
 		menu.Show();
 		return c;
@@ -106,7 +107,7 @@ public class myGUI : MonoBehaviour
 	public static bool IsActiveMenu(string name)
 	{
 		MenuBase menu;
-		return _menus.TryGetValue(name, out menu) && menu.parentContainer.alive && menu.IsActive;
+		return _menus.TryGetValue(name, out menu) && IsShown(menu);
 	}
 
 	public static void HideAllMenus()
@@ -195,7 +196,12 @@ public class myGUI : MonoBehaviour
 
 	private static List<MenuBase> ActiveMenus()
 	{
-		return _menus.Values.Where(x => x.parentContainer.alive && x.IsActive).ToList();
+		return _menus.Values.Where(IsShown).ToList();
+	}
+
+	private static bool IsShown(MenuBase menu)
+	{
+		return menu.parentContainer.alive && menu.IsActive;
 	}
 
 	/// <summary>

@@ -35,8 +35,6 @@ public static class EtceteraBinding
 	// Alerts shown while another is open wait behind it, oldest first.
 	private static readonly List<EtceteraAlert> openAlerts = new List<EtceteraAlert>();
 
-	// Read by tests.
-
 	/// <summary>The alert the host can answer now, or null.</summary>
 	public static EtceteraAlert OpenAlert
 	{

@@ -2,13 +2,9 @@
 // Headless stand-in written from the game's calls: it prints each post it would send and sends
 // nothing.
 using System;
-using System.Collections.Generic;
 
 public class SocialManager
 {
-	// Read by tests.
-	public static readonly List<string> Posts = new List<string>();
-
 	public void FacebookPostImage(string text, string imageFile, string caption)
 	{
 		Post("facebook", text, imageFile, caption);
@@ -22,7 +18,6 @@ public class SocialManager
 	private static void Post(string service, string text, string imageFile, string caption)
 	{
 		string post = service + ": \"" + text + "\" image " + imageFile + " caption \"" + caption + "\"";
-		Posts.Add(post);
 		Console.WriteLine("[social] would post to " + post);
 	}
 }

@@ -37,19 +37,10 @@ public class SpriteManager : MonoBehaviour
     /// <summary>Atlas pixel (origin top left) to texture UV (origin bottom left).</summary>
     public Vector2 PixelCoordToUVCoord(int x, int y)
     {
-        return new Vector2(x / TextureWidth(), 1f - y / TextureHeight());
-    }
-
-    private float TextureWidth()
-    {
         Texture texture = material != null ? material.mainTexture : null;
-        return texture != null && texture.width > 0 ? texture.width : 1f;
-    }
-
-    private float TextureHeight()
-    {
-        Texture texture = material != null ? material.mainTexture : null;
-        return texture != null && texture.height > 0 ? texture.height : 1f;
+        float width = texture != null && texture.width > 0 ? texture.width : 1f;
+        float height = texture != null && texture.height > 0 ? texture.height : 1f;
+        return new Vector2(x / width, 1f - y / height);
     }
 }
 

@@ -308,7 +308,7 @@ public class iTween : MonoBehaviour
         if (n == 1 || total <= 0f)
             return points[0];
 
-        float along = Math.Max(0f, Math.Min(1f, percent)) * total;
+        float along = Mathf.Clamp01(percent) * total;
         for (int i = 0; i < n - 1; i++)
         {
             float segment = (points[i + 1] - points[i]).magnitude;

@@ -22,11 +22,7 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Engine.Instantiate(original, position, rotation);
-			return copy;
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, position, rotation); }
 
 		// A destroyed object compares equal to null, as in Unity.
 		public static bool operator ==(Object a, Object b)
@@ -48,7 +44,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool activeSelf = true;
 		[NonSerialized] internal bool dontDestroyOnLoad;
 		[NonSerialized] internal bool isAsset;
-		[NonSerialized] internal bool awakeDeferred;
 		[NonSerialized] private Transform myTransform;
 		public int layer;
 
@@ -73,16 +68,14 @@ namespace UnityEngine
 		private void SetActive(bool value)
 		{
 			if (activeSelf == value) return;
-			bool before = activeInHierarchy;
 			activeSelf = value;
-			Engine.ActiveChanged(this, before);
+			Engine.ActiveChanged(this);
 		}
 
 		public void SetActiveRecursively(bool state)
 		{
-			bool before = activeInHierarchy;
 			foreach (Transform t in Descendants(transform)) t.gameObject.activeSelf = state;
-			Engine.ActiveChanged(this, before);
+			Engine.ActiveChanged(this);
 		}
 
 		internal static IEnumerable<Transform> Descendants(Transform t)
@@ -212,14 +205,13 @@ namespace UnityEngine
 			{
 				if (parentTransform == value) return;
 				Vector3 pos = position; Quaternion rot = rotation; Vector3 scl = lossyScale;
-				bool before = gameObject.activeInHierarchy;
 				if (parentTransform != null) parentTransform.children.Remove(this);
 				parentTransform = value;
 				if (value != null) value.children.Add(this);
 				position = pos; rotation = rot;
 				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
 				localScl = new Vector3(Div(scl.x, ps.x), Div(scl.y, ps.y), Div(scl.z, ps.z));
-				Engine.ActiveChanged(gameObject, before);
+				Engine.ActiveChanged(gameObject);
 			}
 		}
 		private static float Div(float a, float b) { return b == 0f ? a : a / b; }

@@ -26,8 +26,6 @@ namespace UnityEngine
 		internal static bool assetMode;
 		private static int building;
 
-		/// <summary>Exceptions thrown by scripts; logged as Unity does, and kept for tests.</summary>
-		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static bool QuitRequested { get; internal set; }
 
 		private class InvokeEntry { public MonoBehaviour target; public string method; public float time; }
@@ -78,7 +76,7 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToArray()) DestroyNow(g);
 			objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); invokes.Clear(); deferredAwake.Clear();
-			pendingScene = null; fixedAccumulator = 0f; QuitRequested = false; Exceptions.Clear();
+			pendingScene = null; fixedAccumulator = 0f; QuitRequested = false;
 			Time.Reset(); Input.Feed(null, null); Random.InitState(Random.DefaultSeed);
 		}
 
@@ -126,11 +124,8 @@ namespace UnityEngine
 
 		private static void Send(MonoBehaviour b, string name) { if (!b.destroyed) CallMessage(b, name, null); }
 
-		public static void Report(Exception e)
-		{
-			Exceptions.Add(e);
-			Console.Error.WriteLine("[exception] " + e);
-		}
+		/// <summary>An exception thrown by a script: logged, as Unity does, and the player goes on.</summary>
+		private static void Report(Exception e) { Console.Error.WriteLine("[exception] " + e); }
 
 		internal static void Added(Component c)
 		{
@@ -162,10 +157,9 @@ namespace UnityEngine
 			foreach (var b in list) Wake(b);
 		}
 
-		internal static void ActiveChanged(GameObject g, bool wasActive)
+		internal static void ActiveChanged(GameObject g)
 		{
 			if (g.isAsset || building > 0) return;
-			bool now = g.activeInHierarchy;
 			foreach (Transform t in GameObject.Descendants(g.transform))
 				foreach (var b in t.gameObject.components.OfType<MonoBehaviour>().ToArray())
 				{
@@ -343,9 +337,7 @@ namespace UnityEngine
 			copy.transform.localRotation = src.transform.rotation;
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
-			building++;
-			foreach (var pair in map.ToArray()) if (pair.Value is MonoBehaviour) deferredAwake.Add((MonoBehaviour)pair.Value);
-			building--;
+			deferredAwake.AddRange(map.Values.OfType<MonoBehaviour>());
 			if (building == 0) FlushAwake();
 			return g != null ? (Object)copy : (Object)map[c];
 		}
