@@ -99,7 +99,7 @@ public static partial class Scenes
 			var howitzer = Ammo<HowitzerRoundAmmo>("HowitzerRound", "explosionPrefab", explosion, "flashPrefab", flash, "gunSmokePrefab", smoke, "gunFirePrefab", flash);
 			var rocketSmall = Ammo<RocketSmallAmmo>("RocketSmall", "explosionPrefab", explosion, "smokePrefab", smoke);
 			var rocketMedium = Ammo<RocketMediumAmmo>("RocketMedium", "explosionPrefab", explosion, "smokePrefab", smoke);
-			var rocketBig = Ammo<RocketBigAmmo>("RocketBig", "explosionPrefab", explosion, "smokePrefab", smoke, "jetFirePrefab", flash);
+			var rocketBig = Ammo<RocketBigAmmo>("RocketBig", "explosionPrefab", explosion, "smokePrefab", smoke, "jetFirePrefab", flash, "rocketSpeed", 10f);
 			var lightning = Ammo<LightningAmmo>("Lightning");
 			var chain = Ammo<ChainLightningAmmo>("ChainLightning");
 

@@ -161,6 +161,16 @@ public class TowerTests
 	}
 
 	[Fact]
+	public void ATopolsBigRocketLandsOnTheWaveAndItsKillPays()
+	{
+		// Saved: a rocket launcher at 6 3 at the top rank 3; its second upgrade makes it a topol for all the money and tech.
+		string[] shows = Shows(HostRun.Run(Continue + "cell 6 3\nwait 1\ntap 592 370\nwait 3\nshow\ntap 735 75\nwait 8\nshow\n",
+			Edited(Saved(Build("rlauncher", 5, 4)), "Money", "300", "Tech", "8", "map_unit_6_3_Rank", "3")));
+		Assert.Contains("[text] 0\n[text] 100\n", shows[0]);
+		Assert.Contains("[text] 5\n[text] 100\n", shows[1]);
+	}
+
+	[Fact]
 	public void FrenzyRaisesTheTowersDamageForItsTime()
 	{
 		// FrenzyBase learnt: two sparks let two of wave 1's three trikes through, or none in a frenzy.
