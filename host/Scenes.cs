@@ -23,7 +23,7 @@ public static partial class Scenes
 			"BackgroundPrefab", Image("Background", 1024, 768, SpriteMaterials.Menu_Background));
 		var guiCamera = new GameObject("CameraGUI");
 		guiCamera.transform.position = new Vector3(512, 384, -10);
-		Prefab.Add<Camera>(guiCamera, "orthographic", true, "orthographicSize", 384f, "cullingMask", (1 << 8) | (1 << 9), "depth", 1f);
+		Prefab.Add<Camera>(guiCamera, "orthographic", true, "orthographicSize", 384f, "cullingMask", (1 << 8) | (1 << 9));
 		guiCamera.AddComponent<CameraGUI>();
 
 		var rig = new GameObject("CameraRig");

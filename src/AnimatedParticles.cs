@@ -13,9 +13,6 @@ public class AnimatedParticles : ContainerComponent
 	public AnimatedParticleSpawnCriteria SpawnCriteria=AnimatedParticleSpawnCriteria.Time;
 	public float	SpawnInterval=0.1f;		// seconds between particles (Time)
 	public float	SpawnDistance=0.5f;		// distance moved between particles (Distance)
-	// Seconds the emitter lives before it returns its container to the pool; 0 or less keeps it
-	// until its owner returns it. Set it only where the emitter is a container of its own.
-	public float	EmitterLifeTime;
 
 	// Settings read by each particle
 	public float	ParticleSize=1;
@@ -42,7 +39,6 @@ public class AnimatedParticles : ContainerComponent
 
 	private float spawnTimer;
 	private Vector3 lastSpawnPosition;
-	private float lifeTimer;
 
 	public override void Init_DontCallMeManually ()
 	{
@@ -53,7 +49,6 @@ public class AnimatedParticles : ContainerComponent
 		// The first particle of a timed emitter comes on the first frame.
 		this.spawnTimer=0;
 		this.lastSpawnPosition=this.myTransform.position;
-		this.lifeTimer=this.EmitterLifeTime;
 	}
 
 	public override void Hibernate_DontCallMeManually ()
@@ -83,12 +78,6 @@ public class AnimatedParticles : ContainerComponent
 				this.lastSpawnPosition=this.myTransform.position;
 				this.Emit();
 			}
-		}
-
-		if (this.EmitterLifeTime>0)
-		{
-			this.lifeTimer-=Time.deltaTime;
-			if (this.lifeTimer<0) this.ReturnToPool();
 		}
 	}
 

@@ -24,11 +24,18 @@ public sealed class BuildMenuButtonItem : ButtonBase
         turret.ReturnToPool();
 
         CheckState(true);
+        EventManager.onMoneyChange += OnMoneyChange;
     }
 
-    void Update()
+    public override void Hibernate_DontCallMeManually()
     {
-        // Price and lock follow the money and the tower count as they change.
+        EventManager.onMoneyChange -= OnMoneyChange;
+        base.Hibernate_DontCallMeManually();
+    }
+
+    // Price and lock follow the money and the tower count as they change (a change of 0).
+    private void OnMoneyChange(float delta)
+    {
         CheckState(false);
     }
 

@@ -4,10 +4,8 @@ using UnityEngine;
 /// One lamp of a SoundBlock's row: lamp 0 mutes, lamp i sets the block's channel to i tenths. The
 /// lamp of the current volume is the one pressed down.
 /// </summary>
-public class ButtonLampSound : ButtonTriggerBase
+public class ButtonLampSound : ButtonLampSkill
 {
-    public int Index;
-
     /// <summary>
     /// The lamp sets the volume of the SoundBlock it is woken under and becomes the only lamp down.
     /// </summary>
@@ -31,28 +29,5 @@ public class ButtonLampSound : ButtonTriggerBase
             if (lamp != this && lamp.State == ButtonState.Down) lamp.Press();
         }
         if (State != ButtonState.Down) Press();
-    }
-
-    protected override void PressedUp()
-    {
-    }
-
-    protected override void PressedDown()
-    {
-    }
-
-    /// <summary>
-    /// Toggles the state. Down goes to Up, and any other state, including Locked, goes to Down.
-    /// </summary>
-    public void Press()
-    {
-        if (State == ButtonState.Down)
-        {
-            SetUpState();
-        }
-        else
-        {
-            SetDownState();
-        }
     }
 }

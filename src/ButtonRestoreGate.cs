@@ -142,7 +142,7 @@ public class ButtonRestoreGate : BlinkingButton
     
     protected override void Pressed()
     {
-        // Presses are ignored outside the Game state, for example while paused or in menus.
+        // Presses are ignored outside the Game state, for example in menus.
         if (GamePlay.State != GameState.Game) return;
         base.Pressed();
     }

@@ -8,9 +8,4 @@ using UnityEngine;
 public class EditorPurchaseWrapper : DemoPurchaseWrapper
 {
     public EditorPurchaseWrapper(MonoBehaviour parent) : base(parent) {}
-
-    public override bool NeedEtceteraNotifications
-    {
-        get { return false; }
-    }
 }

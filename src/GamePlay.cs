@@ -151,7 +151,6 @@ public class GamePlay : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
-		GameSettings.initialize(this);
 
 		if (SkillManager == null)
 		{

@@ -15,7 +15,7 @@ public class InnerGameCenterManager : MonoBehaviour
 
 	private void Awake ()
 	{
-        Instance = this;
+		Instance = this;
 	}
 
     public static void ShowGameCenterDialog()

@@ -107,7 +107,6 @@ public static class Persist
 	{
 		string value;
 		if (!Values.TryGetValue(key, out value)) return defaultValue;
-		if (typeof(T).IsEnum) return (T)Enum.Parse(typeof(T), value);
 		return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
 	}
 

@@ -94,7 +94,7 @@ public class SoundBlock : ContainerComponent
         if (TextBoxSoundBlockName != null)
         {
             var textBox = TextBoxSoundBlockName.transform.GetComponent<TextBox>();
-            // Block types other than Sfx and Music keep the prefab's own StringID.
+            // Block types other than FX and Music keep the prefab's own StringID.
             if (BlockType == SoundType.FX)
             {
                 textBox.StringID = SfxStringId;

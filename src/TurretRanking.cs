@@ -37,8 +37,9 @@ public class TurretRanking
 		// shows only once per event.
 		if (canPromote ()) {
 			parent.showPromoteSign ();	
-			if (GamePlay.GameTutorial != null)
+			if (GamePlay.GameTutorial != null) {
 				GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstPromoteEnabled, parent.ParentContainer, new Vector3 (0, 20, 0), 1);
+			}
 		}
 		return true;
 	}
@@ -75,8 +76,9 @@ public class TurretRanking
 				parent.showPromoteSign ();
 			} else if (canUpgrade ()) {
 				parent.showUpgradeSign ();
-				if (GamePlay.GameTutorial != null)
+				if (GamePlay.GameTutorial != null) {
 					GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstUpgradeEnabled, parent.ParentContainer, new Vector3 (0, 20, 0), 1);
+				}
 			} else {
 				parent.hideUpgradeSign ();
 			}

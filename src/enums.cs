@@ -307,6 +307,16 @@ public enum LeaderBoardType
 }
 
 
+/// <summary>
+/// Frames of a menu button's highlight image: Idle is frame 0, Blink is frame 1.
+/// </summary>
+public enum MenuHighlightMode
+{
+    Idle = 0,
+    Blink = 1
+}
+
+
 public enum MenuSkillsPreceeder
 {
     Game,

@@ -8,7 +8,7 @@ public class MenuFlowTests
 	private const string Slots = "wait 3\nclick ButtonOptions\nwait 4\nclick ButtonProfiles\nwait 4\n";
 	private const string Skills = Play + "click ButtonSkill\nwait 4\n";
 
-	/// <summary>A slot whose missions were won (planet_code_difficulty_score_stars records), as GameProgress saves them; no host path wins a mission yet.</summary>
+	/// <summary>A slot whose missions were won (planet_code_difficulty_score_stars records), as GameProgress saves them.</summary>
 	private static string SaveWithWins(params string[] records)
 	{
 		string save = HostRun.NewSaveFolder();

@@ -1,8 +1,7 @@
 // Stands in for the iOS Game Center plugin (GameCenterBinding, GameCenterManager,
 // GameCenterLeaderboardTimeScope). Headless stand-in written from the game's calls: the player is
-// signed in; each achievement and score reported and each board shown is printed and recorded.
+// signed in; each achievement and score reported and each board shown is printed.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 public enum GameCenterLeaderboardTimeScope
@@ -28,18 +27,12 @@ public static class GameCenterManager
 
 public static class GameCenterBinding
 {
-	// Kept as the service would keep them.
-	public static readonly List<KeyValuePair<string, float>> ReportedAchievements = new List<KeyValuePair<string, float>>();
-	public static readonly List<KeyValuePair<string, long>> ReportedScores = new List<KeyValuePair<string, long>>();
-	public static readonly List<string> BoardsShown = new List<string>();
-
 	public static bool isGameCenterAvailable() { return true; }
 
 	public static bool isPlayerAuthenticated() { return true; }
 
 	public static void reportAchievement(string achievementId, float percentComplete)
 	{
-		ReportedAchievements.Add(new KeyValuePair<string, float>(achievementId, percentComplete));
 		Console.WriteLine("[gamecenter] achievement " + achievementId + " " + percentComplete.ToString(CultureInfo.InvariantCulture) + "%");
 		GameCenterManager.RaiseReportAchievementFinished(achievementId);
 	}
@@ -50,19 +43,16 @@ public static class GameCenterBinding
 
 	public static void reportScore(long score, string leaderboardId)
 	{
-		ReportedScores.Add(new KeyValuePair<string, long>(leaderboardId, score));
 		Console.WriteLine("[gamecenter] score " + score + " -> " + leaderboardId);
 	}
 
 	public static void showAchievements()
 	{
-		BoardsShown.Add("achievements");
 		Console.WriteLine("[gamecenter] achievements board shown");
 	}
 
 	public static void showLeaderboardWithTimeScopeAndLeaderboard(GameCenterLeaderboardTimeScope timeScope, string leaderboardId)
 	{
-		BoardsShown.Add(leaderboardId);
 		Console.WriteLine("[gamecenter] leaderboard " + leaderboardId + " (" + timeScope + ") shown");
 	}
 }

@@ -64,12 +64,6 @@ namespace UnityEngine
 	{
 	}
 
-	public class AudioClip : Object
-	{
-		/// <summary>Length in seconds.</summary>
-		public float length;
-	}
-
 	public class AnimationClip : Object
 	{
 		/// <summary>Length in seconds.</summary>
@@ -121,8 +115,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public float intensity = 1f;
-		public Color color = Color.white;
-		public float range = 10f;
 	}
 
 	// ---------------- animation ----------------
@@ -221,8 +213,6 @@ namespace UnityEngine
 	/// <summary>Holds named clips and plays them by the clock; nothing moves.</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
-		/// <summary>The default clip, played by Play().</summary>
-		public AnimationClip clip;
 		[SerializeField] private AnimationClip[] clips = new AnimationClip[0];
 		[SerializeField] private string[] clipNames = new string[0];
 		[NonSerialized] private List<AnimationState> states;
@@ -248,11 +238,10 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Plays the default clip (or, without one, the first clip added).</summary>
+		/// <summary>Plays the first clip added.</summary>
 		public bool Play()
 		{
 			List<AnimationState> all = States();
-			if (clip != null) return Play(clip.name);
 			return all.Count > 0 && Play(all[0].name);
 		}
 
@@ -295,7 +284,6 @@ namespace UnityEngine
 				for (int i = 0; i < clips.Length; i++)
 					if (FindState(clipNames[i]) == null) states.Add(new AnimationState(clips[i], clipNames[i]));
 			}
-			if (clip != null && FindState(clip.name) == null) states.Insert(0, new AnimationState(clip, clip.name));
 			return states;
 		}
 
@@ -311,7 +299,6 @@ namespace UnityEngine
 	/// <summary>Plays nothing; isPlaying is true from Play until Stop.</summary>
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
 		[NonSerialized] private bool playing;
@@ -385,10 +372,7 @@ namespace UnityEngine
 		public const float SettleTime = 1f;
 
 		public float mass = 1f;
-		public bool isKinematic;
-		public bool useGravity = true;
 		private Vector3 linearVelocity;
-		private Vector3 spin;
 		private float pushedAt;
 
 		private bool Settled { get { return Time.time - pushedAt >= SettleTime; } }
@@ -399,20 +383,14 @@ namespace UnityEngine
 			set { linearVelocity = value; pushedAt = Time.time; }
 		}
 
-		public Vector3 angularVelocity
-		{
-			get { return Settled ? Vector3.zero : spin; }
-			set { spin = value; pushedAt = Time.time; }
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
-			if (!isKinematic) velocity += Change(force, mode);
+			velocity += Change(force, mode);
 		}
 
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
-			if (!isKinematic) angularVelocity += Change(torque, mode);
+			pushedAt = Time.time;
 		}
 
 		private Vector3 Change(Vector3 f, ForceMode mode)

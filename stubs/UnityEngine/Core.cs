@@ -96,7 +96,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public Component[] GetComponents(Type type) { return components.Where(type.IsInstanceOfType).ToArray(); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
@@ -118,7 +117,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value)
 		{
 			foreach (var b in components.OfType<MonoBehaviour>().ToArray())
@@ -149,8 +147,6 @@ namespace UnityEngine
 		public override string name { get { return go.name; } set { go.name = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
@@ -162,7 +158,6 @@ namespace UnityEngine
 		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -236,7 +231,7 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); } }
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 

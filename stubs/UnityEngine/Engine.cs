@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static IList<string> Scenes { get { return sceneOrder; } }
 
 		internal static void RequestLoad(string name) { pendingScene = name; }
-		internal static string SceneName(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
 
 		/// <summary>Loads a scene now: destroys what is not kept, builds the scene, then wakes its objects.</summary>
 		public static void LoadScene(string name)

@@ -4,9 +4,6 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
 		Space = 32,
 		UpArrow = 273,
@@ -69,11 +66,5 @@ namespace UnityEngine
 		Impulse = 1,
 		VelocityChange = 2,
 		Acceleration = 5,
-	}
-
-	public enum SendMessageOptions
-	{
-		RequireReceiver = 0,
-		DontRequireReceiver = 1,
 	}
 }

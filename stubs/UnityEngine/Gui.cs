@@ -6,7 +6,6 @@ namespace UnityEngine
 	public static class GUI
 	{
 		private static GUISkin currentSkin;
-		private static string nextControlName;
 
 		public static GUISkin skin
 		{
@@ -16,7 +15,7 @@ namespace UnityEngine
 
 		public static void DrawTexture(Rect position, Texture image) { }
 
-		public static void SetNextControlName(string name) { nextControlName = name; }
+		public static void SetNextControlName(string name) { }
 
 		/// <summary>No one types here: returns the text as given, cut to maxLength when that is set.</summary>
 		public static string TextArea(Rect position, string text, int maxLength, GUIStyle style)
@@ -33,14 +32,12 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public string name = "";
 		public Font font;
 
 		public GUIStyle() { }
 
 		public GUIStyle(GUIStyle other)
 		{
-			name = other.name;
 			font = other.font;
 		}
 	}
@@ -61,8 +58,6 @@ namespace UnityEngine
 
 	public class AsyncOperation
 	{
-		public bool isDone;
-		public float progress;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -46,7 +46,6 @@ namespace UnityEngine
 		}
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index)); }
 		public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
 		/// <summary>Saves a blank placeholder image (a white 1x1 PNG) under persistentDataPath as the screen shot.</summary>
 		public static void CaptureScreenshot(string filename)
@@ -68,13 +67,10 @@ namespace UnityEngine
 		public Touch(int fingerId, Vector2 position, Vector2 deltaPosition, TouchPhase phase) : this()
 		{
 			this.fingerId = fingerId; this.position = position; this.deltaPosition = deltaPosition; this.phase = phase;
-			tapCount = 1;
 		}
 		public int fingerId { get; private set; }
 		public Vector2 position { get; private set; }
 		public Vector2 deltaPosition { get; private set; }
-		public float deltaTime { get { return Engine.FrameTime; } }
-		public int tapCount { get; private set; }
 		public TouchPhase phase { get; private set; }
 	}
 
@@ -183,9 +179,7 @@ namespace UnityEngine
 			string file = Directory.Exists(dir)
 				? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault()
 				: null;
-			if (file == null)
-				return typeof(Texture).IsAssignableFrom(type) ? new Texture2D(1, 1) { name = Path.GetFileName(path) } : null;
-			if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
+			if (file == null || !type.IsAssignableFrom(typeof(TextAsset))) return null;
 			return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 		}
 	}
@@ -196,10 +190,7 @@ namespace UnityEngine
 		public static void Log(object message) { Console.Error.WriteLine("[log] " + message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("[warning] " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void Break() { }
