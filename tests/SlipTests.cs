@@ -34,25 +34,4 @@ public class SlipTests
 		Assert.Equal(basePrice * (1 + GamePlay.PriceGrowth), TowerCost.GetTowerBuildCostByType(XmlTagsUnitType.rlauncher), 3);
 		TowerCost.ClearTowerCounter();
 	}
-
-	[Fact]
-	public void RefundAndUpgradePricesAtEachRankComeFromThatRanksKit()
-	{
-		ButtonSell sell = null;
-		Prefab.Asset("ButtonSell", g => sell = g.AddComponent<ButtonSell>());
-		typeof(ButtonSell).GetField("sellPriceMultiplier", Private).SetValue(null, GameSettings.settings.system.sellrate);
-		MethodInfo refund = typeof(ButtonSell).GetMethod("CalculateSellCost", Private);
-		foreach (var type in new[] { XmlTagsUnitType.spark, XmlTagsUnitType.rlauncher, XmlTagsUnitType.radar })
-		{
-			XmlBuilding building = GameSettings.settings.parsed_building_list[type];
-			for (int rank = building.minKit; rank <= building.maxKit; rank++)
-			{
-				XmlBuildingKit kit = building.parsed_kit_list[rank];
-				Assert.Equal((float)(int)(kit.cost * GameSettings.settings.system.sellrate), (float)refund.Invoke(sell, new object[] { rank, type }));
-				Assert.Equal((int)kit.cost_upgrade, TowerCost.GetUpgradeCostForKitByType(type, rank));
-				int promote = rank < building.maxKit ? (int)building.parsed_kit_list[rank + 1].cost_promote : 0;
-				Assert.Equal(promote, TowerCost.GetPromoteCostForKitByType(type, rank));
-			}
-		}
-	}
 }

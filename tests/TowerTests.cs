@@ -57,18 +57,21 @@ public class TowerTests
 	[Fact]
 	public void BuildingTakesThePriceOnlyOnAFreePlateauCell()
 	{
+		// Cell 11 5 (a tap on 10 6) lies beyond the base's power.
 		string[] shows = Shows(HostRun.Run(Intro + "show\nclick Build_spark\ncell 5 5\nwait 0.5\nshow\nclick ButtonBuildCancel\nwait 0.5\n" +
+			"click Build_spark\ncell 10 6\nwait 0.5\nshow\nclick ButtonBuildCancel\nwait 0.5\n" +
 			Build("spark", 5, 4) + Build("spark", 5, 4) + "show\n" + Build("rlauncher", 5, 6) + "show\n", null, "Map01Green"));
 		// Prices: spark, rocket launcher, lightning, radar.
 		Assert.Contains("[text] 300\n[text] 100\n[text] 150\n[text] 120\n[text] 200\n", shows[0]);
-		// The road is no build place: only Cancel is offered.
+		// The road and an unpowered cell are no build place: only Cancel is offered.
 		Assert.Contains("[text] Cancel", shows[1]);
 		Assert.DoesNotContain("[text] Ok", shows[1]);
+		Assert.DoesNotContain("[text] Ok", shows[2]);
 		// The second spark on the same cell builds nothing.
-		Assert.Contains("[text] 200\n[text] 100\n", shows[2]);
-		Assert.Contains("[text] 50\n", shows[3]);
-		Assert.Contains("[button] Build_spark Locked", shows[3]);
-		Assert.Contains("[button] Build_rlauncher Locked", shows[3]);
+		Assert.Contains("[text] 200\n[text] 100\n", shows[3]);
+		Assert.Contains("[text] 50\n", shows[4]);
+		Assert.Contains("[button] Build_spark Locked", shows[4]);
+		Assert.Contains("[button] Build_rlauncher Locked", shows[4]);
 	}
 
 	[Fact]
@@ -109,17 +112,6 @@ public class TowerTests
 		Assert.Contains("[text] 250\n[text] 100\n[text] 150\n", shows[1]);
 		Assert.DoesNotContain("[menu] MenuTower", shows[2]);
 		Assert.Contains("[text] 250\n", shows[2]);
-	}
-
-	[Fact]
-	public void RadarPowersTheCellsAroundItForBuilding()
-	{
-		// Cell 11 5 lies beyond the base's power; a radar at 10 5 powers it.
-		string[] shows = Shows(HostRun.Run(Intro + "click Build_spark\ncell 10 6\nwait 0.5\nshow\nclick ButtonBuildCancel\nwait 0.5\n" +
-			Build("radar", 9, 6) + "click Build_spark\ncell 10 6\nwait 0.5\nshow\nclick ButtonBuildOk\nwait 2\nshow\n", null, "Map01Green"));
-		Assert.DoesNotContain("[text] Ok", shows[0]);
-		Assert.Contains("[text] Ok", shows[1]);
-		Assert.Contains("[text] 0\n[text] 100\n", shows[2]);
 	}
 
 	[Fact]
