@@ -393,6 +393,10 @@ public class GamePlay : MonoBehaviour
 		VictoryTrigger.Add(VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled);
 
 		TowerCost.ClearTowerCounter();
+		// The last scene's units and towers were never hibernated.
+		UnitController.UnitCount = 0;
+		UnitController.unitList.Clear();
+		TowerController.towerList.Clear();
 		GameStatistics.missionStatistics.Clear();
 		GameScores.disable();
 		GameScores.reset();
@@ -421,11 +425,18 @@ public class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// The task is met: the result is kept in the slot, the new stars become skill points, the
-	/// saved mission is dropped so Play does not offer it again, and the end menu shows.
+	/// saved mission is dropped so Play does not offer it again, and the end menu shows. Taken at the
+	/// frame's end, once the last unit's destroy has counted its points, its entry and its life.
 	/// </summary>
 	private static void OnVictory(VictoryTrigger.VictoryTriggerTypes trigger)
 	{
-		if (State != GameState.Game) return;
+		Instance.StartCoroutine(Win());
+	}
+
+	private static IEnumerator Win()
+	{
+		yield return new WaitForEndOfFrame();
+		if (State != GameState.Game) yield break;
 		State = GameState.Win;
 
 		GameProgress.SetValue(PlanetType, MissionIndex, SelectedDifficult, GameScores.getTotalScores(), CalculateStars());

@@ -105,6 +105,7 @@ public class Hud : MenuBase
 				else if (myGUI.IsActiveMenu("MenuQuit"))
 				{
 					Persist.Save();
+					myGUI.HideMenu("LevelInfoMenu");
 					Main.LoadMenuLevel();
 				}
 				else

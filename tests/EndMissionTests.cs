@@ -20,8 +20,11 @@ public class EndMissionTests
 		Assert.Contains("[menu] MenuEndMission", end);
 		Assert.Contains("[text] Mission complete", end);
 		Assert.Contains("[text] Units missed", end);
+		// Nine units passed: the last one's life, entry and points count before the victory.
+		Assert.Contains("[text] 9\n[text] Money earned", end.Replace("\r", ""));
 		Assert.Contains("[text] Score", end);
-		Assert.Contains("1.00", end);
+		Assert.Contains("1.00\n214", end.Replace("\r", ""));
+		Assert.Contains("[gamecenter] score 214 -> grp.green", end);
 		Assert.Contains("[text] Continue", end);
 		Assert.Contains("[text] Retry", end);
 		Assert.Contains("[text] Menu", end);
@@ -70,6 +73,13 @@ public class EndMissionTests
 		Assert.DoesNotContain("[text] Continue", lost);
 		// Retry starts the mission afresh, not from the save it was continued from.
 		Assert.Contains("[text] Waves to hold: 4", After(output, "click ButtonMenuEndMissionRetry"));
+	}
+
+	[Fact]
+	public void QuitFromTheOpeningLevelInfoLeavesTheMainMenuWorking()
+	{
+		string output = HostRun.Run("wait 2\nkey Escape\nwait 1\nkey Escape\nwait 3\nclick ButtonPlay\nwait 4\nshow\n", null, "Map01Green");
+		Assert.Contains("[menu] MenuLoadGame", After(output, "show"));
 	}
 
 	[Fact]
