@@ -341,10 +341,11 @@ public class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// A fallen gate stops the game until it is restored (RallyPoint unpauses then) or the player
-	/// leaves.
+	/// leaves; its pause shows the restoration box instead of the level info.
 	/// </summary>
 	private static void OnGateDestroyed()
 	{
+		myGUI.ShowRestoreGateBox = true;
 		PauseGame();
 	}
 

@@ -24,6 +24,8 @@ public class Gate : HP
         hp = !GamePlay.IsNewGame && Persist.HasKey(SavedParam.GateHp.ToString())
             ? Persist.GetValue<float>(SavedParam.GateHp.ToString())
             : InitialHp;
+        // A loaded gate without hp falls again when the mission resumes after its level info.
+        if (hp <= 0) EventManager.onDestroyLoadedLevelTextBox += DeathCheck;
         armor = 0f;
         Ablate = 0f;
         Instance = this;

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -54,7 +55,7 @@ public class LoadedLevelTextBox : TextBox
 		// Assumes Headers has at least five entries with prefabs at 1, 2 and 4; a null or size
 		// mismatch would throw here.
 		TextBox currentTextBox = _headers[1].myTransform.GetComponent<TextBox>();
-		currentTextBox.TextParamList.Add(Strings.Get(currentMission.title_string_id).ToUpper());
+		currentTextBox.TextParamList = new List<string> { Strings.Get(currentMission.title_string_id).ToUpper() };
 		currentTextBox.UpdateText();
 		
 		currentTextBox = _headers[2].myTransform.GetComponent<TextBox>();
@@ -72,7 +73,7 @@ public class LoadedLevelTextBox : TextBox
 		currentTextBox.UpdateText();
 
 		currentTextBox = _vals[0].myTransform.GetComponent<TextBox>();
-		currentTextBox.TextParamList.Add(GamePlay.VictoryTrigger.MissionTask == VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled ? UnitsWave.getRemainingWavesCount().ToString() : string.Empty);
+		currentTextBox.TextParamList = new List<string> { GamePlay.VictoryTrigger.MissionTask == VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled ? UnitsWave.getRemainingWavesCount().ToString() : string.Empty };
 		currentTextBox.UpdateText();
 		
 		int currentTipIndex;

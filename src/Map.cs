@@ -566,12 +566,12 @@ public sealed class Map : MonoBehaviour {
                             }
 
                             if (Persist.GetValue<bool>(partialPrefix + SavedParam.HasHp)) {
+                                if (c.Unit != null) {
+                                    c.Unit.setRank(Persist.GetValue<int>(partialPrefix + SavedParam.UnitRank));
+                                }
                                 if (c.HP != null) {
                                     c.HP.Hp = Persist.GetValue<float>(partialPrefix + SavedParam.Hp);
                                     c.HP.Armor = Persist.GetValue<float>(partialPrefix + SavedParam.Armor);
-                                }
-                                if (c.Unit != null) {
-                                    c.Unit.setRank(Persist.GetValue<int>(partialPrefix + SavedParam.UnitRank));
                                 }
                             }
                         }
@@ -619,6 +619,7 @@ public sealed class Map : MonoBehaviour {
         if (GamePlay.State != GameState.Game) return;
         Persist.SetValue(SavedParam.MapName.ToString(), Application.loadedLevelName);
         Persist.SetValue(SavedParam.CurrentWave.ToString(), UnitsWave.CurrentWave);
+        Persist.SetValue(SavedParam.GateHp.ToString(), 0f); // a fallen gate; a standing one writes its hp below
         for (var Cx = 0; Cx < Width; Cx++) {
             for (var Cz = 0; Cz < Length; Cz++) {
                 // Обработаем первое: динамические юниты и их состояния:

@@ -56,6 +56,7 @@ public class EndMissionTests
 		string paused = HostRun.Run("wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
 		string[] shows = paused.Split("> show");
 		Assert.Contains("[text] Mission: LANDING", shows[1]);
+		Assert.Contains("[text] Waves to hold: 3", shows[1]);
 		Assert.DoesNotContain("[menu] MenuQuit", shows[1]);
 		Assert.Contains("[menu] MenuQuit", shows[2]);
 		Assert.Contains("[menu] MenuMain", shows[3]);

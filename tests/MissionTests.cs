@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -69,6 +70,7 @@ public class MissionTests
 		string[] shows = Shows(output);
 		Assert.Contains("[text] 19\n", shows[0]);
 		Assert.Contains("[text] Free restorations left: 2", shows[1]);
+		Assert.DoesNotContain("[text] Mission: GREEN SIEGE", shows[1]);
 		Assert.DoesNotContain("[button] ButtonRestoreGate Locked", shows[1]);
 		// Stopped: 30 s later no more lives are lost.
 		Assert.Contains("[text] 0\n[text] 8\n", shows[1].Replace("\r", ""));
@@ -78,6 +80,25 @@ public class MissionTests
 		Assert.DoesNotContain("Free restorations left", shows[3]);
 		Assert.Contains("[text] Free restorations left: 0", shows[4]);
 		Assert.Contains("[store] purchase refused: totaldefense3d_reload_base_hp", output);
+	}
+
+	[Fact]
+	public void ContinuedMissionKeepsItsFallenGateAndItsUnitsHpAndArmour()
+	{
+		string save = HostRun.NewSaveFolder(), slot = Path.Combine(save, "Slot1.save");
+		HostRun.Run(Intro + "wait 110\nkey Escape\nwait 1\nkey Escape\nwait 3\n", save, "Map06Green");
+		File.WriteAllText(slot, Regex.Replace(Regex.Replace(File.ReadAllText(slot), "_Hp\t\\d+\n", "_Hp\t94.2\n"), "_Armor\t\\d+", "_Armor\t0"));
+		string[] shows = Shows(HostRun.Run("wait 3\nclick ButtonPlay\nwait 4\nclick ButtonLoadGameOk\nwait 4\ntap 100 100\nwait 2\nshow\nwait 10\nshow\n" +
+			"key Escape\nwait 1\nkey Escape\nwait 3\n", save));
+		// The gate is down: the game stands still and the restoration is offered.
+		Assert.Contains("[text] Free restorations left: 2", shows[0]);
+		Assert.DoesNotContain("[button] ButtonRestoreGate Locked", shows[0]);
+		Assert.Contains("[text] 0\n[text] 8\n", shows[0].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 8\n", shows[1].Replace("\r", ""));
+		// Saved again, the units keep the HP and armour they were continued with.
+		string saved = File.ReadAllText(slot);
+		Assert.Contains("_Hp\t94.2\n", saved);
+		Assert.DoesNotContain("_Armor\t14", saved);
 	}
 
 	[Fact]
