@@ -70,7 +70,7 @@ public static partial class Scenes
 				"IconsPrefabs", icons, "HintPrefabs", new GameObject[7], "ButtonPrefab", Button<ButtonNextWave>(-1, "ButtonSize", new Vector2(80, 48)));
 			var hudButtons = new[] { Button<DummyButton>("ButtonPause", -1), Button<DummyButton>("ButtonTime", -1),
 				Button<ButtonRestoreGate>(-1, "_counterPrefab", TextBox("RestoreCounter", -1), "IconImageObject", Image("IconRestoreGate", 48, 48)), Button<DummyButton>("ButtonFrenzy", -1),
-				Button<DummyButton>("ButtonResume", -1), Button<DummyButton>("ButtonSkillsHud", -1), Button<DummyButton>("ButtonCrosshairHud", -1),
+				Button<ButtonMenuEndMissionRetry>("ButtonPauseRetry", -1), Button<DummyButton>("ButtonSkillsHud", -1), Button<DummyButton>("ButtonCrosshairHud", -1),
 				Button<DummyButton>("ButtonSpeed", -1), Button<DummyButton>("ButtonHidden", -1) };
 			var restoreText = Prefab.Asset("RestoreGateText", g => Prefab.Add<RestoreGateTextBox>(g, "_staticContentPrefabs", new List<GameObject> { TextBox("RestoreGateInfo", 1703) },
 				"_staticContentPositions", new List<Vector2> { Vector2.zero }));

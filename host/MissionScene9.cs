@@ -1,12 +1,12 @@
 // How a mission ends and is kept (issue 9): the end-mission menu with its statistics, scores and
-// buttons, the pause's quit prompt and the tutorial's prefabs; in the main
+// buttons, the pause's quit and retry prompts and the tutorial's prefabs; in the main
 // menu, the unlocked-content and congratulations menus.
 using UnityEngine;
 
 public static partial class Scenes
 {
 	/// <summary>The mission scene's menus of its end and its pause; the names go into myGUI.PauseMenus.</summary>
-	private static readonly string[] pauseMenus = { "MenuQuit" };
+	private static readonly string[] pauseMenus = { "MenuQuit", "MenuRestart" };
 
 	private static GameObject[] Issue9Menus()
 	{
@@ -33,7 +33,12 @@ public static partial class Scenes
 				"loosePrefabs", new[] { statistics("StatisticsLoss", 936), retry, escape },
 				"loosePositions", new[] { new Vector2(512, 450), new Vector2(612, 150), new Vector2(412, 150) });
 			var quit = Menu<LevelInfoPauseMenu>("MenuQuit", "_loadedLevelTextBoxPrefab", TextBox("QuitText", 937), "_textBoxPosition", new Vector3(512, 150, 0));
-			menus = new[] { end, quit };
+			// The pause's Retry asks first: Retry reloads the mission, Cancel hides the question.
+			var restart = Menu<FadeableMenu>("MenuRestart", "_contentOffset", new Vector3(512, 384, 0), "_fadeableContentPrefab", Content<FadeableContainerComponent>("RestartContent",
+				new[] { Button<RestartMenuButtonOk>(932), Button<RestartMenuButtonNo>(58) }, new[] { new Vector2(-100, -100), new Vector2(100, -100) },
+				"_staticContentPrefabs", new System.Collections.Generic.List<GameObject> { Prefab.Asset("RestartBlock", g => Prefab.Add<RestartBlock>(g, "Background", Image("RestartBack", 681, 382))) },
+				"_staticContentPositions", new System.Collections.Generic.List<Vector2> { Vector2.zero }));
+			menus = new[] { end, quit, restart };
 		});
 		return menus;
 	}
@@ -60,7 +65,9 @@ public static partial class Scenes
 		Engine.Assets(() =>
 		{
 			var help = TextBox("HelpScreen", 942);
-			tutorial = Prefab.Asset("Tutorial", g => Prefab.Add<TutorialController>(g, "FocusPrefab", Image("TutorialFocus", 128, 128),
+			var focus = Image("TutorialFocus", 128, 128);
+			Prefab.Add<TutorialDummyButton>(focus, "ButtonSize", new Vector2(128, 128));
+			tutorial = Prefab.Asset("Tutorial", g => Prefab.Add<TutorialController>(g, "FocusPrefab", focus,
 				"MessagePrefab", TextBox("TutorialMessage", -1), "HelpScreenPrefabEn", help, "HelpScreenPrefabRu", help, "MessagePosition", new Vector2(0, -100)));
 		});
 		Prefab.Set(GameObject.Find("GamePlay").GetComponent<GamePlay>(), "TutorialPrefab", tutorial);

@@ -84,9 +84,25 @@ public class EndMissionTests
 	}
 
 	[Fact]
+	public void PausedMissionIsRetriedAfterAConfirmationAndTheRetryKeepsNothingOfTheFirstAttempt()
+	{
+		// A spark is built and wave 1 is on the road when the pause's Retry is declined, then confirmed.
+		string output = HostRun.Run("wait 2\ntap 100 100\nwait 1\nclick Build_spark\ncell 5 4\nwait 0.5\nclick ButtonBuildOk\nwait 2\ntap 735 75\nwait 8\n" +
+			"key Escape\nwait 1\nclick ButtonPauseRetry\nwait 1\nshow\nclick RestartMenuButtonNo\nwait 1\nshow\nclick ButtonPauseRetry\nwait 1\nclick RestartMenuButtonOk\nwait 3\n" +
+			Win + "show\n", null, "Map01Green");
+		string[] shows = output.Replace("\r", "").Split("> show");
+		Assert.Contains("[menu] MenuRestart", shows[1]);
+		Assert.DoesNotContain("[menu] MenuRestart", shows[2]);
+		Assert.Contains("[text] 18\n", shows[2]);
+		// The retry ends when its own units are gone, with no rank score for the spark of the first attempt.
+		Assert.Contains("[text] Mission complete", shows[3]);
+		Assert.Contains("214\n0\n0\n0\n1.00\n214", shows[3]);
+	}
+
+	[Fact]
 	public void TutorialShowsItsHelpAndHintsAndTheGameWaitsWhileOneIsShown()
 	{
-		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nkey Escape\nwait 5\nshow\n", null, "Map02Green");
+		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nclick TutorialFocus\nwait 5\nshow\n", null, "Map02Green");
 		string[] shows = output.Split("> show");
 		Assert.Contains("[text] Sell a tower to get half of its price back.", shows[1]);
 		Assert.Contains("[text] How to play:", shows[2]);
