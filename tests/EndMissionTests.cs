@@ -20,8 +20,11 @@ public class EndMissionTests
 		Assert.Contains("[menu] MenuEndMission", end);
 		Assert.Contains("[text] Mission complete", end);
 		Assert.Contains("[text] Units missed", end);
+		// Nine units passed: the last one's life, entry and points count before the victory.
+		Assert.Contains("[text] 9\n[text] Money earned", end.Replace("\r", ""));
 		Assert.Contains("[text] Score", end);
-		Assert.Contains("1.00", end);
+		Assert.Contains("1.00\n214", end.Replace("\r", ""));
+		Assert.Contains("[gamecenter] score 214 -> grp.green", end);
 		Assert.Contains("[text] Continue", end);
 		Assert.Contains("[text] Retry", end);
 		Assert.Contains("[text] Menu", end);
@@ -53,6 +56,7 @@ public class EndMissionTests
 		string paused = HostRun.Run("wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
 		string[] shows = paused.Split("> show");
 		Assert.Contains("[text] Mission: LANDING", shows[1]);
+		Assert.Contains("[text] Waves to hold: 3", shows[1]);
 		Assert.DoesNotContain("[menu] MenuQuit", shows[1]);
 		Assert.Contains("[menu] MenuQuit", shows[2]);
 		Assert.Contains("[menu] MenuMain", shows[3]);
@@ -73,9 +77,32 @@ public class EndMissionTests
 	}
 
 	[Fact]
+	public void QuitFromTheOpeningLevelInfoLeavesTheMainMenuWorking()
+	{
+		string output = HostRun.Run("wait 2\nkey Escape\nwait 1\nkey Escape\nwait 3\nclick ButtonPlay\nwait 4\nshow\n", null, "Map01Green");
+		Assert.Contains("[menu] MenuLoadGame", After(output, "show"));
+	}
+
+	[Fact]
+	public void PausedMissionIsRetriedAfterAConfirmationAndTheRetryKeepsNothingOfTheFirstAttempt()
+	{
+		// A spark is built and wave 1 is on the road when the pause's Retry is declined, then confirmed.
+		string output = HostRun.Run("wait 2\ntap 100 100\nwait 1\nclick Build_spark\ncell 5 4\nwait 0.5\nclick ButtonBuildOk\nwait 2\ntap 735 75\nwait 8\n" +
+			"key Escape\nwait 1\nclick ButtonPauseRetry\nwait 1\nshow\nclick RestartMenuButtonNo\nwait 1\nshow\nclick ButtonPauseRetry\nwait 1\nclick RestartMenuButtonOk\nwait 3\n" +
+			Win + "show\n", null, "Map01Green");
+		string[] shows = output.Replace("\r", "").Split("> show");
+		Assert.Contains("[menu] MenuRestart", shows[1]);
+		Assert.DoesNotContain("[menu] MenuRestart", shows[2]);
+		Assert.Contains("[text] 18\n", shows[2]);
+		// The retry ends when its own units are gone, with no rank score for the spark of the first attempt.
+		Assert.Contains("[text] Mission complete", shows[3]);
+		Assert.Contains("214\n0\n0\n0\n1.00\n214", shows[3]);
+	}
+
+	[Fact]
 	public void TutorialShowsItsHelpAndHintsAndTheGameWaitsWhileOneIsShown()
 	{
-		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nkey Escape\nwait 5\nshow\n", null, "Map02Green");
+		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nclick TutorialFocus\nwait 5\nshow\n", null, "Map02Green");
 		string[] shows = output.Split("> show");
 		Assert.Contains("[text] Sell a tower to get half of its price back.", shows[1]);
 		Assert.Contains("[text] How to play:", shows[2]);
