@@ -25,7 +25,7 @@ public class Gate : HP
             ? Persist.GetValue<float>(SavedParam.GateHp.ToString())
             : InitialHp;
         // A loaded gate without hp falls again when the mission resumes after its level info.
-        if (hp <= 0) EventManager.onDestroyLoadedLevelTextBox += DeathCheck;
+        if (hp <= 0) EventManager.onDestroyLoadedLevelTextBox += FallAgain;
         armor = 0f;
         Ablate = 0f;
         Instance = this;
@@ -42,6 +42,12 @@ public class Gate : HP
             Instance = null;
         }
         base.Hibernate_DontCallMeManually();
+    }
+
+    private void FallAgain()
+    {
+        EventManager.onDestroyLoadedLevelTextBox -= FallAgain;
+        DeathCheck();
     }
 
     public void ResetHP()
