@@ -7,11 +7,11 @@ public static partial class Scenes
 	// ---------------- MainMenu ----------------
 	private static void MainMenu()
 	{
-		GameObject menuMain = null, top = null, options = null, sound = null, language = null, credits = null;
+		GameObject menuMain = null, options = null, sound = null, language = null, credits = null;
 		Engine.Assets(() =>
 		{
-			top = Prefab.Asset("MenuMainTop", g => Prefab.Add<SlidingTopBottomMenuPart>(g, "_isTop", true, "_showLamps", false,
-				"_topImagePrefab", Image("SliderTop", 1024, 96), "_bottomImagePrefab", Image("SliderTopEdge", 1024, 16)));
+			var top = Prefab.Asset("MenuMainTop", g => Prefab.Set(Prefab.Add<SlidingTopBottomMenuPart>(g, "_isTop", true, "_showLamps", false,
+				"_topImagePrefab", Image("SliderTop", 1024, 96), "_bottomImagePrefab", Image("SliderTopEdge", 1024, 16)), ServiceButtons()));
 			var bottom = Prefab.Asset("MenuMainBottom", g => Prefab.Add<SlidingTopBottomMenuPart>(g, "_isTop", false, "_showLamps", false,
 				"_topImagePrefab", Image("SliderBottomEdge", 1024, 16), "_bottomImagePrefab", Image("SliderBottom", 1024, 96),
 				"_buttonsPrefabs", new[] { Button<ButtonPlay>(19), Button<ButtonOptions>(1), Button<ButtonShowMenu>("ButtonCredits", 2, "menu", "MenuCredits") }.ToList(),
@@ -24,7 +24,7 @@ public static partial class Scenes
 				animation.AddClip(new AnimationClip { name = "GameLogoMoveOut", length = 1f }, "GameLogoMoveOut");
 			});
 			menuMain = Menu<MenuMain>("MenuMain", "_topSliderPrefab", top, "_bottomSliderPrefab", bottom, "_gameLogoPrefab", logo,
-				"_purchaseRobotHandPrefab", RobotHand("PurchaseHand", Content<FadeableContainerComponent>("PurchaseContent", new[] { Button<ButtonPurchase>(3) }, new[] { Vector2.zero })));
+				"_bunnyHandPrefab", BunnyHand(), "_purchaseRobotHandPrefab", RobotHand("PurchaseHand", Content<FadeableContainerComponent>("PurchaseContent", new[] { Button<ButtonPurchase>(3) }, new[] { Vector2.zero })));
 			var column = new[] { new Vector2(0, 60), new Vector2(0, 0), new Vector2(0, -60) };
 			options = Menu<MainMenuOptions>("OptionsMain", "_robotHandPrefab", RobotHand("OptionsHand", Content<FadeableContainerComponent>("OptionsContent",
 				new[] { Button<ButtonSounds>(28), Button<ButtonLanguage>(4), Button<OptionsMainButtonOk>(27), Button<ButtonProfiles>(11) }, column.Concat(new[] { new Vector2(0, -120) }).ToArray())));
@@ -40,6 +40,6 @@ public static partial class Scenes
 				"totalDefenceImagePrefab", Image("GameImage", 256, 128), "lansaRixImagePrefab", Image("StudioImage", 256, 128));
 			Prefab.Add<MeshRenderer>(Prefab.Child(credits, "Line"));
 		});
-		Common(new[] { menuMain, options, sound, language, credits }.Concat(Issue6Menus()).Concat(Issue10Menus(menuMain, top)).Concat(Issue9MainMenus()).ToArray());
+		Common(new[] { "MenuMain" }, new string[0], new[] { menuMain, options, sound, language, credits }.Concat(PlayMenus()).Concat(ServiceMenus()).Concat(AnnouncementMenus()).ToArray());
 	}
 }

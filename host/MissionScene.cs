@@ -1,5 +1,5 @@
 // The mission scenes (one builder for all of Const.PlanetMissionDict): the Map with its children and
-// prefabs, the HUD, next-wave and level-info menus, as a mission scene would hold them. The map
+// prefabs, the HUD, next-wave, level-info, end, pause and tower menus, as a mission scene would hold them. The map
 // itself is src/Resources/<scene name>.xml, which Map.LoadMap reads.
 using System.Collections.Generic;
 using System.Linq;
@@ -18,12 +18,19 @@ public static partial class Scenes
 	// ---------------- a mission ----------------
 	private static void Mission()
 	{
-		GameObject nextWave = null, hud = null, levelInfo = null;
+		GameObject[] menus = null;
 		var slots = new List<GameObject>(new GameObject[UnitSlot + unitNames.Length]);
 		GameObject[] tiles = new GameObject[81];
 		Engine.Assets(() =>
 		{
-			tiles[5] = tiles[80] = Prefab.Asset("Ground", g => g.AddComponent<MeshRenderer>());
+			// Every landscape cell takes touches on the game camera's layer.
+			tiles[5] = tiles[80] = Prefab.Asset("Ground", g =>
+			{
+				g.layer = 11;
+				g.AddComponent<MeshRenderer>();
+				Prefab.Add<BoxCollider>(g, "size", new Vector3(1, 0.1f, 1));
+				g.AddComponent<BuildCellCollider>();
+			});
 			slots[SpawnerSlot] = Prefab.Asset("UnitSpawner", g =>
 			{
 				g.AddComponent<UnitSpawner>();
@@ -47,13 +54,14 @@ public static partial class Scenes
 				Prefab.Child(g, "GatePosition").transform.localPosition = new Vector3(-3, 0, -1);
 			});
 			var shot = Prefab.Asset("UnitShot", g => g.AddComponent<DiggerAmmo>());
+			var techBox = Prefab.Asset("TechBox", g => { g.AddComponent<TechBox>(); Prefab.Add<BoxCollider>(g, "size", new Vector3(0.5f, 0.5f, 0.5f)); });
 			for (int i = 0; i < unitNames.Length; i++)
 			{
 				int k = i;
 				slots[UnitSlot + i] = Prefab.Asset(unitNames[i], g =>
 				{
 					Prefab.Add<Container>(g, "Flags", ContainerFlags.OBJECT_UNIT, "FriendlyStatus", FriendlyStatuses.CPU1);
-					g.AddComponent<UnitController>();
+					Prefab.Add<UnitController>(g, "techBoxPrefab", techBox, "techBoxIPhonePrefab", techBox);
 					Prefab.Add<UnitMover>(g, "UnitType", (UnitType)k);
 					g.AddComponent<HP>();
 					g.AddComponent<MapGridConnector>();
@@ -62,15 +70,16 @@ public static partial class Scenes
 					if (unitKinds[k] == XmlTagsUnitType.transport) Prefab.Add<TransporterGunController>(gun, "UnitType", unitKinds[k], "ammoPrefab", shot);
 					else Prefab.Add<UnitGunController>(gun, "UnitType", unitKinds[k], "ammoPrefab", shot);
 					Prefab.Child(gun, "BulletSpawn0");
+					Prefab.Add<BoxCollider>(Prefab.Child(g, "HitBox"), "size", new Vector3(0.8f, 0.8f, 0.8f)).gameObject.AddComponent<HPColliderHolder>();
 				});
 			}
 
 			var icons = unitNames.Select(n => Image("Icon" + n, 48, 48)).ToArray();
-			nextWave = Menu<MenuNextWave>("MenuNextWave", "animateAppear", false, "InitialPosition", new Vector3(730, 40, 0), "FinalOnscreenPosition", new Vector3(730, 40, 0),
+			var nextWave = Menu<MenuNextWave>("MenuNextWave", "animateAppear", false, "InitialPosition", new Vector3(730, 40, 0), "FinalOnscreenPosition", new Vector3(730, 40, 0),
 				"IconsPrefabs", icons, "HintPrefabs", new GameObject[7], "ButtonPrefab", Button<ButtonNextWave>(-1, "ButtonSize", new Vector2(80, 48)));
 			var hudButtons = new[] { Button<DummyButton>("ButtonPause", -1), Button<DummyButton>("ButtonTime", -1),
-				Button<ButtonRestoreGate>(-1, "_counterPrefab", TextBox("RestoreCounter", -1), "IconImageObject", Image("IconRestoreGate", 48, 48)), Button<DummyButton>("ButtonFrenzy", -1),
-				Button<ButtonMenuEndMissionRetry>("ButtonPauseRetry", -1), Button<DummyButton>("ButtonSkillsHud", -1), Button<DummyButton>("ButtonCrosshairHud", -1),
+				Button<ButtonRestoreGate>(-1, "_counterPrefab", TextBox("RestoreCounter", -1), "IconImageObject", Image("IconRestoreGate", 48, 48)), Button<ButtonFrenzy>(-1, "Duration", 10f),
+				Button<ButtonMenuEndMissionRetry>("ButtonPauseRetry", -1), Button<DummyButton>("ButtonSkillsHud", -1), Button<ButtonCrosshair>("ButtonCrosshairHud", -1),
 				Button<DummyButton>("ButtonSpeed", -1), Button<DummyButton>("ButtonHidden", -1) };
 			var restoreText = Prefab.Asset("RestoreGateText", g => Prefab.Add<RestoreGateTextBox>(g, "_staticContentPrefabs", new List<GameObject> { TextBox("RestoreGateInfo", 1703) },
 				"_staticContentPositions", new List<Vector2> { Vector2.zero }));
@@ -79,14 +88,20 @@ public static partial class Scenes
 				"HeadersPos", new[] { Vector2.zero, new Vector2(0, 120), new Vector2(0, 60), Vector2.zero, new Vector2(0, 90) },
 				"Values", new[] { TextBox("LevelWaves", 1702), TextBox("LevelTip", -1), TextBox("LevelHint", -1) },
 				"ValPos", new[] { new Vector2(0, 30), new Vector2(0, 0), new Vector2(0, -30) }));
-			hud = Menu<Hud>("HUD", "animateAppear", false, "InitialPosition", new Vector3(512, 384, 0), "FinalOnscreenPosition", new Vector3(512, 384, 0),
+			var hud = Menu<Hud>("HUD", "animateAppear", false, "InitialPosition", new Vector3(512, 384, 0), "FinalOnscreenPosition", new Vector3(512, 384, 0),
 				"buttonsPrefabs", hudButtons, "Icons", new[] { Image("IconMoney", 32, 32), Image("IconTech", 32, 32), Image("IconLives", 32, 32) },
 				"ButtonPositions", new[] { new Vector2(460, 340), new Vector2(400, 340), new Vector2(460, 270), new Vector2(460, 200), new Vector2(0, 0),
 					new Vector2(-460, 340), new Vector2(-400, 340), new Vector2(340, 340) }.ToList(),
 				"WaveInfoTextBox", TextBox("WaveInfo", -1), "RestorationInfoPrefab", restoreText, "LoadedLevelInfoPrefab", block,
 				"BottomLinePixelImage", Prefab.Asset("WaveBackground", g => Prefab.Add<HudMenuMextWaveBackground>(g, "LeftPartPrefab", Image("WaveBackLeft", 20, 48),
-					"RightPartPrefab", Image("WaveBackRight", 20, 48), "AdditionalPartPrefab", Image("WaveBackMiddle", 20, 48))));
-			levelInfo = Menu<LevelInfoMenu>("LevelInfoMenu", "LoadedLevelBlock", block, "buttonsPrefabs", new[] { Button<DummyButton>("ButtonLevelInfo", -1) });
+					"RightPartPrefab", Image("WaveBackRight", 20, 48), "AdditionalPartPrefab", Image("WaveBackMiddle", 20, 48))),
+				"PopupStringPrefab", Prefab.Asset("PopupString", g => g.AddComponent<PopupString>()), "CrosshairPrefab", Prefab.Asset("Crosshair", g =>
+				{
+					var parts = new[] { "TopLeft", "TopRight", "BottomLeft", "BottomRight" }.Select(n => Prefab.Child(g, n)).ToArray();
+					Prefab.Add<Crosshair>(g, "_topLeft", parts[0], "_topRight", parts[1], "_bottomLeft", parts[2], "_bottomRight", parts[3]);
+				}));
+			var levelInfo = Menu<LevelInfoMenu>("LevelInfoMenu", "LoadedLevelBlock", block, "buttonsPrefabs", new[] { Button<DummyButton>("ButtonLevelInfo", -1) });
+			menus = new[] { nextWave, hud, levelInfo }.Concat(EndMenus()).Concat(TowerMenus(slots)).ToArray();
 		});
 
 		// Made before the common objects: its Start loads the map before myGUI's Start shows the menus.
@@ -99,9 +114,8 @@ public static partial class Scenes
 			"DefaultMaterial", new Material(Shader.Find("Terrain")), "MaterialTileAvailable", new Material(Shader.Find("Terrain")),
 			"MaterialTileUnavailable", new Material(Shader.Find("Terrain")), "PreloadedObjects", new GameObject[0], "PreloadedObjectsQuantity", new int[0]);
 
-		Common(Issue10MissionMenus(new[] { nextWave, hud, levelInfo }.Concat(Issue9Menus()).ToArray()).Concat(Mission8(map, hud)).ToArray());
-		Prefab.Set(GameObject.Find("GUI").GetComponent<myGUI>(), "StartMenus", new[] { "MenuNextWave", "HUD", "MenuBuildTurret" }, "PauseMenus", pauseMenus);
-		Issue9Tutorial();
+		Common(new[] { "MenuNextWave", "HUD", "MenuBuildTurret" }, pauseMenus, menus);
+		Tutorial();
 		var frame = new GameObject("MapFrame");
 		Prefab.Child(frame, "Frame").AddComponent<MeshRenderer>();
 		Prefab.Set(GameObject.Find("Main").GetComponent<Main>(), "_mapFrame", frame);

@@ -12,14 +12,14 @@ public static partial class Scenes
 	}
 
 	// ---------------- objects every scene holds ----------------
-	private static void Common(params GameObject[] menus)
+	private static void Common(string[] startMenus, string[] pauseMenus, params GameObject[] menus)
 	{
 		Prefab.Add<Main>(new GameObject("Main"));
 		Prefab.Add<ObjectPool>(new GameObject("ObjectPool"), "PoolLimiters", new GameObject[0]);
 
 		var gui = new GameObject("GUI");
 		gui.layer = 8;
-		Prefab.Add<myGUI>(gui, "MenuPrefabs", menus.Where(m => m != null).ToArray(), "StartMenus", new[] { menus[0].name },
+		Prefab.Add<myGUI>(gui, "MenuPrefabs", menus, "StartMenus", startMenus, "PauseMenus", pauseMenus,
 			"BackgroundPrefab", Image("Background", 1024, 768, SpriteMaterials.Menu_Background));
 		var guiCamera = new GameObject("CameraGUI");
 		guiCamera.transform.position = new Vector3(512, 384, -10);
@@ -36,7 +36,7 @@ public static partial class Scenes
 
 		new GameObject("FingerManager").AddComponent<FingerManager>();
 		Prefab.Add<Sprites>(new GameObject("Sprites"), "Materials",
-			Enumerable.Range(0, 15).Select(i => new Material(Shader.Find(((SpriteMaterials)i).ToString()))).ToArray());
+			Enumerable.Range(0, (int)SpriteMaterials.MAX).Select(i => new Material(Shader.Find(((SpriteMaterials)i).ToString()))).ToArray());
 		Prefab.Add<Strings>(new GameObject("Strings"), "_availableLanguages", new[] { Lang.EN, Lang.RU }
 			.Select(l => new LangFonts { Language = l, SmallStringPrefab = Text("SmallText" + l), BigFontPrefab = Text("BigText" + l) }).ToList());
 		Prefab.Add<SoundManager>(new GameObject("SoundManager"), "background", Sounds(), "fx", Sounds(), "stackedFx", Sounds(),

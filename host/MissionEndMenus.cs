@@ -1,14 +1,16 @@
-// How a mission ends and is kept (issue 9): the end-mission menu with its statistics, scores and
-// buttons, the pause's quit and retry prompts and the tutorial's prefabs; in the main
-// menu, the unlocked-content and congratulations menus.
+// How a mission ends and is kept: the end-mission menu with its statistics, scores and buttons, the
+// screenshot menu it shares to, the pause's quit and retry prompts and the tutorial's prefabs; in the
+// main menu, the unlocked-content and congratulations menus.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	/// <summary>The mission scene's menus of its end and its pause; the names go into myGUI.PauseMenus.</summary>
+	/// <summary>The mission scene's pause menus, for myGUI.PauseMenus.</summary>
 	private static readonly string[] pauseMenus = { "MenuQuit", "MenuRestart" };
 
-	private static GameObject[] Issue9Menus()
+	/// <summary>The mission scene's menus of its end and its pause, and the screenshot menu.</summary>
+	private static GameObject[] EndMenus()
 	{
 		GameObject[] menus = null;
 		Engine.Assets(() =>
@@ -26,9 +28,8 @@ public static partial class Scenes
 				"captionPosition", new Vector2(0, 120), "keyPosition", new Vector2(-100, 0), "valuePosition", new Vector2(100, 0)));
 			var retry = Button<ButtonMenuEndMissionRetry>(932);
 			var escape = Button<ButtonMenuEndMissionEscape>(933);
-			// Slot 4 of the win set is kept for the screenshot button (issue 10); null builds nothing.
 			var end = Menu<MenuEndMission>("MenuEndMission",
-				"winPrefabs", new[] { statistics("StatisticsWin", 934), scores, Button<ButtonMenuEndMissionContinue>(935), retry, null, escape },
+				"winPrefabs", new[] { statistics("StatisticsWin", 934), scores, Button<ButtonMenuEndMissionContinue>(935), retry, Button<ButtonMenuEndMissionScreenshot>(10006), escape },
 				"winPositions", new[] { new Vector2(312, 450), new Vector2(712, 450), new Vector2(712, 150), new Vector2(512, 150), new Vector2(512, 80), new Vector2(312, 150) },
 				"loosePrefabs", new[] { statistics("StatisticsLoss", 936), retry, escape },
 				"loosePositions", new[] { new Vector2(512, 450), new Vector2(612, 150), new Vector2(412, 150) });
@@ -36,15 +37,18 @@ public static partial class Scenes
 			// The pause's Retry asks first: Retry reloads the mission, Cancel hides the question.
 			var restart = Menu<FadeableMenu>("MenuRestart", "_contentOffset", new Vector3(512, 384, 0), "_fadeableContentPrefab", Content<FadeableContainerComponent>("RestartContent",
 				new[] { Button<RestartMenuButtonOk>(932), Button<RestartMenuButtonNo>(58) }, new[] { new Vector2(-100, -100), new Vector2(100, -100) },
-				"_staticContentPrefabs", new System.Collections.Generic.List<GameObject> { Prefab.Asset("RestartBlock", g => Prefab.Add<RestartBlock>(g, "Background", Image("RestartBack", 681, 382))) },
-				"_staticContentPositions", new System.Collections.Generic.List<Vector2> { Vector2.zero }));
-			menus = new[] { end, quit, restart };
+				"_staticContentPrefabs", new List<GameObject> { Prefab.Asset("RestartBlock", g => Prefab.Add<RestartBlock>(g, "Background", Image("RestartBack", 681, 382))) },
+				"_staticContentPositions", new List<Vector2> { Vector2.zero }));
+			var screen = Menu<MenuScreenshot>("ScreenMenu", "PostedTextStringId", 540, "inputTextboxPosition", new Rect(262, 200, 500, 120),
+				"commonPrefabs", new[] { Button<ScreenshotMenuFacebookButton>(10007), Button<ScreenshotMenuTwitterButton>(10008), Button<ScreenMenuButtonBack>(7) },
+				"commonPositions", new[] { new Vector2(-200, -200), new Vector2(0, -200), new Vector2(200, -200) });
+			menus = new[] { end, quit, restart, screen };
 		});
 		return menus;
 	}
 
 	/// <summary>The main menu's announcements after a won mission.</summary>
-	private static GameObject[] Issue9MainMenus()
+	private static GameObject[] AnnouncementMenus()
 	{
 		GameObject[] menus = null;
 		Engine.Assets(() => menus = new[]
@@ -58,7 +62,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The mission that teaches wakes the tutorial (the second, so that the first plays without stops): its hints and help screen.</summary>
-	private static void Issue9Tutorial()
+	private static void Tutorial()
 	{
 		if (Application.loadedLevelName != "Map02Green") return;
 		GameObject tutorial = null;

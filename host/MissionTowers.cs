@@ -1,6 +1,6 @@
-// The towers of a mission scene (issue 8): every tower type and tier with its gun, ammo, range
-// marker and signs; the ammo and effect prefabs; the build, tower and upgrade menus; the digger that
-// builds a tower; the tech box a killed unit drops; the frenzy and crosshair buttons of the HUD.
+// The towers of a mission scene: every tower type and tier with its gun, ammo, range marker and
+// signs; the ammo and effect prefabs; the build, tower and upgrade menus; the digger that builds a
+// tower.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -67,30 +67,12 @@ public static partial class Scenes
 		}).GetComponent<T>();
 	}
 
-	/// <summary>The towers on the map's prefabs and the HUD's buttons; returns the build and tower menus.</summary>
-	private static GameObject[] Mission8(GameObject map, GameObject hudMenu)
+	/// <summary>The towers, added to the map's object prefabs; returns the build and tower menus.</summary>
+	private static GameObject[] TowerMenus(List<GameObject> slots)
 	{
 		GameObject build = null, tower = null;
-		Map mapPart = map.GetComponent<Map>();
 		Engine.Assets(() =>
 		{
-			// Every landscape cell takes touches on the game camera's layer.
-			foreach (GameObject tile in mapPart.tilePrefabs.Where(t => t != null).Distinct())
-			{
-				tile.layer = 11;
-				Prefab.Add<BoxCollider>(tile, "size", new Vector3(1, 0.1f, 1));
-				tile.AddComponent<BuildCellCollider>();
-			}
-
-			var techBox = Prefab.Asset("TechBox", g => { g.AddComponent<TechBox>(); Prefab.Add<BoxCollider>(g, "size", new Vector3(0.5f, 0.5f, 0.5f)); });
-			foreach (GameObject unit in mapPart.objectAndDoodadPrefabs.Skip(UnitSlot).Where(u => u != null))
-			{
-				Prefab.Set(unit.GetComponent<UnitController>(), "techBoxPrefab", techBox, "techBoxIPhonePrefab", techBox);
-				var hit = Prefab.Child(unit, "HitBox");
-				Prefab.Add<BoxCollider>(hit, "size", new Vector3(0.8f, 0.8f, 0.8f));
-				hit.AddComponent<HPColliderHolder>();
-			}
-
 			var explosion = Fx("Explosion");
 			var flash = Fx("Flash");
 			var smoke = Fx("Smoke");
@@ -130,7 +112,7 @@ public static partial class Scenes
 			var radarTower = Radar(XmlTagsUnitType.radar, new[] { Radar(XmlTagsUnitType.coordinator, null), Radar(XmlTagsUnitType.amplifier, null) });
 			// A continued mission finds the saved towers in the map's object list by name.
 			foreach (TurretUpgrader up in new[] { spark, rockets, diz, radarTower }.Select(t => t.GetComponent<TurretUpgrader>()))
-				mapPart.objectAndDoodadPrefabs.AddRange(new[] { up.gameObject, up.firstUpgradePrefab, up.secondUpgradePrefab });
+				slots.AddRange(new[] { up.gameObject, up.firstUpgradePrefab, up.secondUpgradePrefab });
 
 			// The digger's clip ends in the event that lets it put the tower up.
 			var digger = Prefab.Asset("Digger", g =>
@@ -169,17 +151,6 @@ public static partial class Scenes
 				"okButtonPrefab", TowerButton<MenuTowerButton>("TowerSellOk", new Vector2(-60, 80), images, back),
 				"cancelButtonPrefab", TowerButton<MenuTowerButton>("TowerSellCancel", new Vector2(60, 80), images, back),
 				"promoteInfoPrefab", infoPart, "upgradeInfoPrefab", infoPart, "sellInfoPrefab", infoPart, "towerInfoPrefab", infoPart);
-
-			// The HUD: crosshairs, popup strings, and the frenzy and crosshair buttons.
-			var hud = hudMenu.GetComponent<Hud>();
-			hud.buttonsPrefabs[3] = Button<ButtonFrenzy>(-1, "Duration", 10f);
-			hud.buttonsPrefabs[6] = Button<ButtonCrosshair>("ButtonCrosshairHud", -1);
-			Prefab.Set(hud, "PopupStringPrefab", Prefab.Asset("PopupString", g => g.AddComponent<PopupString>()),
-				"CrosshairPrefab", Prefab.Asset("Crosshair", g =>
-				{
-					var parts = new[] { "TopLeft", "TopRight", "BottomLeft", "BottomRight" }.Select(n => Prefab.Child(g, n)).ToArray();
-					Prefab.Add<Crosshair>(g, "_topLeft", parts[0], "_topRight", parts[1], "_bottomLeft", parts[2], "_bottomRight", parts[3]);
-				}));
 		});
 		return new[] { build, tower };
 	}

@@ -1,4 +1,4 @@
-// The MainMenu scene's way into a mission (issue 6): save slots, the continue dialog, the planets on
+// The MainMenu scene's way into a mission: save slots, the continue dialog, the planets on
 // their orbit, the missions of a planet, the skill tree and the planet purchase offer.
 using System.Collections.Generic;
 using System.Linq;
@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	private static GameObject[] Issue6Menus()
+	private static GameObject[] PlayMenus()
 	{
 		var menus = new List<GameObject>();
 		Engine.Assets(() =>
@@ -39,7 +39,7 @@ public static partial class Scenes
 				"_buttonsPrefabs", new[] { Button<ButtonBackToMainMenu>("ButtonPlanetsBack", 7), Button<ButtonSkill>(18), Button<ButtonSelect>(359) }.ToList(),
 				"_buttonsPositions", new[] { new Vector3(-300, 48, 0), new Vector3(0, 48, 0), new Vector3(300, 48, 0) }.ToList()));
 			menus.Add(Menu<MenuPlanetSelection>("MenuPlanets", "_topSliderPrefab", top, "_bottomSliderPrefab", bottom,
-				"_starsHandPrefab", RobotHand("StarsHand", Content<StarsLabelContent>("StarsContent", new[] { BuyStarsButton() }, new[] { new Vector2(0, -50) },
+				"_starsHandPrefab", RobotHand("StarsHand", Content<StarsLabelContent>("StarsContent", new[] { Button<ButtonByuStars>(10005) }, new[] { new Vector2(0, -50) },
 					"_textBoxPrefab", TextBox("StarsCount", -1), "_iconStarsPrefab", Image("StarsIcon", 32, 32), "_iconOffset", new Vector2(-40, 0)))));
 
 			menus.Add(Menu<MenuMissionSelection>("MenuMissions", "MissionPreviewPrefab", MissionPreview("MissionPreview", false),

@@ -1,5 +1,5 @@
-// The MainMenu scene's ways out to the services (issue 10): the top slider's Game Center, more-games,
-// invite and site buttons, the cross-promotion hand, the donation menu and the Game Center chooser.
+// The MainMenu scene's ways out to the services: the top slider's Game Center, more-games, invite and
+// site buttons, the cross-promotion hand, the donation menu and the Game Center chooser.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,20 +7,27 @@ public static partial class Scenes
 {
 	public const string SiteAddress = "http://www.studio.example/";
 
-	private static GameObject[] Issue10Menus(GameObject menuMain, GameObject top)
+	/// <summary>The top slider's buttons and their positions (fields of SlidingTopBottomMenuPart).</summary>
+	private static object[] ServiceButtons()
+	{
+		return new object[] { "_buttonsPrefabs", new List<GameObject> { Button<ButtonLeaderBoards>(570), Button<MoreGamesButton>(10001),
+				Button<ButtonInviteChinaFriend>(10002), Button<ButtonOpenUrl>("ButtonSite", 10003, "_url", SiteAddress) },
+			"_buttonsPositions", new List<Vector3> { new Vector3(-390, 0, 0), new Vector3(-130, 0, 0), new Vector3(130, 0, 0), new Vector3(390, 0, 0) } };
+	}
+
+	private static GameObject BunnyHand()
+	{
+		return RobotHand("BunnyHand", Prefab.Asset("BunnyContent", g => Prefab.Add<BunnyContainerComponent>(g,
+			"_bunnyImagePrefab", Image("BunnyImage", 200, 100), "_bunnyMaterial", new Material(Shader.Find("Bunny")),
+			"_dummyButtonPrefab", Button<ButtonBunny>(-1))), "_isLeft", false);
+	}
+
+	/// <summary>The donation menu; the Game Center chooser is a scene object.</summary>
+	private static GameObject[] ServiceMenus()
 	{
 		var menus = new List<GameObject>();
 		Engine.Assets(() =>
 		{
-			var main = menuMain.GetComponent<MenuMain>();
-			Prefab.Set(top.GetComponent<SlidingTopBottomMenuPart>(),
-				"_buttonsPrefabs", new List<GameObject> { Button<ButtonLeaderBoards>(570), Button<MoreGamesButton>(10001),
-					Button<ButtonInviteChinaFriend>(10002), Button<ButtonOpenUrl>("ButtonSite", 10003, "_url", SiteAddress) },
-				"_buttonsPositions", new List<Vector3> { new Vector3(-390, 0, 0), new Vector3(-130, 0, 0), new Vector3(130, 0, 0), new Vector3(390, 0, 0) });
-			Prefab.Set(main, "_bunnyHandPrefab", RobotHand("BunnyHand", Prefab.Asset("BunnyContent", g => Prefab.Add<BunnyContainerComponent>(g,
-				"_bunnyImagePrefab", Image("BunnyImage", 200, 100), "_bunnyMaterial", new Material(Shader.Find("Bunny")),
-				"_dummyButtonPrefab", Button<ButtonBunny>(-1))), "_isLeft", false));
-
 			var donations = new[] { StoreProducts.Donate0, StoreProducts.Donate1, StoreProducts.Donate2 };
 			var buttons = new List<GameObject>();
 			foreach (var product in donations) buttons.Add(Button<ButtonDonate>("Button" + product, -1, "_donateQuality", product));
@@ -34,11 +41,5 @@ public static partial class Scenes
 		});
 		new GameObject("InnerGameCenterManager").AddComponent<InnerGameCenterManager>();
 		return menus.ToArray();
-	}
-
-	/// <summary>The planets menu's way to the donation menu, beside the star count.</summary>
-	private static GameObject BuyStarsButton()
-	{
-		return Button<ButtonByuStars>(10005);
 	}
 }
