@@ -126,7 +126,7 @@ public static partial class Scenes
 			"DetailsBox", TextBox(name + "Details", -1), "TargetBox", TextBox(name + "Target", 794)));
 		var record = Prefab.Asset(name + "Record", g => Part<MenuMissionTTX>(g, "StarIconPrefab", Image("StarFull", 32, 32),
 			"StarFadedIconPrefab", Image("StarFaded", 32, 32), "ScoreTextPrefab", TextBox(name + "Score", -1), "DifficultyTextPrefab", TextBox(name + "Difficulty", -1)));
-		var lockBox = Prefab.Asset(name + "LockBox", g => Part<MenuMissionLockerBox>(g, "AdditionalText", TextBox(name + "LockText", 21)));
+		var lockBox = Prefab.Asset(name + "LockBox", g => Part<MenuMissionLockerBox>(g, "AdditionalText", TextBox(name + "LockText", 24)));
 		var led = Prefab.Asset("DifficultyLed", g => Prefab.Add<ImageObjectAnimated>(g, "Material", SpriteMaterials.GUI_Sprites1, "UvCoordinates", new Rect(0, 0, 16, 16)));
 		var difficulty = Prefab.Asset(name + "Difficulty", g => Part<DifficultBox>(g,
 			"buttonsPrefabs", new[] { DifficultyType.Easy, DifficultyType.Normal, DifficultyType.Hard }

@@ -30,6 +30,7 @@ public class ButtonGameSlot : ButtonBase {
 
     public override void Hibernate_DontCallMeManually() {
         EventManager.PersistSlotCleared -= UpdateSlotInfo;
+        base.Hibernate_DontCallMeManually();
     }
 
 	protected override void Action() {

@@ -118,6 +118,7 @@ public class GameProgress
         // 97.
         int actualPercentage = (int)((float)_completedMissions.Count / (float)total * 100);
         PlayerPrefs.SetInt(((int)GamePlay.Slot - 1).ToString(CultureInfo.InvariantCulture), actualPercentage);
+        SetPercentage(GamePlay.Slot, actualPercentage);
     }
 
     public void SetValue(PlanetType planet, int missionIndex, DifficultyType level, float theScore, int stars)

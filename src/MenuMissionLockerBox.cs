@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -64,5 +65,8 @@ public class MenuMissionLockerBox : MenuBase {
 	}
 
 	public void SetLockerBoxInfo(int starsNeeded) {
+		var text = AdditionalText.GetComponent<TextBox>();
+		text.TextParamList.Clear();
+		text.TextParamList.Add(starsNeeded.ToString(CultureInfo.InvariantCulture));
 	}
 }

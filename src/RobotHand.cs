@@ -264,6 +264,8 @@ public class RobotHand : ContainerComponent, IRobotSlider
 
     public void Hide()
     {
+        // A hand already hidden is hiding its content: a second Hide would hibernate it twice.
+        if (!_show) return;
         _show = false;
         
         // Content fades out over ContentFadeTime and goes back to the pool once that delay has

@@ -7,7 +7,7 @@ public class EndMissionTests
 {
 	// Map01Green: the intro ends on a tap, wave 1 is called; its four waves (nine units) pass the
 	// base with no tower built, leaving 11 of 20 lives: a win with two stars.
-	private const string Win = "wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 150\n";
+	private const string Win = "wait 2\nalert 2\ntap 100 100\nwait 1\ntap 735 75\nwait 150\n";
 	private const string Play = "wait 3\nclick ButtonPlay\nwait 4\n";
 
 	private static string After(string output, string command) { return output.Substring(output.LastIndexOf("> " + command)); }
@@ -32,11 +32,12 @@ public class EndMissionTests
 	public void WinIsKeptInTheSlotOpensTheNextMissionGivesSkillPointsAndIsAnnounced()
 	{
 		string save = HostRun.NewSaveFolder();
-		string won = HostRun.Run(Win + "click ButtonMenuEndMissionEscape\nwait 4\nshow\n", save, "Map01Green");
+		string won = HostRun.Run(Win + "click ButtonMenuEndMissionEscape\nwait 4\nshow\nclick ButtonOptions\nwait 4\nclick ButtonProfiles\nwait 4\nshow\n", save, "Map01Green");
 		Assert.Contains("[gamecenter] achievement grp.GreenPlanetCompleted", won);
-		string menu = After(won, "show");
+		string menu = won.Substring(won.IndexOf("> show"));
 		Assert.Contains("[menu] MenuContentUnlocked", menu);
 		Assert.Contains("New missions on this planet:\nGreen Road", menu.Replace("\r", ""));
+		Assert.Contains("[text] Slot 1: 4%", After(won, "click ButtonProfiles"));
 
 		string output = HostRun.Run(Play + "show\nclick PlanetPlanet1Green\nwait 4\nshow\nclick ButtonMissionSkills\nwait 4\nshow\n", save);
 		Assert.Contains("[text] 2", output.Substring(0, output.IndexOf("> click PlanetPlanet1Green")));

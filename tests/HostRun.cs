@@ -1,5 +1,5 @@
 // Runs the host as its own process (the game keeps static state, as a player would) with a
-// command script and a save folder, and returns what it printed.
+// command script and a save folder, and returns what it printed, then any script exception.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -22,11 +22,12 @@ public static class HostRun
 		{ RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
 		using (var p = Process.Start(info))
 		{
-			p.ErrorDataReceived += (s, e) => { };
+			string exceptions = "";
+			p.ErrorDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("[exception]")) exceptions += e.Data + "\n"; };
 			p.BeginErrorReadLine();
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
-			return output;
+			return output + exceptions;
 		}
 	}
 }

@@ -38,11 +38,13 @@ public class MainMenuTests
 	[Fact]
 	public void CreditsReturnToMainMenuAndEscapeQuits()
 	{
-		string output = HostRun.Run("wait 3\nclick ButtonCredits\nwait 3\nshow\nclick ButtonCreditsBack\nwait 3\nshow\nkey Escape\nwait 1\nshow\n");
+		// Credits is opened as the promotion hand's show time ends.
+		string output = HostRun.Run("wait 3\nalert 2\nwait 4\nclick ButtonCredits\nwait 3\nshow\nclick ButtonCreditsBack\nwait 3\nshow\nkey Escape\nwait 1\nshow\n");
 		string credits = output.Substring(output.IndexOf("> show"), output.IndexOf("> click ButtonCreditsBack") - output.IndexOf("> show"));
 		Assert.Contains("[menu] MenuCredits", credits);
 		Assert.DoesNotContain("[menu] MenuMain", credits);
 		Assert.Contains("[menu] MenuMain", output.Substring(output.IndexOf("> click ButtonCreditsBack")));
 		Assert.EndsWith("[quit]\n", output.Replace("\r", ""));
+		Assert.DoesNotContain("[exception]", output);
 	}
 }

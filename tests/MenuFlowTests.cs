@@ -5,7 +5,7 @@ using Xunit;
 public class MenuFlowTests
 {
 	private const string Play = "wait 3\nclick ButtonPlay\nwait 4\n";
-	private const string Slots = "wait 3\nclick ButtonOptions\nwait 4\nclick ButtonProfiles\nwait 4\n";
+	private const string Slots = "wait 3\nalert 2\nclick ButtonOptions\nwait 4\nclick ButtonProfiles\nwait 4\n";
 	private const string Skills = Play + "click ButtonSkill\nwait 4\n";
 
 	/// <summary>A slot whose missions were won (planet_code_difficulty_score_stars records), as GameProgress saves them; no host path wins a mission yet.</summary>
@@ -25,7 +25,7 @@ public class MenuFlowTests
 	{
 		string save = HostRun.NewSaveFolder();
 		File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"), "0\t17\n");
-		string output = HostRun.Run(Slots + "show\nclick ButtonSlot2\nwait 4\n" + Slots + "show\nclick ButtonClearSlot1\nwait 1\nshow\n", save);
+		string output = HostRun.Run(Slots + "show\nclick ButtonSlot2\nwait 4\n" + Slots + "show\nclick ButtonClearSlot1\nwait 1\nshow\nclick ButtonSlotsBack\nwait 4\nshow\n", save);
 		string first = output.Substring(0, output.IndexOf("> click ButtonSlot2"));
 		Assert.Contains("[button] ButtonSlot1 Locked", first);
 		Assert.Contains("[text] Slot 1: 17%", first);
@@ -33,6 +33,7 @@ public class MenuFlowTests
 		Assert.Contains("[button] ButtonSlot2 Locked", switched);
 		Assert.DoesNotContain("[button] ButtonSlot1 Locked", switched);
 		Assert.Contains("[text] Slot 1: 0%", After(output, "click ButtonClearSlot1"));
+		Assert.DoesNotContain("[text] Slot", After(output, "click ButtonSlotsBack"));
 	}
 
 	[Fact]
@@ -65,6 +66,7 @@ public class MenuFlowTests
 		Assert.Contains("[text] Normal", missions);
 		// Three stars open mission 2 (2 needed), not missions 3 to 6.
 		Assert.Equal(4, Count(missions.Substring(0, missions.IndexOf("> click ButtonHard")), "[text] Locked"));
+		Assert.Contains("[text] Locked. Stars needed: 4", missions);
 		int start = output.IndexOf("> click ButtonStartMission");
 		Assert.Contains("[menu] MenuMissions", output.Substring(start, output.IndexOf("> click ButtonPrevMission") - start));
 		Assert.DoesNotContain("[menu] MenuMissions", After(output, "click ButtonStartMission"));
