@@ -25,7 +25,7 @@ public class ServiceTests
 	{
 		string output = HostRun.Run(Start + "click ButtonPurchase\nalert 2\nalert 1\nclick ButtonPurchase\nalert 1\nalert 1\n" +
 			"click ButtonPlay\nwait 4\nclick PlanetPlanet3Brown\nwait 4\nshow\n");
-		Assert.Contains("[alert] Unlock planet: Unlock all planets for 0.99 or only this planet for 0.99. [1] All planets [2] This planet", output);
+		Assert.Contains("[alert] Unlock planet: Unlock all planets for 1.99 or only this planet for 0.99. [1] All planets [2] This planet", output);
 		Assert.Contains("[store] purchase refused: totaldefense3d_unlock_planet_red", output);
 		Assert.Contains("[store] purchase refused: totaldefense3d_unlock_all_planets", output);
 		// The interface is free again: Play works, and the planet is still for sale.
@@ -100,9 +100,12 @@ public class RecordedPurchaseTests
 		Console.SetOut(output);
 		try
 		{
+			// A purchase recorded for another save folder is not this one's.
+			UnityEngine.Application.persistentDataPath = HostRun.NewSaveFolder();
+			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_brown");
 			var player = new Player(HostRun.NewSaveFolder());
 			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_red");
-			foreach (string line in new[] { "wait 3", "alert 2", "click ButtonPlay", "wait 4", "click PlanetPlanet2Red", "wait 4", "show",
+			foreach (string line in new[] { "wait 3", "alert 1", "click ButtonPlay", "wait 4", "click PlanetPlanet2Red", "wait 4", "show",
 				"click ButtonMissionsBack", "wait 4", "click PlanetPlanet3Brown", "wait 4", "show" })
 				player.Run(line);
 		}
@@ -112,6 +115,7 @@ public class RecordedPurchaseTests
 		}
 		string text = output.ToString();
 		int brown = text.IndexOf("> click PlanetPlanet3Brown");
+		Assert.Contains("[store] restore: completed totaldefense3d_unlock_planet_red\n", text.Replace("\r", ""));
 		Assert.Contains("[menu] MenuMissions", text.Substring(0, brown));
 		Assert.DoesNotContain("[menu] MenuPurchase", text.Substring(0, brown));
 		Assert.Contains("[menu] MenuPurchase", text.Substring(brown));

@@ -1,8 +1,10 @@
 // Stands in for the iOS StoreKit plugin (StoreKitBinding, StoreKitManager, StoreKitProduct,
 // StoreKitTransaction). Headless stand-in written from the game's calls: payments are possible,
-// every purchase is refused (unpaid), and only a test's own call records a purchase.
+// every purchase is refused (unpaid), there is no price list (no product data), and only a test's
+// own call records a purchase, kept for that test's save folder.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public class StoreKitProduct
 {
@@ -17,38 +19,13 @@ public class StoreKitTransaction
 
 public static class StoreKitManager
 {
-	private static Action<List<StoreKitProduct>> productListHandlers;
-
-	// The game subscribes just after asking for product data (StoreKitPurchaseWrapper.RestorePrices),
-	// as a real store answers later; an answer nobody has heard yet goes to the next subscriber.
-	public static event Action<List<StoreKitProduct>> productListReceived
-	{
-		add
-		{
-			productListHandlers += value;
-			if (StoreKitBinding.pendingProducts != null)
-			{
-				var products = StoreKitBinding.pendingProducts;
-				StoreKitBinding.pendingProducts = null;
-				value(products);
-			}
-		}
-		remove { productListHandlers -= value; }
-	}
-
 	public static event Action<string> purchaseFailed;
-	// Never raised: the stand-in refuses rather than cancels.
+	// Never raised: the stand-in has no product data, and it refuses rather than cancels.
 #pragma warning disable 0067
+	public static event Action<List<StoreKitProduct>> productListReceived;
 	public static event Action<string> purchaseCancelled;
 #pragma warning restore 0067
 	public static event Action<StoreKitTransaction> purchaseSuccessful;
-
-	internal static bool RaiseProductListReceived(List<StoreKitProduct> products)
-	{
-		if (productListHandlers == null) return false;
-		productListHandlers(products);
-		return true;
-	}
 
 	internal static void RaisePurchaseFailed(string error)
 	{
@@ -63,10 +40,18 @@ public static class StoreKitManager
 
 public static class StoreKitBinding
 {
-	public const string Price = "0.99";
+	// The transactions recorded, by save folder (Application.persistentDataPath).
+	private static readonly Dictionary<string, List<StoreKitTransaction>> saved = new Dictionary<string, List<StoreKitTransaction>>();
 
-	private static readonly List<StoreKitTransaction> saved = new List<StoreKitTransaction>();
-	internal static List<StoreKitProduct> pendingProducts;
+	private static List<StoreKitTransaction> Saved
+	{
+		get
+		{
+			string folder = UnityEngine.Application.persistentDataPath;
+			if (!saved.ContainsKey(folder)) saved[folder] = new List<StoreKitTransaction>();
+			return saved[folder];
+		}
+	}
 
 	public static bool canMakePayments()
 	{
@@ -75,12 +60,7 @@ public static class StoreKitBinding
 
 	public static void requestProductData(string[] productIdentifiers)
 	{
-		var products = new List<StoreKitProduct>();
-		foreach (string id in productIdentifiers)
-			products.Add(new StoreKitProduct { productIdentifier = id, price = Price });
-		Console.WriteLine("[store] product data for " + products.Count + " products, price " + Price + " each");
-		if (!StoreKitManager.RaiseProductListReceived(products))
-			pendingProducts = products;
+		Console.WriteLine("[store] no product data for " + productIdentifiers.Length + " products");
 	}
 
 	public static void purchaseProduct(string productIdentifier, int quantity)
@@ -91,12 +71,12 @@ public static class StoreKitBinding
 
 	public static List<StoreKitTransaction> getAllSavedTransactions()
 	{
-		return new List<StoreKitTransaction>(saved);
+		return new List<StoreKitTransaction>(Saved);
 	}
 
 	public static void restoreCompletedTransactions()
 	{
-		Console.WriteLine("[store] restore: no completed transactions found");
+		Console.WriteLine("[store] restore: " + (Saved.Count == 0 ? "no completed transactions found" : "completed " + string.Join(", ", Saved.Select(t => t.productIdentifier))));
 	}
 
 	/// <summary>For tests only; nothing in the game or host calls it. Saves a transaction for the
@@ -104,7 +84,7 @@ public static class StoreKitBinding
 	public static void RecordPurchaseForTests(string productIdentifier)
 	{
 		var transaction = new StoreKitTransaction { productIdentifier = productIdentifier };
-		saved.Add(transaction);
+		Saved.Add(transaction);
 		Console.WriteLine("[store] purchase recorded by a test: " + productIdentifier);
 		StoreKitManager.RaisePurchaseSuccessful(transaction);
 	}
