@@ -62,7 +62,7 @@ public static partial class Scenes
 			skillPositions.Add(new Vector2(0, -300));
 			menus.Add(Menu<MenuSkills>("MenuSkills", "_robotHandPrefab", RobotHand("SkillsHand", Content<FadeableContainerComponent>("SkillsContent",
 				new[] { Button<ButtonSkillsDone>(20), Button<ButtonSkillsCancel>(58) }, new[] { new Vector2(300, -300), new Vector2(-300, -300) },
-				"_staticContentPrefabs", skills, "_staticContentPositions", skillPositions))));
+				"_staticContentPrefabs", skills, "_staticContentPositions", skillPositions), "_sizes", new RobotHand.SlideSizes { ContentSize = new Vector2(640, 640) })));
 
 			menus.Add(Menu<MenuPurchase>("MenuPurchase", "buttonsPrefabs", new[] { Button<ButtonPurchaseYes>(3115), Button<ButtonPurchaseNo>(58) }));
 		});

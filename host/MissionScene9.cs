@@ -47,7 +47,8 @@ public static partial class Scenes
 			Menu<MenuContentUnlocked>("MenuContentUnlocked", "buttonsPrefabs", new[] { Button<ButtonContentOk>(27) }, "TitlePrefab", TextBox("UnlockedTitle", 939),
 				"DescriptionPrefab", TextBox("UnlockedText", -1), "TitlePosition", new Vector2(512, 500), "DescriptionPosition", new Vector2(512, 400), "OkButtonPosition", new Vector2(512, 250)),
 			Menu<MenuCongratulations>("MenuCongratulations", "buttonsPrefabs", new[] { Button<ButtonCongratulationsOk>(27) },
-				"TitleBoxPrefab", TextBox("CongratulationsTitle", 940), "TextBoxPrefab", TextBox("CongratulationsText", 941)),
+				"TitleBoxPrefab", TextBox("CongratulationsTitle", 940), "TextBoxPrefab", TextBox("CongratulationsText", 941),
+				"InitialPosition", new Vector3(512, -416, 0), "FinalOnscreenPosition", new Vector3(512, 384, 0)),
 		});
 		return menus;
 	}

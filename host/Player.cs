@@ -12,7 +12,8 @@ public class Player
 		Engine.Reset();
 		Application.persistentDataPath = dataPath;
 		Scenes.Register();
-		Engine.LoadScene(scene ?? Engine.Scenes[0]);
+		// PurchaseManager belongs to the scene the game starts in: it keeps itself across loads.
+		Engine.Build(() => { Engine.LoadScene(scene ?? Engine.Scenes[0]); new GameObject("PurchaseManager").AddComponent<PurchaseManager>(); });
 		Engine.Frame();
 	}
 
@@ -26,6 +27,8 @@ public class Player
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return;
 		Console.WriteLine("> " + line.Trim());
+		// A native alert is modal: touches and keys reach nothing until it is answered.
+		if (EtceteraBinding.OpenAlert != null && new[] { "click", "tap", "cell", "drag", "key" }.Contains(w[0])) { Console.WriteLine("an alert is open: " + w[0] + " reaches nothing"); return; }
 		switch (w[0])
 		{
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
@@ -76,15 +79,17 @@ public class Player
 		}
 	}
 
-	/// <summary>Taps the screen point of the active object's collider, as seen by the camera that draws its layer.</summary>
+	/// <summary>Taps the screen point of the active object's enabled collider, as seen by the camera that draws its layer, if that point is on screen.</summary>
 	public void Click(string name)
 	{
-		var target = Engine.SceneObjects().FirstOrDefault(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy && g.GetComponent<Collider>() != null);
-		if (target == null) { Console.WriteLine("no active object with a collider named " + name); return; }
-		var camera = Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>())
-			.FirstOrDefault(c => c != null && c.enabled && (c.cullingMask & (1 << target.layer)) != 0);
-		if (camera == null) { Console.WriteLine("no camera draws " + name); return; }
-		Tap(camera.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center));
+		foreach (var target in Engine.SceneObjects().Where(g => (g.name == name || g.name == name + "(Clone)") && g.activeInHierarchy && g.GetComponent<Collider>() != null && g.GetComponent<Collider>().enabled))
+		{
+			var camera = Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>())
+				.FirstOrDefault(c => c != null && c.enabled && (c.cullingMask & (1 << target.layer)) != 0);
+			Vector3 point = camera == null ? -Vector3.one : camera.WorldToScreenPoint(target.GetComponent<Collider>().bounds.center);
+			if (point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height && point.z > 0) { Tap(point); return; }
+		}
+		Console.WriteLine("no enabled collider on screen named " + name);
 	}
 
 	/// <summary>Prints the screen: the open alert, the active menus, the buttons held down or locked (with their screen point), then every visible text.</summary>

@@ -42,7 +42,6 @@ public static partial class Scenes
 		Prefab.Add<SoundManager>(new GameObject("SoundManager"), "background", Sounds(), "fx", Sounds(), "stackedFx", Sounds(),
 			"speech", new LocalizedSoundGroup { soundPrefabs = new GameObject[0] });
 		new GameObject("GamePlay").AddComponent<GamePlay>();
-		new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
 	}
 
 	private static SoundGroup Sounds() { return new SoundGroup { soundPrefabs = new GameObject[0] }; }

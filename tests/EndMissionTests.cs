@@ -38,6 +38,7 @@ public class EndMissionTests
 		Assert.Contains("[menu] MenuContentUnlocked", menu);
 		Assert.Contains("New missions on this planet:\nGreen Road", menu.Replace("\r", ""));
 		Assert.Contains("[text] Slot 1: 4%", After(won, "click ButtonProfiles"));
+		Assert.Single(Regex.Matches(won, "no product data"));
 
 		string output = HostRun.Run(Play + "show\nclick PlanetPlanet1Green\nwait 4\nshow\nclick ButtonMissionSkills\nwait 4\nshow\n", save);
 		Assert.Contains("[text] 2", output.Substring(0, output.IndexOf("> click PlanetPlanet1Green")));
@@ -51,7 +52,7 @@ public class EndMissionTests
 	public void EscapePausesQuitSavesAndContinueRestoresTheMissionWhichIsLostWithNoLivesAndRetriedAfresh()
 	{
 		string save = HostRun.NewSaveFolder();
-		string paused = HostRun.Run("wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
+		string paused = HostRun.Run("wait 2\nalert 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
 		string[] shows = paused.Split("> show");
 		Assert.Contains("[text] Mission: LANDING", shows[1]);
 		Assert.DoesNotContain("[menu] MenuQuit", shows[1]);
@@ -76,7 +77,7 @@ public class EndMissionTests
 	[Fact]
 	public void TutorialShowsItsHelpAndHintsAndTheGameWaitsWhileOneIsShown()
 	{
-		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nkey Escape\nwait 5\nshow\n", null, "Map02Green");
+		string output = HostRun.Run("wait 2\nshow\nalert 2\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nkey Escape\nwait 5\nshow\n", null, "Map02Green");
 		string[] shows = output.Split("> show");
 		Assert.Contains("[text] Sell a tower to get half of its price back.", shows[1]);
 		Assert.Contains("[text] How to play:", shows[2]);

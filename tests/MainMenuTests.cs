@@ -16,7 +16,7 @@ public class MainMenuTests
 	public void SoundLevelsFollowTheirLampsAndStayAfterRestart()
 	{
 		string save = HostRun.NewSaveFolder();
-		const string openSound = "wait 3\nclick ButtonOptions\nwait 4\nclick ButtonSounds\nwait 4\n";
+		const string openSound = "wait 3\nalert 2\nclick ButtonOptions\nwait 4\nclick ButtonSounds\nwait 4\n";
 		string before = HostRun.Run(openSound + "show\n", save);
 		Assert.Contains("[button] ButtonLampFX Down at 267 464", before);
 		HostRun.Run(openSound + "tap 357 464\ntap 117 344\n", save);
@@ -30,7 +30,7 @@ public class MainMenuTests
 	public void ChosenLanguageReloadsMainMenuAndStaysAfterRestart()
 	{
 		string save = HostRun.NewSaveFolder();
-		string output = HostRun.Run("wait 3\nclick ButtonOptions\nwait 4\nclick ButtonLanguage\nwait 4\nclick ButtonRussian\nwait 3\nshow\n", save);
+		string output = HostRun.Run("wait 3\nalert 2\nclick ButtonOptions\nwait 4\nclick ButtonLanguage\nwait 4\nclick ButtonRussian\nwait 3\nshow\n", save);
 		Assert.Contains("[text] Играть", output.Substring(output.LastIndexOf("> show")));
 		Assert.Contains("[text] Играть", HostRun.Run("wait 2\nshow\n", save));
 	}

@@ -4,7 +4,7 @@ using Xunit;
 
 public class MenuFlowTests
 {
-	private const string Play = "wait 3\nclick ButtonPlay\nwait 4\n";
+	private const string Play = "wait 3\nalert 2\nclick ButtonPlay\nwait 4\n";
 	private const string Slots = "wait 3\nalert 2\nclick ButtonOptions\nwait 4\nclick ButtonProfiles\nwait 4\n";
 	private const string Skills = Play + "click ButtonSkill\nwait 4\n";
 
@@ -25,7 +25,7 @@ public class MenuFlowTests
 	{
 		string save = HostRun.NewSaveFolder();
 		File.WriteAllText(Path.Combine(save, "PlayerPrefs.txt"), "0\t17\n");
-		string output = HostRun.Run(Slots + "show\nclick ButtonSlot2\nwait 4\n" + Slots + "show\nclick ButtonClearSlot1\nwait 1\nshow\nclick ButtonSlotsBack\nwait 4\nshow\n", save);
+		string output = HostRun.Run(Slots + "show\nclick ButtonSlot2\nwait 4\n" + Slots + "show\nclick ButtonClearSlot1\nwait 1\nshow\nclick ButtonSlotsBack\nwait 4\nshow\nclick ButtonSlot1\n", save);
 		string first = output.Substring(0, output.IndexOf("> click ButtonSlot2"));
 		Assert.Contains("[button] ButtonSlot1 Locked", first);
 		Assert.Contains("[text] Slot 1: 17%", first);
@@ -34,6 +34,7 @@ public class MenuFlowTests
 		Assert.DoesNotContain("[button] ButtonSlot1 Locked", switched);
 		Assert.Contains("[text] Slot 1: 0%", After(output, "click ButtonClearSlot1"));
 		Assert.DoesNotContain("[text] Slot", After(output, "click ButtonSlotsBack"));
+		Assert.Contains("no enabled collider on screen named ButtonSlot1", output);
 	}
 
 	[Fact]

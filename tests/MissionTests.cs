@@ -5,7 +5,7 @@ using Xunit;
 public class MissionTests
 {
 	// The intro ends on a tap anywhere; the first wave's indicator then sits at 730 75.
-	private const string Intro = "wait 2\ntap 100 100\n";
+	private const string Intro = "wait 2\nalert 2\ntap 100 100\n";
 
 	/// <summary>What each "show" printed, in order.</summary>
 	private static string[] Shows(string output)

@@ -13,8 +13,9 @@ public class ServiceTests
 	public void FirstStartRestoresPurchasesOnceAndFindsNone()
 	{
 		string save = HostRun.NewSaveFolder();
-		string first = HostRun.Run("wait 3\nshow\nalert 1\nwait 1\nshow\n", save);
+		string first = HostRun.Run("wait 3\nshow\nclick ButtonPlay\nalert 1\nwait 1\nshow\n", save);
 		Assert.Contains("[alert] Restore purchases: Restore your earlier purchases? [1] Ok [2] Cancel", first);
+		Assert.Contains("an alert is open: click reaches nothing", first);
 		Assert.Contains("[store] restore: no completed transactions found", first);
 		Assert.Contains("[text] Buy planets", After(first, "show"));
 		Assert.DoesNotContain("Restore purchases", HostRun.Run("wait 3\nshow\n", save));
@@ -61,8 +62,8 @@ public class ServiceTests
 	[Fact]
 	public void LinkButtonsSendAndOpenTheirAddressesAndThePromoHandOpensItsOwn()
 	{
-		string output = HostRun.Run("wait 3\nclick ButtonBunny\nclick MoreGamesButton\nclick ButtonInviteChinaFriend\nclick ButtonSite\nwait 3\nclick ButtonBunny\n");
-		Assert.Contains("no active object with a collider named ButtonBunny", output);
+		string output = HostRun.Run("wait 3\nalert 2\nclick ButtonBunny\nclick MoreGamesButton\nclick ButtonInviteChinaFriend\nclick ButtonSite\nwait 3\nclick ButtonBunny\n");
+		Assert.Contains("no enabled collider on screen named ButtonBunny", output);
 		Assert.Contains("[url] http://www.moregames.example/?u=REFERRAL_ID", output);
 		Assert.Contains("[mail] would send: invite a friend (language en)", output);
 		Assert.Contains("[url] " + Scenes.SiteAddress, output);

@@ -7,7 +7,7 @@ public class TowerTests
 {
 	// The intro ends on a tap; the build menu's items then sit at the bottom. A tower is put one cell
 	// ahead of the finger along the camera's yaw: a tap on cell X Z builds at X+1 Z-1.
-	private const string Intro = "wait 2\ntap 100 100\nwait 1\n";
+	private const string Intro = "wait 2\nalert 2\ntap 100 100\nwait 1\n";
 
 	private static string Build(string item, int x, int z)
 	{
