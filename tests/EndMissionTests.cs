@@ -7,7 +7,7 @@ public class EndMissionTests
 {
 	// Map01Green: the intro ends on a tap, wave 1 is called; its four waves (nine units) pass the
 	// base with no tower built, leaving 11 of 20 lives: a win with two stars.
-	private const string Win = "wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 150\n";
+	private const string Win = "wait 2\nalert 2\ntap 100 100\nwait 1\ntap 735 75\nwait 150\n";
 	private const string Play = "wait 3\nclick ButtonPlay\nwait 4\n";
 
 	private static string After(string output, string command) { return output.Substring(output.LastIndexOf("> " + command)); }
@@ -35,11 +35,13 @@ public class EndMissionTests
 	public void WinIsKeptInTheSlotOpensTheNextMissionGivesSkillPointsAndIsAnnounced()
 	{
 		string save = HostRun.NewSaveFolder();
-		string won = HostRun.Run(Win + "click ButtonMenuEndMissionEscape\nwait 4\nshow\n", save, "Map01Green");
+		string won = HostRun.Run(Win + "click ButtonMenuEndMissionEscape\nwait 4\nshow\nclick ButtonOptions\nwait 4\nclick ButtonProfiles\nwait 4\nshow\n", save, "Map01Green");
 		Assert.Contains("[gamecenter] achievement grp.GreenPlanetCompleted", won);
-		string menu = After(won, "show");
+		string menu = won.Substring(won.IndexOf("> show"));
 		Assert.Contains("[menu] MenuContentUnlocked", menu);
 		Assert.Contains("New missions on this planet:\nGreen Road", menu.Replace("\r", ""));
+		Assert.Contains("[text] Slot 1: 4%", After(won, "click ButtonProfiles"));
+		Assert.Single(Regex.Matches(won, "no product data"));
 
 		string output = HostRun.Run(Play + "show\nclick PlanetPlanet1Green\nwait 4\nshow\nclick ButtonMissionSkills\nwait 4\nshow\n", save);
 		Assert.Contains("[text] 2", output.Substring(0, output.IndexOf("> click PlanetPlanet1Green")));
@@ -53,7 +55,7 @@ public class EndMissionTests
 	public void EscapePausesQuitSavesAndContinueRestoresTheMissionWhichIsLostWithNoLivesAndRetriedAfresh()
 	{
 		string save = HostRun.NewSaveFolder();
-		string paused = HostRun.Run("wait 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
+		string paused = HostRun.Run("wait 2\nalert 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nkey Escape\nwait 3\nshow\n", save, "Map01Green");
 		string[] shows = paused.Split("> show");
 		Assert.Contains("[text] Mission: LANDING", shows[1]);
 		Assert.Contains("[text] Waves to hold: 3", shows[1]);
@@ -79,7 +81,7 @@ public class EndMissionTests
 	[Fact]
 	public void QuitFromTheOpeningLevelInfoLeavesTheMainMenuWorking()
 	{
-		string output = HostRun.Run("wait 2\nkey Escape\nwait 1\nkey Escape\nwait 3\nclick ButtonPlay\nwait 4\nshow\n", null, "Map01Green");
+		string output = HostRun.Run("wait 2\nalert 2\nkey Escape\nwait 1\nkey Escape\nwait 3\nclick ButtonPlay\nwait 4\nshow\n", null, "Map01Green");
 		Assert.Contains("[menu] MenuLoadGame", After(output, "show"));
 	}
 
@@ -87,7 +89,7 @@ public class EndMissionTests
 	public void PausedMissionIsRetriedAfterAConfirmationAndTheRetryKeepsNothingOfTheFirstAttempt()
 	{
 		// A spark is built and wave 1 is on the road when the pause's Retry is declined, then confirmed.
-		string output = HostRun.Run("wait 2\ntap 100 100\nwait 1\nclick Build_spark\ncell 5 4\nwait 0.5\nclick ButtonBuildOk\nwait 2\ntap 735 75\nwait 8\n" +
+		string output = HostRun.Run("wait 2\nalert 2\ntap 100 100\nwait 1\nclick Build_spark\ncell 5 4\nwait 0.5\nclick ButtonBuildOk\nwait 2\ntap 735 75\nwait 8\n" +
 			"key Escape\nwait 1\nclick ButtonPauseRetry\nwait 1\nshow\nclick RestartMenuButtonNo\nwait 1\nshow\nclick ButtonPauseRetry\nwait 1\nclick RestartMenuButtonOk\nwait 3\n" +
 			Win + "show\n", null, "Map01Green");
 		string[] shows = output.Replace("\r", "").Split("> show");
@@ -102,7 +104,7 @@ public class EndMissionTests
 	[Fact]
 	public void TutorialShowsItsHelpAndHintsAndTheGameWaitsWhileOneIsShown()
 	{
-		string output = HostRun.Run("wait 2\nshow\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nclick TutorialFocus\nwait 5\nshow\n", null, "Map02Green");
+		string output = HostRun.Run("wait 2\nshow\nalert 2\ntap 100 100\nwait 2\nshow\nkey Escape\nwait 2\ntap 735 75\nwait 8\nshow\nwait 5\nshow\nclick TutorialFocus\nwait 5\nshow\n", null, "Map02Green");
 		string[] shows = output.Split("> show");
 		Assert.Contains("[text] Sell a tower to get half of its price back.", shows[1]);
 		Assert.Contains("[text] How to play:", shows[2]);

@@ -13,8 +13,9 @@ public class ServiceTests
 	public void FirstStartRestoresPurchasesOnceAndFindsNone()
 	{
 		string save = HostRun.NewSaveFolder();
-		string first = HostRun.Run("wait 3\nshow\nalert 1\nwait 1\nshow\n", save);
+		string first = HostRun.Run("wait 3\nshow\nclick ButtonPlay\nalert 1\nwait 1\nshow\n", save);
 		Assert.Contains("[alert] Restore purchases: Restore your earlier purchases? [1] Ok [2] Cancel", first);
+		Assert.Contains("an alert is open: click reaches nothing", first);
 		Assert.Contains("[store] restore: no completed transactions found", first);
 		Assert.Contains("[text] Buy planets", After(first, "show"));
 		Assert.DoesNotContain("Restore purchases", HostRun.Run("wait 3\nshow\n", save));
@@ -25,7 +26,7 @@ public class ServiceTests
 	{
 		string output = HostRun.Run(Start + "click ButtonPurchase\nalert 2\nalert 1\nclick ButtonPurchase\nalert 1\nalert 1\n" +
 			"click ButtonPlay\nwait 4\nclick PlanetPlanet3Brown\nwait 4\nshow\n");
-		Assert.Contains("[alert] Unlock planet: Unlock all planets for 0.99 or only this planet for 0.99. [1] All planets [2] This planet", output);
+		Assert.Contains("[alert] Unlock planet: Unlock all planets for 1.99 or only this planet for 0.99. [1] All planets [2] This planet", output);
 		Assert.Contains("[store] purchase refused: totaldefense3d_unlock_planet_red", output);
 		Assert.Contains("[store] purchase refused: totaldefense3d_unlock_all_planets", output);
 		// The interface is free again: Play works, and the planet is still for sale.
@@ -61,8 +62,8 @@ public class ServiceTests
 	[Fact]
 	public void LinkButtonsSendAndOpenTheirAddressesAndThePromoHandOpensItsOwn()
 	{
-		string output = HostRun.Run("wait 3\nclick ButtonBunny\nclick MoreGamesButton\nclick ButtonInviteChinaFriend\nclick ButtonSite\nwait 3\nclick ButtonBunny\n");
-		Assert.Contains("no active object with a collider named ButtonBunny", output);
+		string output = HostRun.Run("wait 3\nalert 2\nclick ButtonBunny\nclick MoreGamesButton\nclick ButtonInviteChinaFriend\nclick ButtonSite\nwait 3\nclick ButtonBunny\n");
+		Assert.Contains("no enabled collider on screen named ButtonBunny", output);
 		Assert.Contains("[url] http://www.moregames.example/?u=REFERRAL_ID", output);
 		Assert.Contains("[mail] would send: invite a friend (language en)", output);
 		Assert.Contains("[url] " + Scenes.SiteAddress, output);
@@ -100,9 +101,12 @@ public class RecordedPurchaseTests
 		Console.SetOut(output);
 		try
 		{
+			// A purchase recorded for another save folder is not this one's.
+			UnityEngine.Application.persistentDataPath = HostRun.NewSaveFolder();
+			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_brown");
 			var player = new Player(HostRun.NewSaveFolder());
 			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_red");
-			foreach (string line in new[] { "wait 3", "alert 2", "click ButtonPlay", "wait 4", "click PlanetPlanet2Red", "wait 4", "show",
+			foreach (string line in new[] { "wait 3", "alert 1", "click ButtonPlay", "wait 4", "click PlanetPlanet2Red", "wait 4", "show",
 				"click ButtonMissionsBack", "wait 4", "click PlanetPlanet3Brown", "wait 4", "show" })
 				player.Run(line);
 		}
@@ -112,6 +116,7 @@ public class RecordedPurchaseTests
 		}
 		string text = output.ToString();
 		int brown = text.IndexOf("> click PlanetPlanet3Brown");
+		Assert.Contains("[store] restore: completed totaldefense3d_unlock_planet_red\n", text.Replace("\r", ""));
 		Assert.Contains("[menu] MenuMissions", text.Substring(0, brown));
 		Assert.DoesNotContain("[menu] MenuPurchase", text.Substring(0, brown));
 		Assert.Contains("[menu] MenuPurchase", text.Substring(brown));
