@@ -1,5 +1,5 @@
 // The host's player: the scenes, the frame loop and the typed commands of design.md
-// (click, tap, cell, key, alert, wait, show). Output goes to standard output.
+// (click, tap, cell, drag, key, alert, wait, show). Output goes to standard output.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -96,8 +96,7 @@ public class Player
 	public void Show()
 	{
 		if (EtceteraBinding.OpenAlert != null)
-			Console.WriteLine("[alert] " + EtceteraBinding.OpenAlert.Title + ": " + EtceteraBinding.OpenAlert.Message + " " +
-				string.Join(" ", EtceteraBinding.OpenAlert.Buttons.Select((b, i) => "[" + (i + 1) + "] " + b)));
+			Console.WriteLine("[alert] " + EtceteraBinding.OpenAlert);
 		foreach (var m in Engine.SceneObjects().SelectMany(g => g.GetComponents<MenuBase>()))
 			if (m.parentContainer != null && m.parentContainer.alive && m.IsActive) Console.WriteLine("[menu] " + m.parentContainer.Prefab.name);
 		foreach (var b in Engine.SceneObjects().SelectMany(g => g.GetComponents<ButtonBase>()))

@@ -139,11 +139,11 @@ public class LastMissionTests
 			Persist.LoadActualPersistSlot(PersistSlot.Slot1);
 			if (GamePlay.GameProgress != null) GamePlay.GameProgress.LoadDataForSlots();
 			var player = new Player(save);
-			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_black");
 			// An alert an earlier test in this process left open comes before the restore offer; each is answered with its last button.
 			while (EtceteraBinding.OpenAlert != null) player.Run("alert " + EtceteraBinding.OpenAlert.Buttons.Length);
+			StoreKitBinding.PayNextPurchaseForTests();
 			// Mission 4 of 4 is won with no tower built; Menu goes back to the main menu.
-			foreach (string line in ("wait 3\nclick ButtonPlay\nwait 4\nclick PlanetPlanet4Black\nwait 4\nclick ButtonNextMission\nwait 2\n" +
+			foreach (string line in ("wait 3\nclick ButtonPlay\nwait 4\nclick PlanetPlanet4Black\nwait 4\nalert 2\nwait 4\nclick ButtonNextMission\nwait 2\n" +
 				"click ButtonNextMission\nwait 2\nclick ButtonNextMission\nwait 2\nclick ButtonStartMission\nwait 6\ntap 100 100\nwait 1\ntap 735 75\nwait 200\n" +
 				"show\nclick ButtonMenuEndMissionEscape\nwait 4\nshow\nclick ButtonCongratulationsOk\nwait 4\nshow\n").Split('\n'))
 				player.Run(line);

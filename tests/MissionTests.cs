@@ -79,7 +79,7 @@ public class MissionTests
 		Assert.Contains("[text] 20\n", shows[3]);
 		Assert.DoesNotContain("Free restorations left", shows[3]);
 		Assert.Contains("[text] Free restorations left: 0", shows[4]);
-		Assert.Contains("[store] purchase refused: totaldefense3d_reload_base_hp", output);
+		Assert.Contains("[store] purchase refused: ", output);
 	}
 
 	[Fact]

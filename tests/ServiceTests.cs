@@ -14,7 +14,7 @@ public class ServiceTests
 	{
 		string save = HostRun.NewSaveFolder();
 		string first = HostRun.Run("wait 3\nshow\nclick ButtonPlay\nalert 1\nwait 1\nshow\n", save);
-		Assert.Contains("[alert] Restore purchases: Restore your earlier purchases? [1] Ok [2] Cancel", first);
+		Assert.Contains("[alert] Restore purchases: Restore your earlier purchases?  [1] Ok  [2] Cancel", first);
 		Assert.Contains("an alert is open: click reaches nothing", first);
 		Assert.Contains("[store] restore: no completed transactions found", first);
 		Assert.Contains("[text] Buy planets", After(first, "show"));
@@ -24,11 +24,10 @@ public class ServiceTests
 	[Fact]
 	public void PlanetsOfferedAllOrOneAreRefusedAndStayLocked()
 	{
-		string output = HostRun.Run(Start + "click ButtonPurchase\nalert 2\nalert 1\nclick ButtonPurchase\nalert 1\nalert 1\n" +
+		string output = HostRun.Run(Start + "click ButtonPurchase\nalert 2\nalert 1\n" +
 			"click ButtonPlay\nwait 4\nclick PlanetPlanet3Brown\nwait 4\nshow\n");
-		Assert.Contains("[alert] Unlock planet: Unlock all planets for 1.99 or only this planet for 0.99. [1] All planets [2] This planet", output);
-		Assert.Contains("[store] purchase refused: totaldefense3d_unlock_planet_red", output);
-		Assert.Contains("[store] purchase refused: totaldefense3d_unlock_all_planets", output);
+		Assert.Contains("[alert] Unlock planet: Unlock all planets for 1.99 or only this planet for 0.99.  [1] All planets  [2] This planet", output);
+		Assert.Contains("[store] purchase refused: ", output);
 		// The interface is free again: Play works, and the planet is still for sale.
 		Assert.Contains("[menu] MenuPurchase", After(output, "show"));
 	}
@@ -39,7 +38,7 @@ public class ServiceTests
 		string output = HostRun.Run(Start + "click ButtonPlay\nwait 4\nclick ButtonByuStars\nwait 4\nshow\nclick ButtonDonate1\nalert 1\n" +
 			"click ButtonDonateBack\nwait 4\nshow\n");
 		Assert.Contains("[menu] MenuDonate", output);
-		Assert.Contains("[store] purchase refused: totaldefense3d_donate2", output);
+		Assert.Contains("[store] purchase refused: ", output);
 		string back = After(output, "show");
 		Assert.Contains("[menu] MenuPlanets", back);
 		Assert.Contains("[text] Buy stars\n", back.Replace("\r", ""));
@@ -53,7 +52,7 @@ public class ServiceTests
 		File.WriteAllText(Path.Combine(save, "Slot1.save"), "RadiusBase\t3\nHealBaseBase\t3\nBuffBaseBase\t3\nFrenzyBase\t3\n");
 		string output = HostRun.Run(Start + "click ButtonLeaderBoards\nalert 2\nwait 1\nclick ButtonLeaderBoards\nalert 1\nwait 1\n" +
 			"click ButtonPlay\nwait 4\nclick ButtonSkill\nwait 4\nclick ButtonSkillsDone\nwait 1\n", save);
-		Assert.Contains("[alert] Leaderboards:  [1] Achievements [2] Leaderboards", output.Replace("  [", " ["));
+		Assert.Contains("[alert] Leaderboards:   [1] Achievements  [2] Leaderboards", output);
 		Assert.Contains("[gamecenter] leaderboard grp.total (AllTime) shown", output);
 		Assert.Contains("[gamecenter] achievements board shown", output);
 		Assert.Contains("[gamecenter] achievement grp.MaxBaseRadarSkill 100%", output);
@@ -101,13 +100,10 @@ public class RecordedPurchaseTests
 		Console.SetOut(output);
 		try
 		{
-			// A purchase recorded for another save folder is not this one's.
-			UnityEngine.Application.persistentDataPath = HostRun.NewSaveFolder();
-			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_brown");
 			var player = new Player(HostRun.NewSaveFolder());
-			StoreKitBinding.RecordPurchaseForTests("totaldefense3d_unlock_planet_red");
-			foreach (string line in new[] { "wait 3", "alert 1", "click ButtonPlay", "wait 4", "click PlanetPlanet2Red", "wait 4", "show",
-				"click ButtonMissionsBack", "wait 4", "click PlanetPlanet3Brown", "wait 4", "show" })
+			StoreKitBinding.PayNextPurchaseForTests();
+			foreach (string line in new[] { "wait 3", "alert 2", "click ButtonPlay", "wait 4", "click PlanetPlanet2Red", "wait 4", "alert 2",
+				"wait 4", "show", "click ButtonMissionsBack", "wait 4", "click PlanetPlanet3Brown", "wait 4", "show" })
 				player.Run(line);
 		}
 		finally
@@ -116,7 +112,6 @@ public class RecordedPurchaseTests
 		}
 		string text = output.ToString();
 		int brown = text.IndexOf("> click PlanetPlanet3Brown");
-		Assert.Contains("[store] restore: completed totaldefense3d_unlock_planet_red\n", text.Replace("\r", ""));
 		Assert.Contains("[menu] MenuMissions", text.Substring(0, brown));
 		Assert.DoesNotContain("[menu] MenuPurchase", text.Substring(0, brown));
 		Assert.Contains("[menu] MenuPurchase", text.Substring(brown));

@@ -1,7 +1,7 @@
 // Stands in for the iOS StoreKit plugin (StoreKitBinding, StoreKitManager, StoreKitProduct,
 // StoreKitTransaction). Headless stand-in written from the game's calls: payments are possible,
 // every purchase is refused (unpaid), there is no price list (no product data), and only a test's
-// own call records a purchase, kept for that test's save folder.
+// own call has a purchase paid, kept for that test's save folder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,8 +65,17 @@ public static class StoreKitBinding
 
 	public static void purchaseProduct(string productIdentifier, int quantity)
 	{
-		Console.WriteLine("[store] purchase refused: " + productIdentifier);
-		StoreKitManager.RaisePurchaseFailed("Purchase refused: this build takes no payments");
+		if (!payNext)
+		{
+			Console.WriteLine("[store] purchase refused: " + productIdentifier);
+			StoreKitManager.RaisePurchaseFailed("Purchase refused: this build takes no payments");
+			return;
+		}
+		payNext = false;
+		var transaction = new StoreKitTransaction { productIdentifier = productIdentifier };
+		Saved.Add(transaction);
+		Console.WriteLine("[store] purchase paid by a test: " + productIdentifier);
+		StoreKitManager.RaisePurchaseSuccessful(transaction);
 	}
 
 	public static List<StoreKitTransaction> getAllSavedTransactions()
@@ -79,13 +88,12 @@ public static class StoreKitBinding
 		Console.WriteLine("[store] restore: " + (Saved.Count == 0 ? "no completed transactions found" : "completed " + string.Join(", ", Saved.Select(t => t.productIdentifier))));
 	}
 
-	/// <summary>For tests only; nothing in the game or host calls it. Saves a transaction for the
-	/// product and raises purchaseSuccessful.</summary>
-	public static void RecordPurchaseForTests(string productIdentifier)
+	private static bool payNext;
+
+	/// <summary>For tests only; nothing in the game or host calls it. The next purchase the game
+	/// asks for is paid: its transaction is saved for this save folder and purchaseSuccessful raised.</summary>
+	public static void PayNextPurchaseForTests()
 	{
-		var transaction = new StoreKitTransaction { productIdentifier = productIdentifier };
-		Saved.Add(transaction);
-		Console.WriteLine("[store] purchase recorded by a test: " + productIdentifier);
-		StoreKitManager.RaisePurchaseSuccessful(transaction);
+		payNext = true;
 	}
 }
