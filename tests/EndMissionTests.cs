@@ -86,6 +86,19 @@ public class EndMissionTests
 	}
 
 	[Fact]
+	public void PausedMissionStandsUntilItsLevelInfoIsTappedAndThenMovesOn()
+	{
+		// Wave 1's first unit reaches the base about seven seconds after the call.
+		string output = HostRun.Run("wait 2\nalert 2\ntap 100 100\nwait 1\ntap 735 75\nwait 3\nkey Escape\nwait 6\nshow\ntap 512 300\nwait 4\nshow\n", null, "Map01Green");
+		string[] shows = output.Replace("\r", "").Split("> show");
+		Assert.Contains("[text] Waves to hold: 3", shows[1]);
+		Assert.Contains("[text] 20\n", shows[1]);
+		Assert.DoesNotContain("Waves to hold", shows[2]);
+		Assert.Contains("[text] Wave 1/4", shows[2]);
+		Assert.Contains("[text] 19\n", shows[2]);
+	}
+
+	[Fact]
 	public void PausedMissionIsRetriedAfterAConfirmationAndTheRetryKeepsNothingOfTheFirstAttempt()
 	{
 		// A spark is built and wave 1 is on the road when the pause's Retry is declined, then confirmed.
