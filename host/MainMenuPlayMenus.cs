@@ -61,9 +61,12 @@ public static partial class Scenes
 			skills.Add(Prefab.Asset("SkillPoints", g => g.AddComponent<MenuSkillsCounter>()));
 			skillPositions.Add(new Vector2(0, -300));
 			menus.Add(Menu<MenuSkills>("MenuSkills", "_robotHandPrefab", RobotHand("SkillsHand", Content<FadeableContainerComponent>("SkillsContent",
-				new[] { Button<ButtonSkillsDone>(20), Button<ButtonSkillsCancel>(58) }, new[] { new Vector2(300, -300), new Vector2(-300, -300) },
+				new[] { Button<ButtonSkillsDone>(20), Button<ButtonSkillsCancel>(58), Button<ButtonOk>(-1) }, new[] { new Vector2(300, -300), new Vector2(-300, -300), new Vector2(0, 280) },
 				"_staticContentPrefabs", skills, "_staticContentPositions", skillPositions), "_sizes", new RobotHand.SlideSizes { ContentSize = new Vector2(640, 640) })));
 
+			// The skills help (its picture was art) hides on a tap outside it.
+			menus.Add(Menu<MenuSkillsHelp>("MenuSkillsHelp", "hideOnFocusLoss", true, "activeZoneSize", new Vector2(512, 384), "InitialPosition", new Vector3(512, -416, 0),
+				"FinalOnscreenPosition", new Vector3(512, 384, 0), "commonPrefabs", new[] { Image("SkillsHelp", 512, 384) }, "commonPositions", new[] { Vector2.zero }));
 			menus.Add(Menu<MenuPurchase>("MenuPurchase", "buttonsPrefabs", new[] { Button<ButtonPurchaseYes>(3115), Button<ButtonPurchaseNo>(58) }));
 		});
 

@@ -104,4 +104,17 @@ public class MenuFlowTests
 		Assert.Equal(1, Count(After(kept, "show"), "[button] LampDamageKinetic Down"));
 		Assert.Contains("[text] 2", After(kept, "show"));
 	}
+
+	[Fact]
+	public void SkillsHelpOpensOverTheTreeAndHidesOnASecondTapOutsideIt()
+	{
+		string save = HostRun.NewSaveFolder();
+		File.WriteAllText(Path.Combine(save, "Slot1.save"), "SkillPoints\t3\n");
+		string[] shows = HostRun.Run(Skills + "click ButtonOk\nwait 2\ntap 512 384\nwait 1\nshow\ntap 900 700\nwait 2\nshow\n" +
+			"click UpDamageKinetic\nclick ButtonSkillsDone\nwait 3\nclick ButtonSkill\nwait 4\nshow\n", save).Replace("\r", "").Split("> show");
+		Assert.Contains("[menu] MenuSkills\n[menu] MenuSkillsHelp", shows[1]);
+		Assert.Contains("[menu] MenuSkills\n", shows[2]);
+		Assert.DoesNotContain("MenuSkillsHelp", shows[2]);
+		Assert.Equal(1, Count(shows[3], "[button] LampDamageKinetic Down"));
+	}
 }
