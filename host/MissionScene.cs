@@ -54,6 +54,7 @@ public static partial class Scenes
 				Prefab.Child(g, "GatePosition").transform.localPosition = new Vector3(-3, 0, -1);
 			});
 			var shot = Prefab.Asset("UnitShot", g => g.AddComponent<DiggerAmmo>());
+			var rocket = Ammo<RocketKateAmmo>("RocketKate", "explosionPrefab", Fx("RocketKateExplosion"), "jetFirePrefab", Fx("RocketKateJetFire"), "smokePrefab", Fx("RocketKateSmoke"));
 			var techBox = Prefab.Asset("TechBox", g => { g.AddComponent<TechBox>(); Prefab.Add<BoxCollider>(g, "size", new Vector3(0.5f, 0.5f, 0.5f)); });
 			for (int i = 0; i < unitNames.Length; i++)
 			{
@@ -68,7 +69,15 @@ public static partial class Scenes
 					Prefab.Child(g, "Head");
 					var gun = Prefab.Child(g, "Gun");
 					if (unitKinds[k] == XmlTagsUnitType.transport) Prefab.Add<TransporterGunController>(gun, "UnitType", unitKinds[k], "ammoPrefab", shot);
-					else Prefab.Add<UnitGunController>(gun, "UnitType", unitKinds[k], "ammoPrefab", shot);
+					else if (unitKinds[k] != XmlTagsUnitType.kate) Prefab.Add<UnitGunController>(gun, "UnitType", unitKinds[k], "ammoPrefab", shot);
+					else
+					{
+						// The rocket leaves at the end of the launch clip. The clip's end event comes before the gun,
+						// as in Unity it fires before the gun's next Update could play the clip again.
+						gun.AddComponent<Animation>().AddClip(new AnimationClip { name = "RocketLaunch", length = 0.5f }, "RocketLaunch");
+						Prefab.Add<ClipEndEvent>(gun, "Clip", "RocketLaunch", "Message", "attackAnimationFinished");
+						Prefab.Add<RocketLauncherGunController>(gun, "UnitType", unitKinds[k], "ammoPrefab", rocket);
+					}
 					Prefab.Child(gun, "BulletSpawn0");
 					Prefab.Add<BoxCollider>(Prefab.Child(g, "HitBox"), "size", new Vector3(0.8f, 0.8f, 0.8f)).gameObject.AddComponent<HPColliderHolder>();
 				});

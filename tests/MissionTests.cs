@@ -64,7 +64,8 @@ public class MissionTests
 	[Fact]
 	public void BrokenGateIsRestoredFreeThenOffersTheStoreWhichRefuses()
 	{
-		// Rocket launchers wear the gate down; it falls during wave 3 and the game stops.
+		// Rocket launchers wear the gate down: each rocket lands after the launch clip and its flight, so the gate
+		// falls during wave 3 only after a 13th unit has reached the base; then the game stops.
 		string output = HostRun.Run(Intro + "wait 33\nshow\nwait 77\nshow\nwait 30\nshow\nclick ButtonRestoreGate\nwait 1\nshow\n" +
 			"wait 75\nclick ButtonRestoreGate\nwait 90\nshow\nclick ButtonRestoreGate\n", null, "Map06Green");
 		string[] shows = Shows(output);
@@ -73,8 +74,8 @@ public class MissionTests
 		Assert.DoesNotContain("[text] Mission: GREEN SIEGE", shows[1]);
 		Assert.DoesNotContain("[button] ButtonRestoreGate Locked", shows[1]);
 		// Stopped: 30 s later no more lives are lost.
-		Assert.Contains("[text] 0\n[text] 8\n", shows[1].Replace("\r", ""));
-		Assert.Contains("[text] 0\n[text] 8\n", shows[2].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 7\n", shows[1].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 7\n", shows[2].Replace("\r", ""));
 		Assert.Contains("[button] ButtonRestoreGate Locked", shows[3]);
 		Assert.Contains("[text] 20\n", shows[3]);
 		Assert.DoesNotContain("Free restorations left", shows[3]);
@@ -93,8 +94,8 @@ public class MissionTests
 		// The gate is down: the game stands still and the restoration is offered.
 		Assert.Contains("[text] Free restorations left: 2", shows[0]);
 		Assert.DoesNotContain("[button] ButtonRestoreGate Locked", shows[0]);
-		Assert.Contains("[text] 0\n[text] 8\n", shows[0].Replace("\r", ""));
-		Assert.Contains("[text] 0\n[text] 8\n", shows[1].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 7\n", shows[0].Replace("\r", ""));
+		Assert.Contains("[text] 0\n[text] 7\n", shows[1].Replace("\r", ""));
 		// Saved again, the units keep the HP and armour they were continued with.
 		string saved = File.ReadAllText(slot);
 		Assert.Contains("_Hp\t94.2\n", saved);
