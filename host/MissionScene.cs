@@ -93,17 +93,18 @@ public static partial class Scenes
 			var restoreText = Prefab.Asset("RestoreGateText", g => Prefab.Add<RestoreGateTextBox>(g, "_staticContentPrefabs", new List<GameObject> { TextBox("RestoreGateInfo", 1703) },
 				"_staticContentPositions", new List<Vector2> { Vector2.zero }));
 			// The pause's level info carries an invisible button over it that resumes the game; the opening one closes on any tap.
-			System.Func<string, GameObject, GameObject> levelBlock = (name, unpause) => Prefab.Asset(name, g => Prefab.Add<LoadedLevelTextBox>(g, "Size", new Vector2(600, 300), "UnpauseButton", unpause,
+			var levelInfoFields = new object[] { "Size", new Vector2(600, 300),
 				"Headers", new[] { null, TextBox("LevelTitle", 1701), TextBox("LevelHintHeader", -1), null, TextBox("LevelTask", -1) },
 				"HeadersPos", new[] { Vector2.zero, new Vector2(0, 120), new Vector2(0, 60), Vector2.zero, new Vector2(0, 90) },
 				"Values", new[] { TextBox("LevelWaves", 1702), TextBox("LevelTip", -1), TextBox("LevelHint", -1) },
-				"ValPos", new[] { new Vector2(0, 30), new Vector2(0, 0), new Vector2(0, -30) }));
-			var block = levelBlock("LoadedLevelBlock", null);
+				"ValPos", new[] { new Vector2(0, 30), new Vector2(0, 0), new Vector2(0, -30) } };
+			var block = Prefab.Asset("LoadedLevelBlock", g => Prefab.Add<LoadedLevelTextBox>(g, levelInfoFields));
 			var hud = Menu<Hud>("HUD", "animateAppear", false, "InitialPosition", new Vector3(512, 384, 0), "FinalOnscreenPosition", new Vector3(512, 384, 0),
 				"buttonsPrefabs", hudButtons, "Icons", new[] { Image("IconMoney", 32, 32), Image("IconTech", 32, 32), Image("IconLives", 32, 32) },
 				"ButtonPositions", new[] { new Vector2(460, 340), new Vector2(400, 340), new Vector2(460, 270), new Vector2(460, 200), new Vector2(512, 84),
 					new Vector2(-460, 340), new Vector2(-400, 340), new Vector2(340, 340) }.ToList(),
-				"WaveInfoTextBox", TextBox("WaveInfo", -1), "RestorationInfoPrefab", restoreText, "LoadedLevelInfoPrefab", levelBlock("PauseLevelBlock", Prefab.Asset("ButtonUnpause", g => g.AddComponent<ButtonUnpause>())),
+				"WaveInfoTextBox", TextBox("WaveInfo", -1), "RestorationInfoPrefab", restoreText, "LoadedLevelInfoPrefab", Prefab.Asset("PauseLevelBlock", g => Prefab.Set(Prefab.Add<LoadedLevelTextBox>(g, levelInfoFields),
+					"UnpauseButton", Prefab.Asset("ButtonUnpause", u => u.AddComponent<ButtonUnpause>()))),
 				"BottomLinePixelImage", Prefab.Asset("WaveBackground", g => Prefab.Add<HudMenuMextWaveBackground>(g, "LeftPartPrefab", Image("WaveBackLeft", 20, 48),
 					"RightPartPrefab", Image("WaveBackRight", 20, 48), "AdditionalPartPrefab", Image("WaveBackMiddle", 20, 48))),
 				"PopupStringPrefab", Prefab.Asset("PopupString", g => g.AddComponent<PopupString>()), "CrosshairPrefab", Prefab.Asset("Crosshair", g =>
