@@ -22,7 +22,7 @@ public class ButtonLang : ButtonBase
 		Persist.SetValue<string> (SavedParam.Lang, Strings.Language.ToString ());
 
         // Reloading waits until the save finishes so the new language is on disk first. The
-        // handler is never removed, so every later save also reloads the menu.
+        // reload's EventManager.reset drops the handler.
         EventManager.onAfterSave += () => 
         {
             Main.LoadLevel("MainMenu");

@@ -122,7 +122,7 @@ using UnityEngine;
 
         public static readonly Dictionary<AchievementType, string> IOSAchievements = new Dictionary<AchievementType, string>
             {
-                {AchievementType.GreenPlanetCompleted, "grp.GreenPlanetCompleted "},
+                {AchievementType.GreenPlanetCompleted, "grp.GreenPlanetCompleted"},
                 {AchievementType.RedPlanetCompleted, "grp.RedPlanetCompleted"},
                 {AchievementType.BrownPlanetCompleted, "grp.BrownPlanetCompleted"},
                 {AchievementType.GreenPlanetCompletedGold, "grp.GreenPlanetCompletedGold"},
@@ -148,10 +148,10 @@ using UnityEngine;
         public static readonly Dictionary<LeaderBoardType, string> IOSLeaderboards = new Dictionary
             <LeaderBoardType, string>
             {
-                {LeaderBoardType.black, "grp.black "},
+                {LeaderBoardType.black, "grp.black"},
                 {LeaderBoardType.brown, "grp.brown"},
                 {LeaderBoardType.green, "grp.green"},
-                {LeaderBoardType.red, "grp.red "},
+                {LeaderBoardType.red, "grp.red"},
                 {LeaderBoardType.total, "grp.total"}
             };
 

@@ -26,9 +26,9 @@ public class FixedStack  {
 		}
 		else
 		{
-			// On overflow the index is pulled back to the last slot, so the next pop returns the
-			// last stored value.
-			this.index=this.stackSize-1;
+			// On overflow the index stays past the last slot, so the next pop returns the last
+			// stored value.
+			this.index=this.stackSize;
 			if (Debug.isDebugBuild) Debug.Log("FixedStack overflow");
 			return false;
 		}

@@ -458,10 +458,10 @@ public class GameProgress
         var missionTofeed = _completedMissions.FirstOrDefault(x => x.Stars<3);
         if (missionTofeed != null)
         {
-            // The score given here gets the difficulty multiplier again, but the merge keeps the
-            // higher of the stored and new score.
+            // The stored score already holds the difficulty multiplier, so none is given here and
+            // the merge keeps the stored one.
             GamePlay.GameProgress.SetValue(missionTofeed.Planet, missionTofeed.MissionIndex, missionTofeed.Difficulty,
-                                           missionTofeed.Score, missionTofeed.Stars + 1);    
+                                           0f, missionTofeed.Stars + 1);    
         }
         
         return missionTofeed;

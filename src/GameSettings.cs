@@ -181,8 +181,8 @@ public class GameSettings
             nodeInnerText = "0" + nodeInnerText;
         }
 
-        // Parses with the current culture, so the decimal separator depends on the device locale.
-        return 1.0f * float.Parse(nodeInnerText);
+        // The settings write a dot as the decimal separator, whatever the device locale.
+        return 1.0f * float.Parse(nodeInnerText, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -97,12 +97,12 @@ public static class GlobalStats
                 break;
             default:
                 // Other events are split by name: the last part is the event name and the leading
-                // parts become st1, st2, ...; the part before the last is never sent.
+                // parts become st1, st2, ...
                 var strStore = flurryEvents.ToString().Split('_');
                 var eventName = strStore[strStore.Length - 1];
                 var eventParams = new Dictionary<string, string>();
-                // Example: A_B_C sends event C with st1 = A.
-                for (int i = 0; i < strStore.Length - 2; i++)
+                // Example: A_B_C sends event C with st1 = A and st2 = B.
+                for (int i = 0; i < strStore.Length - 1; i++)
                 {
                     var key = "st" + (i+1).ToString(CultureInfo.InvariantCulture);
                     eventParams.Add(key, strStore[i]);
@@ -147,17 +147,16 @@ public static class GlobalStats
             return false;    
         }
 
-        // Example: planet 2, difficulty 1, level 5 gives 206; difficulty and level share digits,
-        // so different missions can produce the same code.
-        res = ((int) planet) * 100 + (int) difficulty + mission;
+        // Example: planet 2, difficulty 1, level 5 gives 215.
+        res = ((int) planet) * 100 + (int) difficulty * 10 + mission;
         return true;
     }
 
 
     public static void SendRevenue(float getCostForId, string productIdentifier)
     {
-        // Cost goes in hundredths, so 0.99 becomes 99, with the fraction truncated.
-        KontagentBinding.revenueTracking((int)(getCostForId*100), new Dictionary<string, string>{{"tu", "direct"}, {"st1", ExtractRevenueId(productIdentifier)}});
+        // Cost goes in hundredths, so 0.99 becomes 99, rounded to the nearest.
+        KontagentBinding.revenueTracking(Mathf.RoundToInt(getCostForId*100), new Dictionary<string, string>{{"tu", "direct"}, {"st1", ExtractRevenueId(productIdentifier)}});
     }
 
     private static string ExtractRevenueId(string productId)

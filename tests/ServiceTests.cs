@@ -80,6 +80,7 @@ public class ServiceTests
 			"click ScreenMenuButtonBack\nwait 3\nshow\n", save, "Map01Green");
 		Assert.Matches(@"\[gamecenter\] score \d+ -> grp\.total", output);
 		Assert.Contains("[gamecenter] achievement grp.MissionTime 100%", output);
+		Assert.Contains("[gamecenter] achievement grp.GreenPlanetCompleted 16", output);
 		Assert.Contains("[screenshot] screenshot.png", output);
 		Assert.True(File.Exists(Path.Combine(save, "screenshot.png")));
 		Assert.Contains("[menu] ScreenMenu", output);

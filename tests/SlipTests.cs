@@ -26,6 +26,18 @@ public class SlipTests
 	}
 
 	[Fact]
+	public void FullWaveStackRefusesAPushAndKeepsItsTopValue()
+	{
+		var stack = new UnsafeFixedStack(2);
+		stack.addValue(1);
+		stack.addValue(2);
+		Assert.False(stack.addValue(3));
+		Assert.Equal(2, stack.getValue());
+		Assert.Equal(1, stack.getValue());
+		Assert.Equal(-1, stack.getValue());
+	}
+
+	[Fact]
 	public void BuiltGradRaisesTheRocketTowersPrice()
 	{
 		TowerCost.ClearTowerCounter();
