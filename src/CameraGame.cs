@@ -265,6 +265,8 @@ public class CameraGame : MonoBehaviour
                 "position", (Inst.mapCenter),
                 "time", 1.3f
             ));
+            // Cleared by iTweenRotationFinished; until then Update leaves the holder to its tween.
+            Inst.rotatingToDefault = true;
             movementStarted = true;
         }
         return movementStarted;

@@ -61,7 +61,7 @@ public class FlipHorizontalImage : ContainerComponent
             _rightFiller = ObjectPool.Get(_fillerImagePrefab);
 
             var fillerWidth = 256f;
-            var fillerHeight = leftImageObject.UvCoordinates.height;
+            var fillerHeight = height;
 
             _leftFiller.Image.SetImageSize(new Vector2(fillerWidth, fillerHeight));
             _rightFiller.Image.SetImageSize(new Vector2(fillerWidth, fillerHeight));

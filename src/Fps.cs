@@ -20,8 +20,8 @@ public class Fps : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// skip extremely short frames (or we'd be dividing by zero)
-		if (Time.deltaTime < 0.01f) return; 
+		// skip zero-length frames (or we'd be dividing by zero)
+		if (Time.deltaTime <= 0f) return; 
 		
 		// add the duration of this frame to a sample stack
 		sampleCounter+=Time.deltaTime;

@@ -41,6 +41,7 @@ public class Hud : MenuBase
 	/// it was.
 	/// </summary>
 	private Vector3 _menuNextWavePosition = Vector3.zero;
+	private bool _loadedLevelTextBoxDestroyed;
 	private Container _bottomLinePixelImage = null;
 	private Container _waveInfoTextBox = null;
 	private Container _loadedLevelInfo = null;
@@ -134,6 +135,7 @@ public class Hud : MenuBase
 		// visible one.
 		_menuNextWavePosition = MenuNextWave.Instance.gameObject.transform.position;
 		MenuNextWave.Instance.gameObject.transform.position = new Vector3(_menuNextWavePosition.x, -100500f, 0f);
+		_loadedLevelTextBoxDestroyed = false;
 		
 		// Buttons anchored to the right edge shift right by the extra screen width and those on
 		// the left shift left, so wider screens keep them at the edges.
@@ -200,6 +202,7 @@ public class Hud : MenuBase
 	{
 		// One-shot: after the first call the next-wave menu stays controlled by pause and unpause.
 		EventManager.onDestroyLoadedLevelTextBox -= new VoidEventHandler(OnDestroyLoadedLevelTextBox);
+		_loadedLevelTextBoxDestroyed = true;
 		MenuNextWave.Instance.gameObject.transform.position = _menuNextWavePosition;
 		WakeUpWaveBackground();
 	}
@@ -304,7 +307,9 @@ public class Hud : MenuBase
 		if (GamePlay.State == GameState.Win || GamePlay.State == GameState.Loose)
 			return;
 		
-		WakeUpWaveBackground();
+		// The next-wave menu stays parked until the loaded-level text box is gone.
+		if (_loadedLevelTextBoxDestroyed)
+			WakeUpWaveBackground();
 		
 		buttons[4].myTransform.position = new Vector3(100500f, 0f, 0f);
 		myGUI.HideAllPauseMenus();

@@ -35,11 +35,15 @@ public class LevelInfoMenu : MenuBase
 	
 	private void MoveAndDestroyTextBox()
 	{
-		if (_loadedLevelBlock == null)
-			return;
 		// Once only: OnMenuHide raises the same event, which would hide the menu (and reset the
 		// time scale) again and again.
 		EventManager.onInitialRotationFinished -= MoveAndDestroyTextBox;
+		// Without a block there is nothing to sweep away: the briefing ends at once.
+		if (_loadedLevelBlock == null)
+		{
+			Hide();
+			return;
+		}
 		
 		float duration = 0.5f;
 		iTween.MoveTo(_loadedLevelBlock.myGameObject, iTween.Hash("position",new Vector3(Const.ScreenWidth + 1050, YPosition, 0),
@@ -84,8 +88,9 @@ public class LevelInfoMenu : MenuBase
 			EventManager.onDestroyLoadedLevelTextBox();
 		}
 		
-		// Throws if no LoadedLevelBlock prefab was set, because the field stays null in that case.
-		_loadedLevelBlock.ReturnToPool();
+		// No block to return when no LoadedLevelBlock prefab was set.
+		if (_loadedLevelBlock != null)
+			_loadedLevelBlock.ReturnToPool();
 	}
 	
 	public override void Command(Hashtable args)

@@ -292,7 +292,7 @@ public abstract class MenuBase : ContainerComponent, IColliderController
     protected virtual void processFocusLoss()
     {
         if (hideOnFocusLoss) { 
-			PlayHideAnimation();
+			Hide();
 		}
     }
 
@@ -317,11 +317,11 @@ public abstract class MenuBase : ContainerComponent, IColliderController
     }
 	
 	protected void PlayShowAnimation(){
+		// Stops any running slide first, so a hide tween that has just started on screen cannot
+		// finish after this show and disable the menu.
+		if(this.gameObject!=null) iTween.Stop(this.gameObject);
         // Already on screen: nothing to animate and no completion callback fires.
         if ((myTransform.position == FinalOnscreenPosition)) return;
-		// Stops any running slide so a hide tween cannot finish after this show and disable the
-		// menu.
-		if(this.gameObject!=null) iTween.Stop(this.gameObject);
 		if (animateAppear) {
 			myTransform.position = this.InitialPosition;
 			iTween.MoveTo(this.gameObject,

@@ -168,9 +168,10 @@ public sealed class MenuBuildTurret : MenuBase
 				TimeUntillFade = Const.AdditionalMenuBuildTurretDelay;	
 			}
 			
-			// Divided by timeScale so the countdown runs in real time. With a timeScale of 0 this
-			// gives infinity or NaN.
-			TimeUntillFade -= Time.deltaTime / Time.timeScale;	
+			// Divided by timeScale so the countdown runs in real time. A paused frame (timeScale 0)
+			// is skipped, as the division would make the timer NaN.
+			if (Time.timeScale > 0)
+				TimeUntillFade -= Time.deltaTime / Time.timeScale;	
 			if (TimeUntillFade < 0)
 			{
 				myGUI.HideMenu("MenuBuildTurret");		
@@ -382,7 +383,8 @@ public sealed class MenuBuildTurret : MenuBase
 	
 	void OnMapSelectionRefreshed(bool param)
 	{
-		if (param)
+		// Only while a tower is being placed: the last cursor is kept after the placement ends.
+		if (param && State != MenuState.TurretSelect)
 		{
 			// Re-applies the current point so the cursor colour follows changes in the tile's
 			// buildability.

@@ -145,9 +145,8 @@ public class MenuTowerButton : ContainerComponent
 			if (money > 0)
 			{
 				_moneyBox.Text = "$" + ((int)money).ToString(CultureInfo.InvariantCulture);
-				// Colour here needs strictly more than the cost; UpdateCosts accepts equal, so an
-				// exact amount turns green on the next frame.
-				_moneyBox.TextColor = (GamePlay.Money > money) ? Const.green : Const.red;
+				// An exact amount is enough, as in UpdateCosts.
+				_moneyBox.TextColor = (GamePlay.Money >= money) ? Const.green : Const.red;
 			}
 			else
 			{
@@ -162,7 +161,7 @@ public class MenuTowerButton : ContainerComponent
 			{
 				// The label is the brace character followed by the amount.
 				_techBox.Text = "}" + ((int)tech).ToString(CultureInfo.InvariantCulture);
-				_techBox.TextColor = (GamePlay.Tech > tech) ? Const.green : Const.red;
+				_techBox.TextColor = (GamePlay.Tech >= tech) ? Const.green : Const.red;
 			}
 			else
 			{

@@ -66,6 +66,7 @@ public class TextBox : ContainerComponent, IBlinkable, IFadeable, IAlphaChangabl
         if (textParams != null && textParams.Length > 0)
             theString = string.Format(theString, textParams);
         _text.SetText(theString);
+        StringID = -1;
         Text = theText;
         TextParamList.Clear();
         if (textParams != null && textParams.Length > 0)
@@ -107,6 +108,7 @@ public class TextBox : ContainerComponent, IBlinkable, IFadeable, IAlphaChangabl
 
     public void Clear()
     {
+        StringID = -1;
         Text = " ";
         UpdateText();
     }

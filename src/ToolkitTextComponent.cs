@@ -226,7 +226,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
             _fadeTime -= Time.deltaTime;
             var color = Mesh.color;
             if (color.a > 0)
-                color.a -= Time.deltaTime/_fadeTime;
+                color.a -= Time.deltaTime/_initialFadeTime;
             else
                 _isFading = false;
             Mesh.color = color;
@@ -241,7 +241,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
             if (t <= ScaleJumpTime/2f)
                 Mesh.gameObject.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one*ScaleJumpValue, t/(ScaleJumpTime/2f));
             else
-                Mesh.transform.localScale = Vector3.Lerp(Vector3.one*ScaleJumpValue, Vector3.one, t/ScaleJumpTime);
+                Mesh.transform.localScale = Vector3.Lerp(Vector3.one*ScaleJumpValue, Vector3.one, (t - ScaleJumpTime/2f)/(ScaleJumpTime/2f));
         }
 
         if (_isBlinking)

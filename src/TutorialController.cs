@@ -90,8 +90,7 @@ public class TutorialController : ContainerComponent
 		_lockDuration = 0;
 		_lockTimestamp = 0;
 		Load ();
-		// Save is removed in Hibernate, but the text-box handler removes itself only after it
-		// fires.
+		// Both are removed in Hibernate; the text-box handler also removes itself once it fires.
 		EventManager.onBeforeSave += Save;
 		EventManager.onDestroyLoadedLevelTextBox += OnDestroyLoadedLevelTextBox;
 	}
@@ -100,6 +99,7 @@ public class TutorialController : ContainerComponent
 	{
 		Defocus ();
 		EventManager.onBeforeSave -= Save;
+		EventManager.onDestroyLoadedLevelTextBox -= OnDestroyLoadedLevelTextBox;
 	}
 
 	private void OnDestroyLoadedLevelTextBox ()

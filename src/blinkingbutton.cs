@@ -463,11 +463,11 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
     /// </summary>
     protected virtual void Pressed()
     {
-        // While a blocking menu is open, only buttons of the topmost blocking menu respond; the
-        // case-sensitive name compare here differs from the case-insensitive one in Released.
+        // While a blocking menu is open, only buttons of the topmost blocking menu respond; names
+        // are compared ignoring case, as in Released.
         if (IsAffectingByBlokingMenus && myGUI.IsAnyBlockingMenuActive)
         {
-            if (parentMenu.ParentContainer.Prefab.name !=  myGUI.HighestBlockingMenuName)
+            if (parentMenu.ParentContainer.Prefab.name.ToLower() !=  myGUI.HighestBlockingMenuName.ToLower())
             {
                 return;
             }
@@ -655,7 +655,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
             {
                 s = string.Format(s, FormatStringParameters.ToArray());
             }
-                SetButtonName(s, FontType.Big, (State == ButtonState.Locked)?Color.gray:StringColor);
+                SetButtonName(s, FontType.Big, (State == ButtonState.Locked)?Color.gray:((_customStringColor != CustomColor.None) ? Const.SelectCustomColor(_customStringColor) : StringColor));
         }
     }
 }
