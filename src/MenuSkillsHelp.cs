@@ -8,7 +8,7 @@ public sealed class MenuSkillsHelp : MenuBase
     private Container[] commonInstances;
 
     /// <summary>
-    /// The first focus loss after each wake up is ignored; later ones play the hide animation.
+    /// The first focus loss after each wake up is ignored; later ones hide the menu.
     /// </summary>
     private bool first;
 
@@ -35,7 +35,7 @@ public sealed class MenuSkillsHelp : MenuBase
     {
         if (!first)
         {
-            PlayHideAnimation();
+            Hide();
         }
         else
         {
