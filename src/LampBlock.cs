@@ -88,7 +88,7 @@ public class LampBlock : ContainerComponent
 
     private float CalculateOffset(int i)
     {
-        // Only even counts are spread out; an odd count puts every lamp at offset 0.
+        // An even count has no lamp at the centre; an odd count has its middle lamp there.
         if (_lampsCount%2 == 0) //even amount of lamps
         {
             // num skips 0: with 4 lamps i=0..3 maps to -2,-1,1,2, and the formula yields -1.5,
@@ -101,7 +101,8 @@ public class LampBlock : ContainerComponent
             return result;
         }
         
-        return 0f;
+        // With 3 lamps i=0..2 gives -1, 0 and 1 steps.
+        return (i - _lampsCount/2)*(_lampsSpacing + _lampWidth);
     }
 
     public override void Hibernate_DontCallMeManually()

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 
 using UnityEngine;
 
@@ -25,6 +26,7 @@ public class MenuCongratulations : MenuBase
 
 	private Container _titleBox;
 	private Container _textBox;
+	private List<GameObject> _salutes = new List<GameObject>();
 
 	/// <summary>
 	/// Layout offsets are in unscaled units, multiplied once for the iPhone scale.
@@ -76,11 +78,12 @@ public class MenuCongratulations : MenuBase
 		if (SalutePrefab != null)
 		{
 			// Four fireworks are instantiated on each wake rather than pooled, and they stay
-			// children of this menu.
+			// children of this menu until it hibernates.
 			for (int i = 0; i < 4; i++)
 			{
 				Object obj = Instantiate(SalutePrefab);
 				(obj as GameObject).transform.parent = base.gameObject.transform;
+				_salutes.Add(obj as GameObject);
 			}
 		}
 
@@ -103,6 +106,12 @@ public class MenuCongratulations : MenuBase
         {
             _titleBox.Disable();
         }
+
+		foreach (GameObject salute in _salutes)
+		{
+			Destroy(salute);
+		}
+		_salutes.Clear();
 
 		base.Hibernate_DontCallMeManually();
 	}

@@ -85,10 +85,9 @@ public class MenuMain : MainSceneSlidingMenu
     private IEnumerator BunnyShowCoroutine(float showDelay, float hideDelay)
     {
         yield return new WaitForSeconds(showDelay);
-        // Yielding null only skips one frame and does not end the coroutine, so the hand is still
-        // shown.
+        // A menu hidden meanwhile shows no hand.
         if (!_show)
-        { yield return null; }
+        { yield break; }
 
         _bunnyHand.myGameObject.GetComponent<RobotHand>().Show();
 
@@ -116,6 +115,8 @@ public class MenuMain : MainSceneSlidingMenu
 
         if (_gameLogoPrefab != null)
         {
+            // The logo of an earlier wake-up goes back before a new one is taken.
+            if (_gameLogo != null) _gameLogo.ReturnToPool();
             _gameLogo = ObjectPool.Get(_gameLogoPrefab);
             // The logo is placed 512 units to the right, where its move-in animation starts.
             _gameLogo.WakeUp(myTransform, new Vector3(512, 0, 0));
@@ -133,7 +134,10 @@ public class MenuMain : MainSceneSlidingMenu
             }
         }
 
-        // The purchase hand exists only while some planet is unbought, and stays null otherwise.
+        // The purchase hand exists only while some planet is unbought, and is null otherwise; the
+        // hand of an earlier wake-up goes back first.
+        if (_purchaseRobotHand != null) _purchaseRobotHand.ReturnToPool();
+        _purchaseRobotHand = null;
         if (!PurchaseManager.IsAllPlanetsPurchased())
         {
             _purchaseRobotHand = ObjectPool.Get(_purchaseRobotHandPrefab);

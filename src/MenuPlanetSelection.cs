@@ -79,6 +79,9 @@ public class MenuPlanetSelection : MainSceneSlidingMenu
 
     protected override void PostWakeUp()
     {
+        // The hands of an earlier wake-up go back before new ones are taken.
+        if (_starsHand != null) _starsHand.ReturnToPool();
+        if (_purchaseStarsHand != null) _purchaseStarsHand.ReturnToPool();
         if (_starsHandPrefab != null)
         {
             _starsHand = ObjectPool.Get(_starsHandPrefab);

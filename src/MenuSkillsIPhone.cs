@@ -40,18 +40,22 @@ public class MenuSkillsIPhone : MenuBase
         // Content fades out over one second and goes back to the pool once that second has passed.
         menuSkillsContentComponent.Fade(0, 1);
 
-        StartCoroutine(Hide(1));
+        StartCoroutine(Hide(_menuSkillsContent, 1));
 
         base.OnMenuHide();
         // Done saves before the menu hides; leaving any other way drops the changes.
         GamePlay.LoadSkills();
     }
 
-    IEnumerator Hide(float delay)
+    IEnumerator Hide(Container content, float delay)
     {
         yield return new WaitForSeconds(delay);
-        _menuSkillsContent.ReturnToPool();
-        _menuSkillsContent = null;
+        content.ReturnToPool();
+        // A show within that second has already taken a new content block, which stays.
+        if (_menuSkillsContent == content)
+        {
+            _menuSkillsContent = null;
+        }
     }
 
     public override void Command(Hashtable args)

@@ -20,7 +20,10 @@ public class RestartBlock : ContainerComponent
 
     public override void WakeUp_DontCallMeManually()
     {
-        background.WakeUp(myTransform);
+        if (background != null)
+        {
+            background.WakeUp(myTransform);
+        }
     }
 
     public override void Hibernate_DontCallMeManually()

@@ -176,6 +176,15 @@ public class RobotHand : ContainerComponent, IRobotSlider
 
     public override void Hibernate_DontCallMeManually()
     {
+        // The parts taken at wake-up, and content still fading, go back with the hand.
+        _containerBasePart.ReturnToPool();
+        _containerMovingPart.ReturnToPool();
+        _containerContentHolderPart.ReturnToPool();
+        if (_content != null)
+        {
+            _content.ReturnToPool();
+            _content = null;
+        }
     }
 
     public void Show() 
@@ -279,7 +288,7 @@ public class RobotHand : ContainerComponent, IRobotSlider
                 fadable.Fade(0f, _slideInTimings.ContentFadeTime);
                 _contentHolderPart.FadeOutBackground(_slideInTimings.ContentFadeTime);
                 fadable.OnContentHide();
-                StartCoroutine(HibernateContent(_slideInTimings.ContentFadeTime));
+                StartCoroutine(HibernateContent(_content, _slideInTimings.ContentFadeTime));
             }
         }
 
@@ -291,10 +300,12 @@ public class RobotHand : ContainerComponent, IRobotSlider
         StartCoroutine(SlideInCoroutine(this, _slideInTimings.InitialDelay, _slideInTimings.InitialTime));
     }
 
-    private IEnumerator HibernateContent(float delay)
+    private IEnumerator HibernateContent(Container content, float delay)
     {
         // This waits in scaled time, so while paused the faded content stays until time resumes.
         yield return new WaitForSeconds(delay);
+        // Content a later Hide, a new show or the hand's hibernation took back meanwhile is left alone.
+        if (_content != content) yield break;
         _content.ReturnToPool();
         _content = null;
     }

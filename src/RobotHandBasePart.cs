@@ -107,20 +107,21 @@ public class RobotHandBasePart : ContainerComponent, IRobotSlider, ISocketHolder
 
     public override void WakeUp_DontCallMeManually()
     {
+        // The images taken at Init sleep with the part and wake with it again.
+        _basementImage.WakeUp();
+        _gearImage.WakeUp();
     }
 
     public override void Hibernate_DontCallMeManually()
     {
         if (_basementImage != null)
         {
-            _basementImage.ReturnToPool();
-            _basementImage = null;
+            _basementImage.Disable();
         }
 
         if (_gearImage != null)
         {
-            _gearImage.ReturnToPool();
-            _gearImage = null;
+            _gearImage.Disable();
         }
     }
 
@@ -158,6 +159,8 @@ public class RobotHandBasePart : ContainerComponent, IRobotSlider, ISocketHolder
     public void SlideIn(float time)
     {
         iTween.Stop(_basementImage.myGameObject);
+        // A slide-out stopped here never completes, so its sparks are stopped here.
+        _sparksEmitter.emit = false;
         Vector3 targetPosition = new Vector3(_basementOffset.x, 0f, 0f);
         var args = new Hashtable();
         args.Add("position", targetPosition);

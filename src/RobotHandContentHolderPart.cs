@@ -249,10 +249,14 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
 
     private void BeginSlideOutAnimation()
     {
-        // Only growth is animated. With no growth on either axis, no tween starts and SlidedOut
-        // never fires. Each running tween calls OnSlidedOut, so listeners can hear it up to four
-        // times.
+        // Only growth is animated. With no growth on either axis, no tween starts and the slide
+        // is over at once. Each running tween calls OnSlidedOut, so listeners can hear it up to
+        // four times.
         Vector2 offset = _targetSize - _minContentBackgroundSize;
+        if (offset.x <= 0 && offset.y <= 0)
+        {
+            OnSlidedOut();
+        }
         if (offset.x > 0)
         {
             // The opening is added to the current positions, not to the rest positions.
@@ -298,8 +302,8 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
         float offset = _topNearImage.myTransform.localPosition.y - _heightDefaultOffset;
         if (offset > 0)
         {
-            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).TopGear, _slideTime, new Vector3(0f, 0f, offset*_gearRotationSpeed));
-            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).BottomGearGear, _slideTime, new Vector3(0f, 0f, -offset*_gearRotationSpeed));
+            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).TopGear, _slideTime, new Vector3(0f, 0f, offset*2*_gearRotationSpeed));
+            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).BottomGearGear, _slideTime, new Vector3(0f, 0f, -offset*2*_gearRotationSpeed));
         }
         
         y = -_heightDefaultOffset;

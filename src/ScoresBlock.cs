@@ -98,13 +98,24 @@ public class ScoresBlock : ContainerComponent
     }
 
     /// <summary>
-    /// Needs all three containers: if a prefab was missing at show, its field is null, or still
-    /// points to the last pooled object.
+    /// Returns what show took; a prefab missing at show left its field null.
     /// </summary>
     private void hide()
     {
-        caption.ReturnToPool();
-        key.ReturnToPool();
-        value.ReturnToPool();
+        if (caption != null)
+        {
+            caption.ReturnToPool();
+            caption = null;
+        }
+        if (key != null)
+        {
+            key.ReturnToPool();
+            key = null;
+        }
+        if (value != null)
+        {
+            value.ReturnToPool();
+            value = null;
+        }
     }
 }

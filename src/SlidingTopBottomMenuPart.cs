@@ -238,11 +238,13 @@ public class SlidingTopBottomMenuPart : ContainerComponent
 
 	/// <summary>
 	/// The top bar sets up its lamps here without using _blinking, so a later StartBlinking call
-	/// would still start the lamps again.
+	/// would still start the lamps again. Lamp blocks an earlier StartBlinking took go back first.
 	/// </summary>
 	private IEnumerator TopLedBlinkCoroutine(float delay)
 	{
 		yield return new WaitForSeconds(delay);
+		if (_leftLampBlock != null) _leftLampBlock.ReturnToPool();
+		if (_rightLampBlock != null) _rightLampBlock.ReturnToPool();
 		_leftLampBlock = ObjectPool.Get(_lampBlockPrefab);
 		_leftLampBlock.WakeUp(myTransform, _leftTopLampBlockPosition);
 		float interval = _leftLampBlock.myGameObject.GetComponent<LampBlock>().Blink(false);

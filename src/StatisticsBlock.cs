@@ -171,26 +171,31 @@ public class StatisticsBlock : ContainerComponent
     }
 
     /// <summary>
-    /// Only the favourite-tower fields and star icons are null-checked; the other rows must exist,
-    /// so key and value prefabs are required.
+    /// Returns what show took; a caption, key or value prefab missing at show left its fields null.
     /// </summary>
     private void hide()
     {
-        caption.ReturnToPool();
-        unitsKilledKey.ReturnToPool();
-        unitsKilledValue.ReturnToPool();
-        unitsMissedKey.ReturnToPool();
-        unitsMissedValue.ReturnToPool();
-        moneyEarnedKey.ReturnToPool();
-        moneyEarnedValue.ReturnToPool();
+        if (caption != null)
+            caption.ReturnToPool();
+        if (unitsKilledKey != null)
+        {
+            unitsKilledKey.ReturnToPool();
+            unitsKilledValue.ReturnToPool();
+            unitsMissedKey.ReturnToPool();
+            unitsMissedValue.ReturnToPool();
+            moneyEarnedKey.ReturnToPool();
+            moneyEarnedValue.ReturnToPool();
+        }
 
 
-        // These fields are never set back to null, so after one mission with a tower a later one
-        // without could return stale objects again.
+        // Set back to null, so a later mission without a favourite tower does not return these
+        // again while others use them.
         if (favoriteTowerKey != null)
             favoriteTowerKey.ReturnToPool();
         if (favoriteTowerValue != null)
             favoriteTowerValue.ReturnToPool();
+        favoriteTowerKey = null;
+        favoriteTowerValue = null;
 
         if (starIcons != null)
             foreach (var starIcon in starIcons)

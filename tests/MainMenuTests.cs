@@ -36,6 +36,14 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void OptionsClosedReopenedAndClosedAgainWithinTheHandsFadeOpenAfresh()
+	{
+		// A run fails on a script exception: the second close's fade ends after the first close's.
+		string output = HostRun.Run("wait 3\nalert 2\nkey Menu\nwait 3\nkey Escape\nwait 0.2\nkey Menu\nwait 0.2\nkey Escape\nwait 2\nkey Menu\nwait 4\nshow\n");
+		Assert.Contains("[menu] OptionsMain\n[text] Sound", output.Substring(output.LastIndexOf("> show")).Replace("\r", ""));
+	}
+
+	[Fact]
 	public void CreditsReturnToMainMenuAndEscapeQuits()
 	{
 		// Credits is opened as the promotion hand's show time ends.
