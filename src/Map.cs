@@ -398,7 +398,7 @@ public sealed class Map : MonoBehaviour {
             }
         }
 
-        var waves = new GameObject[Width, Length];
+        var waves = new GameObject[Length, Width];
         // Раскладка волн
         n = node.SelectSingleNode("//map/layer[@name=\"waves\"]/data");
         landLayerTiles = DecodeBase64ToInt(n.InnerText);
@@ -548,7 +548,8 @@ public sealed class Map : MonoBehaviour {
                                 if (transpCont != null) {
                                     var cargoGameObjectName = Persist.GetValue<string>(partialPrefix + SavedParam.CargoPrefabName);
                                     if (string.IsNullOrEmpty(cargoGameObjectName)) {
-                                        continue;
+                                        c.ReturnToPool();
+                                        goto doodads;
                                     }
                                     GameObject pref = objectAndDoodadPrefabs.Find(o => o != null && o.name == cargoGameObjectName);
                                     transpCont.SetCargo(pref);
@@ -578,6 +579,7 @@ public sealed class Map : MonoBehaviour {
                     }
                 }
                 // Вторая часть - декорации
+                doodads:
                 var doodadPrefix = doodadPartialPrefix + SavedParam.DisturbSuffix;
                 if (currentTile.Doodad != null && Persist.HasKey(doodadPrefix)) {
                     var disturbed = Persist.GetValue<bool>(doodadPrefix);
@@ -630,6 +632,7 @@ public sealed class Map : MonoBehaviour {
                 var unitNamePrefix = partialPrefix + SavedParam.Name;
                 if (Persist.HasKey(unitNamePrefix)) {
                     Persist.DeleteKey(unitNamePrefix);
+                    Persist.DeleteKey(partialPrefix + SavedParam.IsTurret);
                 }
                 if (currentTile.Unit != null) {
                     var unit = currentTile.Unit;

@@ -40,11 +40,12 @@ public class UnitsWave
       inProgress = false;
       currentWave = -1;
       currentUnit = 0;
+      unitsInWaveCount = 0;
       unitsPrefabs = value;
       
-      // GetUpperBound is the last index, so the last row is never checked; if no null is found
-      // maxWave keeps its previous value.
-      for (int i = 0; i < unitsPrefabs.GetUpperBound(0); i++)
+      // Without a null first cell every row is a wave.
+      maxWave = unitsPrefabs.GetLength(0);
+      for (int i = 0; i < unitsPrefabs.GetLength(0); i++)
       {
         if (unitsPrefabs[i, 0] == null)
         {
@@ -71,22 +72,21 @@ public class UnitsWave
 
     if (unitsPrefabs != null && count > 0)
     {
-      // Added waves copy the last real wave; the new table has one column fewer, since
-      // GetUpperBound is used as its length.
-      GameObject[,] extendUnitPrefabs = new GameObject[maxWave + count, unitsPrefabs.GetUpperBound(1)];
+      // Added waves copy the last real wave; the new table keeps every column.
+      GameObject[,] extendUnitPrefabs = new GameObject[maxWave + count, unitsPrefabs.GetLength(1)];
 
       for (int i = 0; i < maxWave + count; i++)
       {
         if (i < maxWave)
         {
-          for (int j = 0; j < unitsPrefabs.GetUpperBound(1); j++)
+          for (int j = 0; j < unitsPrefabs.GetLength(1); j++)
           {
             extendUnitPrefabs[i, j] = unitsPrefabs[i, j];
           }
         }
         else
         {
-          for (int j = 0; j < unitsPrefabs.GetUpperBound(1); j++)
+          for (int j = 0; j < unitsPrefabs.GetLength(1); j++)
           {
             extendUnitPrefabs[i, j] = unitsPrefabs[maxWave - 1 , j];
           }
@@ -115,7 +115,7 @@ public class UnitsWave
     }
 
     if (currentWave <= unitsPrefabs.GetUpperBound(0)
-    &&  currentUnit < unitsPrefabs.GetUpperBound(1)
+    &&  currentUnit < unitsPrefabs.GetLength(1)
     &&  unitsPrefabs[currentWave, currentUnit] != null)
     {
       myGUI.Command(iTween.Hash("DecrementCurrentWaveIndicator"   // decrement wave indicator
@@ -158,15 +158,14 @@ public class UnitsWave
   {
     currentUnit = 0;
 
-    // currentWave is incremented after this check, so with currentWave at maxWave-1 it can reach
-    // maxWave, one past the last filled row.
-    if (currentWave < maxWave)
+    // currentWave is incremented after this check, so it stops at maxWave-1, the last filled row.
+    if (currentWave < maxWave - 1)
     {
       inProgress = true;
       currentWave++;
-      unitsInWaveCount = 0;
-      // Counts slots up to the first null; a full row leaves the count at 0.
-      for (int i = 0; i < unitsPrefabs.GetUpperBound(1); i++)
+      unitsInWaveCount = unitsPrefabs.GetLength(1);
+      // Counts slots up to the first null; a full row counts every column.
+      for (int i = 0; i < unitsPrefabs.GetLength(1); i++)
       {
         if (unitsPrefabs[currentWave, i] == null)
         {
@@ -239,7 +238,7 @@ public class UnitsWave
     var unitInWave = 0;
     var isTransport = false;
 
-    while (unitsPrefabs[wave, unitInWave] != null)
+    while (unitInWave < unitsPrefabs.GetLength(1) && unitsPrefabs[wave, unitInWave] != null)
     {
       if(isTransport==false && unitsPrefabs[wave, unitInWave].name == "Transporter")
         isTransport=true;
@@ -261,6 +260,6 @@ public class UnitsWave
 
   public static int getRemainingUnitsInWaveCount()
   {
-    return unitsInWaveCount - 1 - currentUnit;
+    return unitsInWaveCount - currentUnit;
   }
 }

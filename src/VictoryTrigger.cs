@@ -39,7 +39,7 @@ public class VictoryTrigger
     Remove(VictoryTriggerTypes.EarnedMoney);
     Remove(VictoryTriggerTypes.EnemyBuildingsDestroyed);
     Remove(VictoryTriggerTypes.TowerPlaceBuilding);
-    // Remove unsubscribes but leaves entries, so the dictionary is cleared after.
+    // Remove unsubscribes and drops each entry; the dictionary is cleared after.
     _triggerParameterList.Clear();
   }
   
@@ -100,6 +100,7 @@ public class VictoryTrigger
           EventManager.ExpectedTowerBuildOnPlace -= onExpectedTowerBuildOnPlace;
           break;
       }
+      _triggerParameterList.Remove(trigger);
     }
   }
   
