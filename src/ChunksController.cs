@@ -106,6 +106,7 @@ public class ChunksController : ContainerComponent
 				if (myTransform.position.y < _groundLevel && _speed.y < 0)
 				{
 					Vector3 pos = myTransform.position;
+					pos.y = _groundLevel;
 					myTransform.position = pos;
 					
 					// Bounce only while falling, so a chunk still below ground after reflecting is

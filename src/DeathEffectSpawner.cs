@@ -18,8 +18,10 @@ public class DeathEffectSpawner : ContainerComponent
 
     public override void WakeUp_DontCallMeManually()
     {
-        // Re-enabled each wake-up, since a silent removal switches it off.
+        // Re-enabled each wake-up, since a silent removal switches it off; the last death's
+        // direction is dropped.
         SpawnEnabled = true;
+        SpawnDirection = Vector3.zero;
     }
 
 	public override void Hibernate_DontCallMeManually()

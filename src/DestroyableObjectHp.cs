@@ -40,6 +40,7 @@ public class DestroyableObjectHp : HP
 
         _currentTile = Map.Tiles[this.transform];
         _currentCell = _currentTile.myCell;
+        _spawnDisabled = false;
 
         if (!GamePlay.IsNewGame)
         {

@@ -88,8 +88,8 @@ public class DestructablePartsHP : HP
 
         // Road parts pay nothing; off-road parts pay their kit cost over their full HP.
         _moneyFactor = isRoad ? 0 : mainProps.cost;
-        InitialHp = isRoad ? roadProps.hp : mainProps.hp;
-        hp = InitialHp * _hitpointMultiplier;
+        InitialHp = (isRoad ? roadProps.hp : mainProps.hp) * _hitpointMultiplier;
+        hp = InitialHp;
     }
 
     private void SavePartInformation()

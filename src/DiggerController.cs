@@ -50,11 +50,12 @@ public class DiggerController : ContainerComponent {
 			dustCont.WakeUp(DustTransform);
 		}
 
-		// Runs even when animation is null, so a digger prefab needs an Animation component or
-		// this throws.
-		animation.Stop();
-		animation.Rewind ();
-		animation.Play ("DiggerAppear");
+		// Without an Animation component the turret is spawned on the first update.
+		if (animation != null) {
+			animation.Stop();
+			animation.Rewind ();
+			animation.Play ("DiggerAppear");
+		}
 	}
 
 	void Update () {

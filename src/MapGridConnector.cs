@@ -66,13 +66,13 @@ public class MapGridConnector : ContainerComponent
         }
 
 
-        // Terrain and movable are restored only on the current tile.
+        // Terrain and movable are restored on the last recorded tile, whose values were saved.
         if (_overrideTerrainType)
         {
-            tile.TerrType = _oldTerrainType;
+            _prevTile.TerrType = _oldTerrainType;
             if (_affectMovable)
             {
-                tile.Movable = _oldMovable;
+                _prevTile.Movable = _oldMovable;
             }
         }
     }
@@ -103,15 +103,14 @@ public class MapGridConnector : ContainerComponent
         }
         else if (tile.Unit != parentContainer)
         {
-            // Same tile, but another unit has claimed it: take it back and save its values again.
+            // Same tile, but another unit has claimed it: take it back and override it again; the
+            // values saved when this connector first overrode the tile are kept.
             tile.Unit = parentContainer;
             if (_overrideTerrainType)
             {
-                _oldTerrainType = tile.TerrType;
                 tile.TerrType = _newTerrainType;
                 if (_affectMovable)
                 {
-                    _oldMovable = tile.Movable;
                     tile.Movable = false;
                 }
             }

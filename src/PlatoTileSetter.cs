@@ -42,10 +42,11 @@ public class PlatoTileSetter :ContainerComponent
     public override void Hibernate_DontCallMeManually()
     {
         // Covers a hibernate with no prior wake-up by resolving the tile from the current
-        // position.
+        // position; its terrain was never overridden, so it is kept.
         if (_currentTile == null)
         {
             _currentTile = Map.Tiles[transform];
+            _cachedTerrainType = _currentTile.TerrType;
         }
         if (_currentTile != null)
         {
