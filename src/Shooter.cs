@@ -500,7 +500,8 @@ public abstract class Shooter : ContainerComponent
 			for (int j = -coverageRadius; j <= coverageRadius; j++)
                                           {
 				Cell testCell = new Cell(i, j);
-				if (isCellInRadius(testCell, coverageRadius)) {
+				// The centre is not counted, as it is not kept below.
+				if (isCellInRadius(testCell, coverageRadius) && testCell != Cell.zero) {
 					int zarrX= i + coverageRadius;
 					int zarrY = j + coverageRadius;
 					coverageMap[zarrX*coverageSize+zarrY] = testCell;

@@ -115,7 +115,6 @@ public class TowerContinuousGunController : TowerGunController
 
 		shoot();
 
-		attackRoundsTimer = attackRoundsInterval;
 		currentActiveBulletSpawn++;
 
 		// After the last spawn point fires, the full interval must pass before the next round.

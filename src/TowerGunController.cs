@@ -20,6 +20,7 @@ public class TowerGunController : Shooter
 	private float usedSkillPointsBonus = 0;
 	private float planetDifficultyBonus = 0;
 	private XmlPlanetBonus _planetBonus;
+	private bool comboTilesSet;
 
 	private Tile myTile;
 	public Tile MyTile
@@ -75,6 +76,7 @@ public class TowerGunController : Shooter
 
 			tile.AddSearchingTower(UnitType);
 		}
+		comboTilesSet = true;
 	}
 
 	public override Cell[] DefaultCoverage
@@ -119,6 +121,7 @@ public class TowerGunController : Shooter
 		{
 			Map.Tiles[cell].RemoveSearchingTower(UnitType);
 		}
+		comboTilesSet = false;
 	}
 
 	protected virtual void TranslateSearchCellsToFixed()
@@ -132,7 +135,7 @@ public class TowerGunController : Shooter
 			Cell newPosition = searchCells[i] + myCell;
 
 			tempCoverage[i] = newPosition;
-			j++;
+			if (newPosition != Cell.zero) j++;
 		}
 
 		// Cells equal to Cell.zero are left out of the copy below.
@@ -311,9 +314,13 @@ public class TowerGunController : Shooter
 		effects = CastableEffect.deserialize(kitToChange.effect_list);
 		damage = CastableEffect.getDamageAmount(effects);
 
-		// The rank may change the radius, so coverage is built again.
+		// The rank may change the radius, so coverage is built again, and the combo tiles of a
+		// tower that has them move with it.
+		bool comboTiles = comboTilesSet;
+		if (comboTiles) RemoveComboTiles();
 		setupSearchCells();
 		TranslateSearchCellsToFixed();
+		if (comboTiles) SetComboTiles();
 
 		showChevron();
 
@@ -330,9 +337,13 @@ public class TowerGunController : Shooter
 				chevron = ObjectPool.Get(chevronPrefab);
 				chevron.WakeUp(parentContainer.myTransform.position);
 			}
-			ImageObjectAnimated imageObject = chevron.myGameObject.GetComponent<ImageObjectAnimated>();
-			imageObject.anchor = parentContainer.myTransform;
-			imageObject.SetFrame(ranking.CurrentKit - 2);
+			// A tower without a chevron prefab shows none.
+			if (chevron != null)
+			{
+				ImageObjectAnimated imageObject = chevron.myGameObject.GetComponent<ImageObjectAnimated>();
+				imageObject.anchor = parentContainer.myTransform;
+				imageObject.SetFrame(ranking.CurrentKit - 2);
+			}
 		}
 		else
 		{
