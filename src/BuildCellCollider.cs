@@ -96,9 +96,9 @@ public sealed class BuildCellCollider : MonoBehaviour, IColliderController
 			}
 		}
 		
-		// Starts at one, so release fires when the cell matches none of the rally cells, or
-		// exactly one when that cell is listed twice.
-		int checkCount = 1;
+		// Counts the rally cells this cell is not, so release fires only when it matches none of
+		// them.
+		int checkCount = 0;
 		
 		for(int i = 0; i < RallyPoint.RallyCells.Length; i++)
 		{

@@ -25,6 +25,7 @@ public class RallyPoint : ContainerComponent
     private Renderer[] healthyRenderers;
     private Renderer[] brokenRenderers;
     private float buffBaseFactor;
+    private int radiusBonus;
     private Cell[] powerCells;
     /// <summary>
     /// Static, so the latest rally point to wake overwrites it; it holds the 5x5 block of cells
@@ -94,9 +95,10 @@ public class RallyPoint : ContainerComponent
 
     public override void WakeUp_DontCallMeManually()
     {
-        // Keeps the shadow that matches the orientation by destroying the other; this runs on each
-        // wake-up, and a second call finds the child gone and throws.
-        Destroy(orient == Orientation.vertical ? myTransform.Find("mine_shadow_h").gameObject : myTransform.Find("mine_shadow_v").gameObject);
+        // Keeps the shadow that matches the orientation by destroying the other; a later wake-up
+        // finds it already gone.
+        Transform shadow = myTransform.Find(orient == Orientation.vertical ? "mine_shadow_h" : "mine_shadow_v");
+        if (shadow != null) Destroy(shadow.gameObject);
 
         //bring rally point above the ground
         myTransform.position += new Vector3(0, 0.1f, 0);
@@ -107,13 +109,12 @@ public class RallyPoint : ContainerComponent
         Container gatePrefabContainer = ObjectPool.Get(gatePrefab);
         gatePrefabContainer.WakeUp(transform.Find("GatePosition"));
 
-        // The skill bonus is added to the field itself, so every wake-up raises the radius again.
-        powerRadius += (int)GamePlay.SkillManager.GetSkillBonus(SkillTitle.RadiusBase);
+        // The skill bonus is kept beside the field, so every wake-up powers the same radius.
+        radiusBonus = (int)GamePlay.SkillManager.GetSkillBonus(SkillTitle.RadiusBase);
         
-        SetupPowerCells(powerRadius);
+        SetupPowerCells(powerRadius + radiusBonus);
 
-        // These subscriptions are made on each wake-up, but hibernate removes only the radar one,
-        // so the others pile up.
+        // These subscriptions are made on each wake-up and removed on hibernate.
         EventManager.onTowerCreate += SetBaseBonusFactorToTower;
         EventManager.InvalidateRadarPower += onInvalidateRadarPower;
         EventManager.OnRestoreGate += OnRestoreGate;
@@ -164,12 +165,14 @@ public class RallyPoint : ContainerComponent
     public override void Hibernate_DontCallMeManually()
     {
         EventManager.InvalidateRadarPower -= onInvalidateRadarPower;
+        EventManager.onTowerCreate -= SetBaseBonusFactorToTower;
+        EventManager.OnRestoreGate -= OnRestoreGate;
         ShowHealthlyModel();
     }
 
     void onInvalidateRadarPower()
     {
-        SetupPowerCells(powerRadius);
+        SetupPowerCells(powerRadius + radiusBonus);
     }
 
     void Update()
