@@ -179,8 +179,7 @@ public class HP : ContainerComponent, iHP
                 maxDamageReceiverTransforms++;
             }
         }
-        if(maxDamageReceiverTransforms>0)
-            DamageReceiverTransforms = new Transform[maxDamageReceiverTransforms];
+        DamageReceiverTransforms = maxDamageReceiverTransforms > 0 ? new Transform[maxDamageReceiverTransforms] : null;
         for (int i = 0; i < maxDamageReceiverTransforms; i++)
         {
             var damageReceiverName = "DamageReceiver" + i;

@@ -6,10 +6,9 @@ public class ObjectColorSelector : ContainerComponent {
 	
 	private bool selected = false;
 	/// <summary>
-	/// This field is static, so the first renderer material seen by any selector is the one every
-	/// deselected renderer gets back.
+	/// Each renderer's own material, kept on select so that deselect gives it back.
 	/// </summary>
-	static private Material defaultMaterial;
+	private Material[] defaultMaterials;
 	static private Color Color1 = Color.yellow;
 	static private Color Color2 = Color.yellow * 0.7f;
 	
@@ -24,6 +23,7 @@ public class ObjectColorSelector : ContainerComponent {
 	public override void Init_DontCallMeManually()
 	{
 		renderers = gameObject.GetComponentsInChildren<Renderer>();	
+		defaultMaterials = new Material[renderers.Length];
 	}
 
 	public override void WakeUp_DontCallMeManually()
@@ -55,19 +55,16 @@ public class ObjectColorSelector : ContainerComponent {
 			selected = value;
 			if (selected)
 			{
-				foreach (Renderer renderer in renderers)
+				for (int i = 0; i < renderers.Length; i++)
 				{
-					if (defaultMaterial == null)
-					{
-						defaultMaterial = renderer.material;
-					}
-					renderer.material = SelectionMaterial;
+					defaultMaterials[i] = renderers[i].material;
+					renderers[i].material = SelectionMaterial;
 				}
 			}
 			else {
-				foreach (Renderer renderer in renderers)
+				for (int i = 0; i < renderers.Length; i++)
 				{
-					renderer.material = defaultMaterial;
+					renderers[i].material = defaultMaterials[i];
 				}
 			}
 			

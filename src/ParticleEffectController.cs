@@ -19,6 +19,7 @@ public class ParticleEffectController : ContainerComponent
         if (_emitter == null)
         {
             ReturnToPool();
+            return;
         }
         // Expects a parent transform. The parent's EffectPicker, if it has one, goes back to the
         // pool together with this effect.

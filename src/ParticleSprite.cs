@@ -102,9 +102,9 @@ public class ParticleSprite : ContainerComponent
 			this.myColor=this.parent.StartingColor;
 			this.ColorTransitionTimer=this.parent.ColorTransitionTime;
 			// Colour change per second; with a 2 second transition from black to white each
-			// channel rises by 0.5 per second. A ColorTransitionTime of zero gives a division by
-			// zero.
-			this.deltaColor=(this.parent.EndingColor-this.parent.StartingColor)/this.parent.ColorTransitionTime;
+			// channel rises by 0.5 per second. A ColorTransitionTime of zero is no transition: the
+			// colour stays at the starting one.
+			this.deltaColor=(this.parent.ColorTransitionTime>0) ? (this.parent.EndingColor-this.parent.StartingColor)/this.parent.ColorTransitionTime : new Color(0,0,0,0);
 			// Alpha start values of 1 or more are clamped to fully opaque.
 			if (this.parent.AlphaStartValue<1.0) this.myColor.a=this.parent.AlphaStartValue;
 				else this.myColor.a=1.0f;

@@ -65,13 +65,16 @@ public class ParticleStarter : ContainerComponent
     public void StopEmit()
     {
         isEmitting = false;
-        // Only effects that are still alive are returned, so a second stop skips the ones already
-        // returned.
+        // Each effect is returned once and forgotten, so a second stop cannot return it after the
+        // pool has handed it to someone else.
         for (int i = 0; i < ParticlesScript.Length; i++)
         {
             if (ParticlesScript[i] != null)
+            {
                 if (ParticlesScript[i].alive)
                     ParticlesScript[i].ReturnToPool();
+                ParticlesScript[i] = null;
+            }
         }
     }
 

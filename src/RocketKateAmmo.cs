@@ -148,13 +148,13 @@ public class RocketKateAmmo : iAmmo {
 
         // Puts the dummy one unit along the rocket's up axis so the body's LookAt below has a
         // point to face before any flight starts.
-        dummyTransform.position = myTransform.up;
+        dummyTransform.position = myTransform.position + myTransform.up;
 
         rocketBodyTransform.localPosition = Vector3.zero;
 
         rocketBodyTransform.eulerAngles = new Vector3(270, 0, 0);
 
-        rocketBodyTransform.LookAt(myTransform.up);
+        rocketBodyTransform.LookAt(myTransform.position + myTransform.up);
 
     }
 

@@ -51,9 +51,10 @@ public class RocketSmallAmmo : iAmmo
 		Vector3[] maneuver = new Vector3[] {myTransform.position, 
 											targetContainer.myTransform.position};
 		
-		// Only the start and target positions are passed, so the flight is a straight line that
-		// speeds up; it is fixed when the shot is fired and does not follow a target that moves.
-		iTween.MoveTo(_dummyTransform.gameObject, iTween.Hash ("path", maneuver, "movetopath", false, "speed", rocketSpeed, "easetype", iTween.EaseType.easeInQuad, "islocal", true, "oncomplete", "iTweenManeuverFinished", "oncompletetarget", gameObject));
+		// Only the start and target positions are passed, in world space, so the flight is a
+		// straight line that speeds up; it is fixed when the shot is fired and does not follow a
+		// target that moves.
+		iTween.MoveTo(_dummyTransform.gameObject, iTween.Hash ("path", maneuver, "movetopath", false, "speed", rocketSpeed, "easetype", iTween.EaseType.easeInQuad, "islocal", false, "oncomplete", "iTweenManeuverFinished", "oncompletetarget", gameObject));
 	}
 	
 	/// <summary>
@@ -86,7 +87,10 @@ public class RocketSmallAmmo : iAmmo
 		Transform dest = (target.HP == null) ? null : target.HP.DamageReceiver;
 		Vector3 destPosition = (dest != null) ? dest.position : target.myTransform.position;
 		
-		explosion.WakeUp(destPosition);
+		if (explosion != null)
+		{
+			explosion.WakeUp(destPosition);
+		}
 		
 		ReturnToPool();
 	}
