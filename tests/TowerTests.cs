@@ -207,6 +207,23 @@ public class TowerTests
 	}
 
 	[Fact]
+	public void ARocketFromALauncherFarFromTheMapsCornerHitsItsTarget()
+	{
+		// A rocket launcher at 10 3: its first two rockets take the front trike, at 6 4 3 s on, to under 2 hp.
+		string slot = File.ReadAllText(Path.Combine(Saved(Build("rlauncher", 9, 4) + "tap 735 75\nwait 3\n"), "Slot1.save")).Replace("\r", "");
+		Assert.Contains("map_unit_6_4_Hp\t1.86", slot);
+	}
+
+	[Fact]
+	public void APromotedTowersWiderRangeJoinsTheCombo()
+	{
+		// Saved: a spark at 6 3, restored at rank 3, whose range then reaches 9 4, and a lightning tower at 9 5 covering it;
+		// with Combothree learnt the front trike at 9 4 takes the lightning's hit and the combo bonus of the two kinds.
+		string slot = SlotAfter(Edited(Saved(Build("spark", 5, 4) + Build("diz", 8, 6)), "Combothree", "3", "map_unit_6_3_Rank", "3"), "tap 735 75\nwait 3\n");
+		Assert.Contains("map_unit_9_4_Hp\t53.99", slot);
+	}
+
+	[Fact]
 	public void TowersTakeTheCrosshairMarkedEnemyFirst()
 	{
 		// Wave 1's trikes come three cells apart; the spark at 6 3 shoots the one nearest the base unless the one behind is marked.
