@@ -230,7 +230,7 @@ public class CameraGame : MonoBehaviour
             Inst.zoomValue = 0;
         float altitude = CalculateCoordinate(Inst.cameraPosHighEnd, Inst.cameraPosLowEnd);
         Inst.cameraTransform.localPosition = new Vector3(Inst.cameraTransform.localPosition.x, altitude +
-            (!Main.IsIphoneVersion?1:_iPhoneZDelta), Inst.cameraTransform.localPosition.z);
+            (!Main.IsIphoneVersion?0:_iPhoneZDelta), Inst.cameraTransform.localPosition.z);
         Inst.UpdateInternalDisposition();
     }
 

@@ -108,7 +108,7 @@ public class MissionTests
 		string output = HostRun.Run(Intro + "wait 3\ncell 5 4\ndrag 500 400 -200 0\ncell 5 4\ndrag 400 384 -100 0 600 384 100 0\ncell 5 4\n" +
 			"drag 512 284 30 0 512 484 -30 0\ncell 5 4\n", null, "Map01Green");
 		var points = Regex.Matches(output, @"cell 5 4 at (\d+ \d+)").Select(m => m.Groups[1].Value).ToArray();
-		Assert.Equal(new[] { "512 351", "413 357", "394 347", "393 337" }, points);
+		Assert.Equal(new[] { "512 351", "413 357", "393 347", "392 337" }, points);
 	}
 
 	[Fact]
