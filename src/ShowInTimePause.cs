@@ -4,9 +4,9 @@ public class ShowInTimePause : MonoBehaviour
 {
 	private static Vector3 _showDirection = Vector3.zero;
 
-	private void MoveItemTo(GameObject _showObject, Vector3 _shwPiont, float _showTime)
+	private void MoveItemTo(GameObject showObject, Vector3 showPoint, float showTime)
 	{
-		_showObject.transform.Translate(_showDirection * Time.realtimeSinceStartup * _showTime);
+		showObject.transform.Translate(_showDirection * Time.realtimeSinceStartup * showTime);
 	}
 	// Update is called once per frame
 	private void Update()
