@@ -266,10 +266,10 @@ public sealed class Map : MonoBehaviour {
     public List<GameObject> objectAndDoodadPrefabs = new List<GameObject>();
 
     private void parseMap(string text) {
-        var x = new XmlDocument();
-        x.XmlResolver = null;
-        x.LoadXml(text);
-        var node = x.DocumentElement;
+        var document = new XmlDocument();
+        document.XmlResolver = null;
+        document.LoadXml(text);
+        var node = document.DocumentElement;
         // Загружаем размеры карты:
         var n = node.SelectSingleNode("//map/@width");
         _mWidth = int.Parse(n.InnerText);
@@ -284,12 +284,12 @@ public sealed class Map : MonoBehaviour {
         var Cx = 0;
         var Cz = Length - 1;
         // Пошла распаковечка...
-        foreach (var nn in from e in landLayerTiles
+        foreach (var frame in from e in landLayerTiles
                            select e - 1) {
-            if (nn >= 0) {
-                _tiles[Cx, Cz].TerrType = defineTerrainType(nn);
-                if (nn < tilePrefabs.Length && tilePrefabs[nn] != null) {
-                    _tiles[Cx, Cz].LandscapePrefab = tilePrefabs[nn];
+            if (frame >= 0) {
+                _tiles[Cx, Cz].TerrType = defineTerrainType(frame);
+                if (frame < tilePrefabs.Length && tilePrefabs[frame] != null) {
+                    _tiles[Cx, Cz].LandscapePrefab = tilePrefabs[frame];
                 } else {
                     _tiles[Cx, Cz].TerrType = TerrainType.Rock;
                 }
@@ -344,15 +344,15 @@ public sealed class Map : MonoBehaviour {
         Cx = 0;
         Cz = Length - 1;
         for (var i = 0; i < landLayerTiles.Length; i++) {
-            var nn = landLayerTiles[i] - 505;
+            var prefabIndex = landLayerTiles[i] - 505;
 
             GameObject pref = null;
             try {
-                if (nn >= objectAndDoodadPrefabs.Count) {
-                    nn -= 504;
+                if (prefabIndex >= objectAndDoodadPrefabs.Count) {
+                    prefabIndex -= 504;
                 }
-                if (nn >= 0) {
-                    pref = objectAndDoodadPrefabs[nn];
+                if (prefabIndex >= 0) {
+                    pref = objectAndDoodadPrefabs[prefabIndex];
                 }
 			} catch {
                 pref = null;
@@ -360,7 +360,7 @@ public sealed class Map : MonoBehaviour {
 
             if (pref != null) {
                 var spawnedObj = ObjectPool.Get(pref);
-                switch (nn) {
+                switch (prefabIndex) {
                     case 51:
                         spawnedObj.myGameObject.GetComponent<RallyPoint>().Orient = Orientation.horizontal;
                         break;
@@ -370,10 +370,10 @@ public sealed class Map : MonoBehaviour {
                         break;
                     case 106:
                         spawnedObj.myTransform.eulerAngles += new Vector3(0, 90, 0);
-                        var bridhHp = spawnedObj.HP as Bridge;
+                        var bridgeHp = spawnedObj.HP as Bridge;
                         
-                        if (bridhHp != null)
-                            bridhHp.setKit(bridgeLevel);
+                        if (bridgeHp != null)
+                            bridgeHp.setKit(bridgeLevel);
                         break;
                 }
 
@@ -468,14 +468,14 @@ public sealed class Map : MonoBehaviour {
 
     private int[] DecodeBase64ToInt(string layerContent) {
         var result = new int[_mWidth * _mLength];
-        var d = Convert.FromBase64String(layerContent);
+        var bytes = Convert.FromBase64String(layerContent);
 
         var cur = 0;
-        for (var i = 0; i <= d.Length - 4 && cur < result.Length; i = i + 4) {
-            result[cur] = (d[i + 3] << 24) |
-                          (d[i + 2] << 16) |
-                          (d[i + 1] << 8) |
-                          (d[i + 0] << 0);
+        for (var i = 0; i <= bytes.Length - 4 && cur < result.Length; i = i + 4) {
+            result[cur] = (bytes[i + 3] << 24) |
+                          (bytes[i + 2] << 16) |
+                          (bytes[i + 1] << 8) |
+                          (bytes[i + 0] << 0);
             cur = cur + 1;
         }
 
@@ -527,8 +527,8 @@ public sealed class Map : MonoBehaviour {
                         continue;
                     }
                     if (currentTile.Unit.Prefab.name.Contains(PrefabNames.Bridge.ToString())) {
-                        var th = currentTile.Unit.HP as Bridge;
-                        th.SetHp(Persist.GetValue<float>(partialPrefix + SavedParam.BridgeHp));
+                        var bridge = currentTile.Unit.HP as Bridge;
+                        bridge.SetHp(Persist.GetValue<float>(partialPrefix + SavedParam.BridgeHp));
                         // Мосты не будем удалять...
                     } else if (!currentTile.Unit.Prefab.name.Contains(PrefabNames.Gate.ToString())) {
                         // Ворота не будем удалять
@@ -544,15 +544,15 @@ public sealed class Map : MonoBehaviour {
                         if (prefab != null) {
                             Container c = ObjectPool.Get(prefab);
                             if (c.Prefab.name == PrefabNames.Transporter.ToString()) {
-                                var transpCont = c.myTransform.FindChild(PrefabNames.Gun.ToString()).GetComponent<TransporterGunController>();
-                                if (transpCont != null) {
+                                var transporterGun = c.myTransform.FindChild(PrefabNames.Gun.ToString()).GetComponent<TransporterGunController>();
+                                if (transporterGun != null) {
                                     var cargoGameObjectName = Persist.GetValue<string>(partialPrefix + SavedParam.CargoPrefabName);
                                     if (string.IsNullOrEmpty(cargoGameObjectName)) {
                                         c.ReturnToPool();
                                         goto doodads;
                                     }
                                     GameObject pref = objectAndDoodadPrefabs.Find(o => o != null && o.name == cargoGameObjectName);
-                                    transpCont.SetCargo(pref);
+                                    transporterGun.SetCargo(pref);
                                 }
                             }
                             c.WakeUp(currentTile.Center);
@@ -592,7 +592,7 @@ public sealed class Map : MonoBehaviour {
             }
         }
         foreach (var item in Singleton<DestructablePartsSaveContainer>.Instance.PartsInformation) {
-            var pref = DestructableParts.FirstOrDefault(jj => jj.name == item.PrefabName);
+            var pref = DestructableParts.FirstOrDefault(part => part.name == item.PrefabName);
             if (pref != null) {
                 var cont = ObjectPool.Get(pref);
                 cont.WakeUp();
@@ -655,9 +655,9 @@ public sealed class Map : MonoBehaviour {
                         continue; // Мосты не будем удалять...
                     }
                     if (currentUnitName == PrefabNames.Transporter.ToString()) {
-                        var cargoCont = unit.myTransform.FindChild(PrefabNames.Gun.ToString()).GetComponent<TransporterGunController>();
-                        if (cargoCont != null) {
-                            Persist.SetValue(partialPrefix + SavedParam.CargoPrefabName, (cargoCont.GetCargoName()));
+                        var transporterGun = unit.myTransform.FindChild(PrefabNames.Gun.ToString()).GetComponent<TransporterGunController>();
+                        if (transporterGun != null) {
+                            Persist.SetValue(partialPrefix + SavedParam.CargoPrefabName, (transporterGun.GetCargoName()));
                         }
                     }
                     // имя юнита.
