@@ -82,7 +82,7 @@ public class MenuCongratulations : MenuBase
 			for (int i = 0; i < 4; i++)
 			{
 				Object obj = Instantiate(SalutePrefab);
-				(obj as GameObject).transform.parent = base.gameObject.transform;
+				(obj as GameObject).transform.parent = transform;
 				_salutes.Add(obj as GameObject);
 			}
 		}

@@ -105,7 +105,7 @@ public class MenuEndMission : MenuBase
                 if (prefabs[k] != null)
                 {
                     instance = ObjectPool.Get(prefabs[k]);
-                    instance.WakeUp(myTransform.gameObject.transform, new Vector3(prefabPositions[k].x, prefabPositions[k].y, 0));
+                    instance.WakeUp(myTransform, new Vector3(prefabPositions[k].x, prefabPositions[k].y, 0));
                     if (instance.Button != null)
                     {
                         // Buttons learn this menu as their parent, so handlers such as the

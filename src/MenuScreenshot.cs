@@ -73,7 +73,7 @@ public class MenuScreenshot : MenuBase
                 if (prefabs[i] != null)
                 {
                     Container temp = ObjectPool.Get(prefabs[i]);
-                    temp.WakeUp(gameObject.transform, new Vector3(prefabPositions[i].x, prefabPositions[i].y, 0));
+                    temp.WakeUp(transform, new Vector3(prefabPositions[i].x, prefabPositions[i].y, 0));
                     if (temp.Button != null)
                     {
                         temp.Button.SetParentMenu(this);

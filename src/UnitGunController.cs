@@ -31,7 +31,7 @@ public class UnitGunController : Shooter
 					lastTarget = tar;
 					return tar;
 				}
-				float dist = Vector3.Distance(gameObject.transform.position, tar.myTransform.position);
+				float dist = Vector3.Distance(transform.position, tar.myTransform.position);
 				if(distToTarget > dist) {
 					distToTarget = dist;
 					res = tar;
