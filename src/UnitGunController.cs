@@ -19,27 +19,27 @@ public class UnitGunController : Shooter
 		lastTarget = null;
 		LastCellSearchedIn = CurrentCell;
 		Cell curCell = CurrentCell;
-		Cell sc;
+		Cell offset;
 		float distToTarget = float.MaxValue;
-		Container res = lastTarget;
-		for (int h = 0; h < searchCells.Length; ++h) {
-			sc = searchCells[h];
-			Container tar = Map.Tiles [curCell + sc].Unit;
-			if (tar != null && tar.HP != null && tar.FriendlyStatus != parentContainer.FriendlyStatus && tar.alive) {
+		Container nearest = lastTarget;
+		for (int i = 0; i < searchCells.Length; ++i) {
+			offset = searchCells[i];
+			Container candidate = Map.Tiles [curCell + offset].Unit;
+			if (candidate != null && candidate.HP != null && candidate.FriendlyStatus != parentContainer.FriendlyStatus && candidate.alive) {
 				// A Gate target is taken at once, ahead of any nearer unit.
-				if(tar.HP is Gate){
-					lastTarget = tar;
-					return tar;
+				if(candidate.HP is Gate){
+					lastTarget = candidate;
+					return candidate;
 				}
-				float dist = Vector3.Distance(transform.position, tar.myTransform.position);
+				float dist = Vector3.Distance(transform.position, candidate.myTransform.position);
 				if(distToTarget > dist) {
 					distToTarget = dist;
-					res = tar;
+					nearest = candidate;
 				}
 			}
 		}
-		lastTarget = res;
-		return res;
+		lastTarget = nearest;
+		return nearest;
 	}
 
 	public override void SetGunKit (int kit)
