@@ -175,7 +175,7 @@ public class RocketKateAmmo : iAmmo {
 
 
         // Speed is fixed at 10 here, so rocketSpeed does not affect this flight.
-        iTween.MoveTo(dummyTransform.gameObject,iTween.Hash("path",flyPath, "movetopath", false, "speed", (float)10, "easetype", iTween.EaseType.linear, "oncomplete", "iTweenManeuverFinished", "oncompletetarget", gameObject));
+        iTween.MoveTo(dummyTransform.gameObject,iTween.Hash("path",flyPath, "movetopath", false, "speed", 10f, "easetype", iTween.EaseType.linear, "oncomplete", "iTweenManeuverFinished", "oncompletetarget", gameObject));
 
     }
 
@@ -293,7 +293,7 @@ public class RocketKateAmmo : iAmmo {
             // the shared array unchanged.
             var newEffects = CastableEffect.clone(effects);
 
-            CastableEffect.setDamageEffectFactor(newEffects, (float)t.Value);
+            CastableEffect.setDamageEffectFactor(newEffects, t.Value);
 
             CastableEffect.cast(newEffects, t.Key);
 

@@ -216,7 +216,7 @@ public class UnitController : ContainerComponent
 		XmlUnit unit;
 		for (int i = 0; i < types.Length; ++i) {
 			if (GameSettings.settings.parsed_unit_list.TryGetValue (types[i], out unit)) {
-				chances [i] = (float)unit.tech_chance;
+				chances [i] = unit.tech_chance;
 				chanceUnitLimits [i] = (int)unit.tech_limit;
 			}
 			else {
