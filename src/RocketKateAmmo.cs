@@ -18,9 +18,9 @@ public class RocketKateAmmo : iAmmo {
 
 
 
-    float[] upPathPonts = { 0f, 0f, 0.1f, 0.195f, 0.3f, 0.4f, 0.62f, 0.85f, 1f, 0.85f, 0.5f, 0f };
+    float[] upPathPoints = { 0f, 0f, 0.1f, 0.195f, 0.3f, 0.4f, 0.62f, 0.85f, 1f, 0.85f, 0.5f, 0f };
 
-    float[] forwardPathPonts = { 0f, 0f, 0.005f, 0.0125f, 0.02f, 0.04f, 0.11f, 0.25f, 0.5f, 0.79f, 0.945f, 1f};
+    float[] forwardPathPoints = { 0f, 0f, 0.005f, 0.0125f, 0.02f, 0.04f, 0.11f, 0.25f, 0.5f, 0.79f, 0.945f, 1f};
 
 
 
@@ -500,7 +500,7 @@ public class RocketKateAmmo : iAmmo {
 
             // Heights are scaled to a peak of 10 units; forward fractions are scaled to the
             // spawn-to-target distance.
-            flyPath[pointIndex] = myTransform.TransformPoint(new Vector3(0f, upPathPonts[pointIndex] * 10f, forwardPathPonts[pointIndex] * distanceBetweenPoints));
+            flyPath[pointIndex] = myTransform.TransformPoint(new Vector3(0f, upPathPoints[pointIndex] * 10f, forwardPathPoints[pointIndex] * distanceBetweenPoints));
 
         }
 
