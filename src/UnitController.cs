@@ -105,8 +105,8 @@ public class UnitController : ContainerComponent
 		// no drop.
 		if (new Cell (myTransform) == Map.RallyCell) {
 			DeathEffectSpawner[] spawners = parentContainer.myGameObject.GetComponentsInChildren<DeathEffectSpawner> (true);
-			foreach(DeathEffectSpawner _spawner in spawners) {
-				_spawner.SpawnEnabled = false;
+			foreach(DeathEffectSpawner spawner in spawners) {
+				spawner.SpawnEnabled = false;
 			}
 			
 			if (EventManager.onUnitEnterBase != null) {
@@ -234,11 +234,11 @@ public class UnitController : ContainerComponent
 		if (techBoxPrefab != null && canDrop ()) {
 			Container loot = ObjectPool.Get (Main.IsLightweightVersion ? techBoxIPhonePrefab : techBoxPrefab);
 			loot.WakeUp (myTransform.position);
-			TechBox tb = loot.myGameObject.GetComponent <TechBox> ();
+			TechBox techBox = loot.myGameObject.GetComponent <TechBox> ();
 			// The cast to int truncates, so maxTechAmount itself is only reached if the bounds are
 			// equal.
 			int amount = (int)UnityEngine.Random.Range (minTechAmount, maxTechAmount);
-			tb.setAmount (amount);
+			techBox.setAmount (amount);
 			if (GamePlay.GameTutorial != null) {
 				GamePlay.GameTutorial.ShowTutorial (TutorialEvents.FirstTechBox, loot, Vector3.zero, 1);
 			}
