@@ -122,13 +122,13 @@ public sealed class UnitMover : iMove
       Debug.DrawRay(myTransform.position, Vector3.up, Color.green);
       Debug.DrawRay(myTransform.position, curMoveDirection / curTimePerCell, Color.cyan);
 
-      var oldDisance = Vector3.Distance(myTransform.position, nextTile.Center);
+      var oldDistance = Vector3.Distance(myTransform.position, nextTile.Center);
       myTransform.position += curMoveDirection * (Time.deltaTime / curTimePerCell);
       var newDistance = Vector3.Distance(myTransform.position, nextTile.Center);
 
       // Arrival is detected by overshoot (distance grew) or by being within 0.01 of the centre, so
       // a large frame step cannot skip the stop.
-      if (newDistance > oldDisance || (nextTile.Center - myTransform.position).sqrMagnitude < 0.0001f)
+      if (newDistance > oldDistance || (nextTile.Center - myTransform.position).sqrMagnitude < 0.0001f)
       {
         var overPassed = Map.Tiles[myTransform];
         // Only snaps when the unit ended on a different tile than the target; inside the target
@@ -145,23 +145,23 @@ public sealed class UnitMover : iMove
       }
       else if(_tiltInProgress)
       {
-        var multiplyer = 1f;
+        var multiplier = 1f;
 
         // Pitch sign depends on climbing or descending, and flips for the last half unit so the
         // unit levels out before arriving.
         if (nextTile.Center.y > myTransform.position.y)
         {
-          multiplyer = -1;
+          multiplier = -1;
         }
 
         if (newDistance < 0.5f)
         {
-          multiplyer = -multiplyer;
+          multiplier = -multiplier;
         }
 
         // 70 degrees per cell time; e.g. with curTimePerCell 2 the pitch changes 35 degrees per
         // second.
-        myTransform.eulerAngles = new Vector3(myTransform.eulerAngles.x + 70*multiplyer * (Time.deltaTime / curTimePerCell),
+        myTransform.eulerAngles = new Vector3(myTransform.eulerAngles.x + 70*multiplier * (Time.deltaTime / curTimePerCell),
                                               myTransform.eulerAngles.y,
                                               myTransform.eulerAngles.z);
 
