@@ -25,7 +25,7 @@ public class SkillManager{
 			string[] targets = skill.target_list;
 			var targetObjects = targets.Select(s=>(SkillTarget)System.Enum.Parse(typeof(SkillTarget),s)).ToList();
 
-			Skill _sk = new Skill (
+			Skill newSkill = new Skill (
 				(SkillTitle)System.Enum.Parse(typeof(SkillTitle),skill.title),
 				skill.kit_list, 
 				SkillLevel.none,
@@ -34,7 +34,7 @@ public class SkillManager{
 				targetObjects,
 				Const.skillCost
 			);
-			_skillSet.Add (_sk);
+			_skillSet.Add (newSkill);
 		}
 
 		if (Const.DebugUnlimitedStars) SkillPoints = 100;
@@ -200,9 +200,9 @@ public class SkillManager{
 		return multiplier;
 	}
 
-	private float GetSkillBonusFactor(SkillTarget tower, SkillPriority priotity)
+	private float GetSkillBonusFactor(SkillTarget target, SkillPriority priority)
 	{
-		return _skillSet.Find((Skill s) => s.targets.Contains(tower) && s.priority == priotity).GetCurrentBonus();
+		return _skillSet.Find((Skill s) => s.targets.Contains(target) && s.priority == priority).GetCurrentBonus();
 	}
 
 	/// <summary>
@@ -306,8 +306,7 @@ public class SkillManager{
 		// визир на 3 категорию в первом и втором ряду
 		if (skill.priority == SkillPriority.second && skill.targets.Count == 3)
 		{
-			bool result = _skillSet.Find(x => x.priority == SkillPriority.third && (int)x.targets[0] < 3 && (int)x.level >= (int)skill.level) == null;
-			return result;
+			return _skillSet.Find(x => x.priority == SkillPriority.third && (int)x.targets[0] < 3 && (int)x.level >= (int)skill.level) == null;
 		}
 
 		// проверка остальных рядов на "следующие первый" 
