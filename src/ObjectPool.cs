@@ -103,16 +103,16 @@ public class ObjectPool : MonoBehaviour
 		}
 
 		// Get can return null, so callers must check the result.
-		Container re=pool.Get();
-		if (re!=null) re.isInPool_AccessedFromObjectPoolOnly=false;
+		Container container=pool.Get();
+		if (container!=null) container.isInPool_AccessedFromObjectPoolOnly=false;
 
-		if (re!=null)
+		if (container!=null)
 		{
 			// Scale is reset on every handout because a previous user may have changed it.
-			re.myTransform.localScale=new Vector3(1,1,1);
-			Const.ScaleChildren(1, re.myTransform, re.myTransform);
+			container.myTransform.localScale=new Vector3(1,1,1);
+			Const.ScaleChildren(1, container.myTransform, container.myTransform);
 		}
-		return re;
+		return container;
 	}
 
 	/// <summary>
