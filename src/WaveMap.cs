@@ -131,7 +131,7 @@ public class WaveMap
 
         resetMap();
 
-        int WaveStep = 0;
+        int waveStep = 0;
         int i = 0;
         int j = 1;
         values[target.x, target.z] = 0f;
@@ -146,9 +146,9 @@ public class WaveMap
         WaveX1.addValue(target.x);
         WaveZ1.addValue(target.z);
 
-        while (WaveStep < maxPath)
+        while (waveStep < maxPath)
         {
-            WaveStep++;
+            waveStep++;
             bool stackEmpty = true;
             while (stackEmpty)
             {
@@ -156,14 +156,14 @@ public class WaveMap
                 int z = WaveZ1.getValue();
 
                 // -1 is treated as an empty stack and ends the current front. Two empty fronts in
-                // a row mean nothing changed, so WaveStep jumps to maxPath to stop the loop.
+                // a row mean nothing changed, so waveStep jumps to maxPath to stop the loop.
                 if (x == -1 || z == -1)
                 {
                     stackEmpty = false;
 
                     if (prevStackEmpty)
                     {
-                        WaveStep = maxPath;
+                        waveStep = maxPath;
                     }
                     else
                     {
@@ -204,15 +204,15 @@ public class WaveMap
                         value += moveSpeed;
 
                         //calculate unit-obstacle weight
-                        var o = Map.Tiles[nextX, nextZ].Unit;
+                        var occupant = Map.Tiles[nextX, nextZ].Unit;
                         // An occupied neighbour costs extra: its speed times 3.9 plus its idle
                         // time, so paths bend around units.
-                        if (o != null && o.Move != null)
+                        if (occupant != null && occupant.Move != null)
                         {
-                            if (o.Move != null)
+                            if (occupant.Move != null)
                             {
                                 //wave changes when unit is moving
-                                value += (o.Move.CurrentSpeed) * 3.9f + o.Move.IdleTime;
+                                value += (occupant.Move.CurrentSpeed) * 3.9f + occupant.Move.IdleTime;
                             }
                             else
                             {
@@ -270,24 +270,23 @@ public class WaveMap
     /// </summary>
     public Cell getNextCell(Cell forCell)
     {
-        float Midvalue = values[forCell.x, forCell.z];
-        float Minvalue = Midvalue;
+        float minValue = values[forCell.x, forCell.z];
         int minX = forCell.x;
         int minZ = forCell.z;
 
         for (int d = 0; d < 4; d++)
         {
-            int dxx = forCell.x + dX[d];
-            int dzz = forCell.z + dZ[d];
+            int neighbourX = forCell.x + dX[d];
+            int neighbourZ = forCell.z + dZ[d];
 
-            if (dxx >= 0 && dxx < width && dzz >= 0 && dzz < length)
+            if (neighbourX >= 0 && neighbourX < width && neighbourZ >= 0 && neighbourZ < length)
             {
-                float value = values[dxx, dzz];
-                if (value < Minvalue)
+                float value = values[neighbourX, neighbourZ];
+                if (value < minValue)
                 {
-                    minX = dxx;
-                    minZ = dzz;
-                    Minvalue = value;
+                    minX = neighbourX;
+                    minZ = neighbourZ;
+                    minValue = value;
                 }
             }
         }
