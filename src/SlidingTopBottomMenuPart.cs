@@ -115,10 +115,10 @@ public class SlidingTopBottomMenuPart : ContainerComponent
 		// Stop blinking
 		if (_buttons.Count > 0 && _buttons[0] != null)
 		{
-			BlinkingButton bButton = _buttons[0].myGameObject.GetComponent<BlinkingButton>();
-			if (bButton != null)
+			BlinkingButton blinkingButton = _buttons[0].myGameObject.GetComponent<BlinkingButton>();
+			if (blinkingButton != null)
 			{
-				bButton.Blinker.StopBlink(0f);
+				blinkingButton.Blinker.StopBlink(0f);
 			}
 		}
 		// Create static contents
@@ -252,11 +252,11 @@ public class SlidingTopBottomMenuPart : ContainerComponent
 		_rightLampBlock.WakeUp(myTransform, _rightTopLampBlockPosition);
 		_rightLampBlock.myGameObject.GetComponent<LampBlock>().Blink(true);
 		// Unlike the bottom path, this assumes the first button has a BlinkingButton.
-		Blinker blinkButton = _buttons[0].myGameObject.GetComponent<BlinkingButton>().Blinker;
+		Blinker buttonBlinker = _buttons[0].myGameObject.GetComponent<BlinkingButton>().Blinker;
 		float blinkDuration = _leftLampBlock.myGameObject.GetComponent<LampBlock>().BlinkDuration;
-		blinkButton.BlinkDuration = blinkDuration;
-		blinkButton.BlinkInterval = interval;
-		blinkButton.Blink(Time.realtimeSinceStartup + interval);
+		buttonBlinker.BlinkDuration = blinkDuration;
+		buttonBlinker.BlinkInterval = interval;
+		buttonBlinker.Blink(Time.realtimeSinceStartup + interval);
 	}
 
 	public void Hide()
