@@ -66,10 +66,10 @@ public class LampBlock : ContainerComponent
         {
             // Inversed direction runs the sequence from the last lamp to the first.
             int index = directionInversed ? _lamps.Count - i - 1 : i;
-            BlinkingLed bled = _lamps[index];
-            bled.Blinker.BlinkDuration = _blinkDuration;
-            bled.Blinker.BlinkInterval = totalBlinkInterval;
-            bled.Blinker.Blink(Time.realtimeSinceStartup + blinkDelay);
+            BlinkingLed lamp = _lamps[index];
+            lamp.Blinker.BlinkDuration = _blinkDuration;
+            lamp.Blinker.BlinkInterval = totalBlinkInterval;
+            lamp.Blinker.Blink(Time.realtimeSinceStartup + blinkDelay);
             blinkDelay += singleLedBlinkInterval;
         }
 
@@ -97,8 +97,7 @@ public class LampBlock : ContainerComponent
             if (num >= 0) num++;
 
             float step = _lampsSpacing + _lampWidth;
-            float result = step*(num - 0.5f) - step*0.5f*Mathf.Sign(num) + step/2;
-            return result;
+            return step*(num - 0.5f) - step*0.5f*Mathf.Sign(num) + step/2;
         }
         
         // With 3 lamps i=0..2 gives -1, 0 and 1 steps.
