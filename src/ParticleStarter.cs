@@ -16,13 +16,13 @@ public class ParticleStarter : ContainerComponent
     public override void Init_DontCallMeManually()
     {
         Transform[] trans = new Transform[ParticleStarter.max_children];
-        string funnelName = string.Empty;
+        string emitterName = string.Empty;
 
         int foundChildren = 0;
         for (int i = 0; i < ParticleStarter.max_children; i++)
         {
-            funnelName = "Emitter" + i;
-            trans[i] = transform.Find(funnelName);
+            emitterName = "Emitter" + i;
+            trans[i] = transform.Find(emitterName);
             if (trans[i] != null)
                 foundChildren++;
         }
