@@ -207,11 +207,11 @@ public class MenuNextWave : MenuBase
 	private List<Container> unitIndicators;
 	private int currentActiveIndicator;
 
-	private GameObject GetIcon(string UnitName)
+	private GameObject GetIcon(string unitName)
 	{
 		// Unknown unit names fall back to the first icon.
 		GameObject icon = IconsPrefabs[0];
-		switch (UnitName)
+		switch (unitName)
 		{
 		case "Trike":
 		{
