@@ -49,8 +49,7 @@ public class MenuScreenshot : MenuBase
          
         _callIndex++;
 
-        Vector3 pos = new Vector3(Const.ScreenWidth/2f, Const.ScreenHeight/2f, 0f);
-        myTransform.position = pos;
+        myTransform.position = new Vector3(Const.ScreenWidth/2f, Const.ScreenHeight/2f, 0f);
 
         // The picture to share is the screen as the end menu left it.
         Application.CaptureScreenshot(Const.ScreenshotName);
@@ -72,14 +71,14 @@ public class MenuScreenshot : MenuBase
             {
                 if (prefabs[i] != null)
                 {
-                    Container temp = ObjectPool.Get(prefabs[i]);
-                    temp.WakeUp(transform, new Vector3(prefabPositions[i].x, prefabPositions[i].y, 0));
-                    if (temp.Button != null)
+                    Container instance = ObjectPool.Get(prefabs[i]);
+                    instance.WakeUp(transform, new Vector3(prefabPositions[i].x, prefabPositions[i].y, 0));
+                    if (instance.Button != null)
                     {
-                        temp.Button.SetParentMenu(this);
+                        instance.Button.SetParentMenu(this);
                     }
 
-                    instances[i] = temp;
+                    instances[i] = instance;
                 }
                 else
                 {
