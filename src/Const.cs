@@ -54,8 +54,7 @@ using UnityEngine;
 		{
 			get 
 			{
-				float difference = (ScreenWidthNormalized - (Main.IsIphoneVersion?iPhoneNormalizedWidth:ScreenWidth))/2f;
-				return difference;
+				return (ScreenWidthNormalized - (Main.IsIphoneVersion?iPhoneNormalizedWidth:ScreenWidth))/2f;
 			}
 		}
 		
@@ -63,8 +62,7 @@ using UnityEngine;
 		{
 			get 
 			{
-				float difference = (ScreenWidthNormalized - (ScreenWidth))/2f;
-				return difference;
+				return (ScreenWidthNormalized - ScreenWidth)/2f;
 			}
 		}
 
