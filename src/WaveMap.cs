@@ -17,7 +17,7 @@ public class WaveMap
     private float[,] values;
     private float[,] terrainResistanceMap;
     private UnsafeFixedStack[] WaveStackX;
-    private UnsafeFixedStack[] WaveStackY;
+    private UnsafeFixedStack[] WaveStackZ;
     /// <summary>
     /// Four-neighbour offsets. Pairing dX[d] with dZ[d] gives +x, +z, -z and -x.
     /// </summary>
@@ -57,11 +57,11 @@ public class WaveMap
 
         int max = width * length;
         WaveStackX = new UnsafeFixedStack[2];
-        WaveStackY = new UnsafeFixedStack[2];
+        WaveStackZ = new UnsafeFixedStack[2];
         WaveStackX[0] = new UnsafeFixedStack(max);
-        WaveStackY[0] = new UnsafeFixedStack(max);
+        WaveStackZ[0] = new UnsafeFixedStack(max);
         WaveStackX[1] = new UnsafeFixedStack(max);
-        WaveStackY[1] = new UnsafeFixedStack(max);
+        WaveStackZ[1] = new UnsafeFixedStack(max);
         // Caps the number of wave steps at half the cell count. A 40x30 grid allows 600 steps.
         maxPath = (width * length) / 2;
 
@@ -138,10 +138,10 @@ public class WaveMap
         bool prevStackEmpty = false;
 
         UnsafeFixedStack WaveX1 = WaveStackX[i];
-        UnsafeFixedStack WaveZ1 = WaveStackY[i];
+        UnsafeFixedStack WaveZ1 = WaveStackZ[i];
 
         UnsafeFixedStack WaveX2 = WaveStackX[j];
-        UnsafeFixedStack WaveZ2 = WaveStackY[j];
+        UnsafeFixedStack WaveZ2 = WaveStackZ[j];
 
         WaveX1.addValue(target.x);
         WaveZ1.addValue(target.z);
@@ -182,10 +182,10 @@ public class WaveMap
                         }
 
                         WaveX1 = WaveStackX[i];
-                        WaveZ1 = WaveStackY[i];
+                        WaveZ1 = WaveStackZ[i];
 
                         WaveX2 = WaveStackX[j];
-                        WaveZ2 = WaveStackY[j];
+                        WaveZ2 = WaveStackZ[j];
                     }
                 }
                 else
