@@ -370,9 +370,9 @@ public abstract class MenuBase : ContainerComponent, IColliderController
     Vector3 AxisAdjustVector = Vector3.zero;
     public bool hideOnFocusLoss = true;
 
-    protected void MoveItemTo(GameObject _showObject, Vector3 _showPiont, float _showTime)
+    protected void MoveItemTo(GameObject showObject, Vector3 showPoint, float showTime)
     {
-        _showObject.transform.position = _showPiont;
+        showObject.transform.position = showPoint;
     }
 
     protected bool isActive;
