@@ -34,14 +34,14 @@ public class SoundBlock : ContainerComponent
 
     private Container _buttonMute;
     private Container _buttonReduce;
-    private Container _buttonIncrese;
+    private Container _buttonIncrease;
     private Container _backgroundSoundWindow;
     private Container _textBoxSoundBlockName;
     private Container _textBoxCurrentSoundValue;
     private List<Container> _buttonLampSoundList;
 
     private readonly Vector2 _backgroundSoundWindowSize = new Vector2(361, 61);
-    private readonly Vector2 _buttonIncresePosition = new Vector2(233, 0);
+    private readonly Vector2 _buttonIncreasePosition = new Vector2(233, 0);
     private readonly Vector2 _buttonReducePosition = new Vector2(-224, 0);
     private readonly Vector2 _buttonMutePosition = new Vector2(-305, 0);
     private readonly Vector2 _textBoxSoundBlockNamePosition = new Vector2(0, 51);
@@ -62,7 +62,7 @@ public class SoundBlock : ContainerComponent
 
         if (ButtonIncrese != null)
         {
-            _buttonIncrese = ObjectPool.Get(ButtonIncrese);
+            _buttonIncrease = ObjectPool.Get(ButtonIncrese);
         }
 
         if (BackgroundSoundWindow != null)
@@ -123,7 +123,7 @@ public class SoundBlock : ContainerComponent
     {
         _buttonMute.WakeUp(myTransform, _buttonMutePosition);
         _buttonReduce.WakeUp(myTransform, _buttonReducePosition);
-        _buttonIncrese.WakeUp(myTransform, _buttonIncresePosition);
+        _buttonIncrease.WakeUp(myTransform, _buttonIncreasePosition);
         _backgroundSoundWindow.WakeUp(myTransform);
         _textBoxSoundBlockName.WakeUp(myTransform, _textBoxSoundBlockNamePosition);
         if (_textBoxCurrentSoundValue != null)
@@ -151,8 +151,8 @@ public class SoundBlock : ContainerComponent
         if (_buttonReduce != null)
             _buttonReduce.Disable();
 
-        if (_buttonIncrese != null)
-            _buttonIncrese.Disable();
+        if (_buttonIncrease != null)
+            _buttonIncrease.Disable();
 
         if (_backgroundSoundWindow != null)
             _backgroundSoundWindow.Disable();
