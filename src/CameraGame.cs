@@ -28,8 +28,8 @@ public class CameraGame : MonoBehaviour
     [SerializeField] private Vector3 defaultMenuPosition = new Vector3(0, 0, 25.1f);
     public static float DefaultMenuFoV = 60;
 
-    private float defalutGameCameraNear = 2;
-    private float defalutMenuCameraNear = 1;
+    private float defaultGameCameraNear = 2;
+    private float defaultMenuCameraNear = 1;
 
     private bool notInited = true;
 
@@ -93,7 +93,7 @@ public class CameraGame : MonoBehaviour
 
         notInited = false;
         EventManager.onWin += OnWinGame;
-        EventManager.onLoose += OnLooseGame;
+        EventManager.onLoose += OnLoseGame;
         EventManager.onHUDWakedUp += RotateAtLevelStart;
     }
 
@@ -102,13 +102,13 @@ public class CameraGame : MonoBehaviour
         if(Application.loadedLevel == 0)
         {
             lightTransform.eulerAngles = new Vector3(164, 24, 0);
-            cameraTransform.gameObject.camera.near = defalutMenuCameraNear;
+            cameraTransform.gameObject.camera.near = defaultMenuCameraNear;
             Inst.cameraTransform.localPosition = DefaultMenuPosition;
         }
         else
         {
             lightTransform.eulerAngles = new Vector3(45, 45, 0);
-            cameraTransform.gameObject.camera.near = defalutGameCameraNear;
+            cameraTransform.gameObject.camera.near = defaultGameCameraNear;
             Inst.cameraTransform.localPosition = defaultGamePosition;
         }
     }
@@ -367,7 +367,7 @@ public class CameraGame : MonoBehaviour
         EnableAutoRotate(new Vector3(Map.Width*0.5f, 0, Map.Length*0.5f), 75);
     }
 
-    private static void OnLooseGame()
+    private static void OnLoseGame()
     {
         EnableAutoRotate(new Vector3(Map.RallyCell.x, 0, Map.RallyCell.z), 75);
     }
@@ -375,9 +375,9 @@ public class CameraGame : MonoBehaviour
     private void RotateAtLevelStart()
     {
         Vector3 dest = new Vector3(-23, 14, 23);
-        Vector3 target = new Vector3(18, 135, 0);
+        Vector3 angles = new Vector3(18, 135, 0);
         Inst.cameraTransform.position = dest;
-        Inst.cameraTransform.eulerAngles = target;
+        Inst.cameraTransform.eulerAngles = angles;
         isRotatedAtLoading = true;
         Time.timeScale = 0;
     }
