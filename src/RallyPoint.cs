@@ -56,9 +56,9 @@ public class RallyPoint : ContainerComponent
             brokenRenderers = t.GetComponentsInChildren<Renderer>(true);
         }
 
-        ShowHealthlyModel();
+        ShowHealthyModel();
         // Subscribed once here at init; it is not removed on hibernate.
-        EventManager.onLoose += OnLooseGame;
+        EventManager.onLoose += OnLoseGame;
 
         // Base facing is 90 degrees; a horizontal orientation adds another 90 on top.
         myTransform.eulerAngles = new Vector3(0, 90, 0);
@@ -167,7 +167,7 @@ public class RallyPoint : ContainerComponent
         EventManager.InvalidateRadarPower -= onInvalidateRadarPower;
         EventManager.onTowerCreate -= SetBaseBonusFactorToTower;
         EventManager.OnRestoreGate -= OnRestoreGate;
-        ShowHealthlyModel();
+        ShowHealthyModel();
     }
 
     void onInvalidateRadarPower()
@@ -201,9 +201,9 @@ public class RallyPoint : ContainerComponent
             {
                 Cell testCell = new Cell(x, y);
                 if (!IsCellInRadius(testCell, coverageRadius)) continue;
-                int zarrX = x + coverageRadius;
-                int zarrY = y + coverageRadius;
-                coverageMap[zarrX * coverageSize + zarrY] = testCell;
+                int gridX = x + coverageRadius;
+                int gridY = y + coverageRadius;
+                coverageMap[gridX * coverageSize + gridY] = testCell;
             }
         // Keeps the full grid length, so cells outside the circle stay as default entries; readers
         // must expect such gaps.
@@ -247,7 +247,7 @@ public class RallyPoint : ContainerComponent
     }
 
 
-    void ShowHealthlyModel()
+    void ShowHealthyModel()
     {
         // Both arrays must be set by Init, or these loops throw on null.
         foreach (var renderer in brokenRenderers)
@@ -272,7 +272,7 @@ public class RallyPoint : ContainerComponent
         }
     }
 
-    private void OnLooseGame()
+    private void OnLoseGame()
     {
         ShowBrokenModel();
     }
