@@ -73,7 +73,7 @@ public class UnitsWave
     if (unitsPrefabs != null && count > 0)
     {
       // Added waves copy the last real wave; the new table keeps every column.
-      GameObject[,] extendUnitPrefabs = new GameObject[maxWave + count, unitsPrefabs.GetLength(1)];
+      GameObject[,] extendedPrefabs = new GameObject[maxWave + count, unitsPrefabs.GetLength(1)];
 
       for (int i = 0; i < maxWave + count; i++)
       {
@@ -81,19 +81,19 @@ public class UnitsWave
         {
           for (int j = 0; j < unitsPrefabs.GetLength(1); j++)
           {
-            extendUnitPrefabs[i, j] = unitsPrefabs[i, j];
+            extendedPrefabs[i, j] = unitsPrefabs[i, j];
           }
         }
         else
         {
           for (int j = 0; j < unitsPrefabs.GetLength(1); j++)
           {
-            extendUnitPrefabs[i, j] = unitsPrefabs[maxWave - 1 , j];
+            extendedPrefabs[i, j] = unitsPrefabs[maxWave - 1 , j];
           }
         }
       }
 
-      unitsPrefabs  = extendUnitPrefabs;
+      unitsPrefabs  = extendedPrefabs;
       maxWave      += count;
     }
   }
@@ -119,7 +119,7 @@ public class UnitsWave
     &&  unitsPrefabs[currentWave, currentUnit] != null)
     {
       myGUI.Command(iTween.Hash("DecrementCurrentWaveIndicator"   // decrement wave indicator
-                              , (int)   0
+                              , 0
                               ));
       Container newUnit = ObjectPool.Get(unitsPrefabs[currentWave, currentUnit]);
       // A Transporter uses two slots: the next slot is its cargo and is consumed here, not spawned
