@@ -165,7 +165,7 @@ public class RocketMediumAmmo : iAmmo {
 
             val.Add("position",path[path.Length - 1]);
 
-            val.Add("speed",(float)(rocketSpeed / 4));
+            val.Add("speed",rocketSpeed / 4);
 
             val.Add("easetype",iTween.EaseType.easeInQuad);
 
@@ -175,9 +175,7 @@ public class RocketMediumAmmo : iAmmo {
 
             val.Add("oncompletetarget",(gameObject));
 
-            System.Collections.Hashtable args = val;
-
-            iTween.MoveTo(dummyTransform.gameObject,args);
+            iTween.MoveTo(dummyTransform.gameObject,val);
 
 
 
@@ -326,7 +324,7 @@ public class RocketMediumAmmo : iAmmo {
 
             var newEffects = CastableEffect.clone(effects);
 
-            CastableEffect.setDamageEffectFactor(newEffects, (float)t.Value);
+            CastableEffect.setDamageEffectFactor(newEffects, t.Value);
 
             CastableEffect.cast(newEffects, t.Key);
 
