@@ -30,7 +30,7 @@ public static class TowerCost
 		// and 5 towers, it is 100 * 1.1^2 = 121.
 		int towerCount = GetNumberOfTurretsByType(tower);
 
-		float base_tower_price = (float) GameSettings.settings.parsed_building_list[tower].parsed_kit_list[GameSettings.settings.parsed_building_list[tower].minKit].cost;
+		float base_tower_price = GameSettings.settings.parsed_building_list[tower].parsed_kit_list[GameSettings.settings.parsed_building_list[tower].minKit].cost;
 		float finalPrice = 0;
 
 		// If we bought more towers than limit - lets up cost!
