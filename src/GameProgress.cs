@@ -45,12 +45,12 @@ public class GameProgress
         _completedMissions.Clear();
 
         bool continueCycle = true;
-        int i1 = 0;
+        int recordIndex = 0;
         // Missions are stored under consecutive keys "0", "1", ... each followed by the type name;
         // the first empty value ends the scan, so a gap hides every later record.
         while (continueCycle) 
         {
-            string value = Persist.GetValue<string>(String.Concat(i1.ToString(CultureInfo.InvariantCulture), typeof(SavedMissionParameters)));
+            string value = Persist.GetValue<string>(String.Concat(recordIndex.ToString(CultureInfo.InvariantCulture), typeof(SavedMissionParameters)));
 
             if (String.IsNullOrEmpty(value))
             {
@@ -74,7 +74,7 @@ public class GameProgress
                 _completedMissions.Add(smp);
             }
 
-            i1++;
+            recordIndex++;
         }
     }
 
@@ -348,7 +348,7 @@ public class GameProgress
         var result = new List<XmlMission>();
         
         // Leaves out the mission after the last one played so it can show up as newly unlocked.
-        var previosCompleted = _completedMissions.
+        var previousCompleted = _completedMissions.
             Where(x => !(x.Planet == GamePlay.LastVisitedPlanet && x.MissionIndex == GamePlay.LastPlayedMission + 1))
 			.ToList(); 
 		// The second OrderBy sorts by planet, and its stable sort keeps code order inside each
@@ -356,7 +356,7 @@ public class GameProgress
 		foreach (XmlMission xmlMission in GameSettings.settings.system.mission_list.OrderBy(x => x.code).OrderBy(x => x.planet)) 
         {
             // Mission codes are 1-based, while mission indexes are 0-based.
-            if (!IsMissionAvailable(xmlMission.planet, xmlMission.code - 1, starsBeforeGame, previosCompleted.ToList()))
+            if (!IsMissionAvailable(xmlMission.planet, xmlMission.code - 1, starsBeforeGame, previousCompleted.ToList()))
             {
                 // A mission that was locked before is reported only if it is open now with current
                 // stars and progress.
@@ -390,10 +390,9 @@ public class GameProgress
 
 	public bool IsMissionAvailable(PlanetType planet, int missionIndex, int starsCount, List<SavedMissionParameters> completed)  
     {
-		int usedSkills = starsCount;
         int stars = GetStarsNeededForMission(planet, missionIndex);
         // Enough stars open the mission no matter what progress there is.
-        if (usedSkills >= stars) { return true; }
+        if (starsCount >= stars) { return true; }
 
         //Хакословно, но идея простая: на каждой планете последовательное прохождение миссий, значит можно сделать проверку
         //Доступности миссии по её планете и индексу. Если игрок находится на третьей планете, проверить, пройдены ли все миссии
@@ -455,15 +454,15 @@ public class GameProgress
     {
         // Picks the first record in list order with fewer than 3 stars; null when every record has
         // 3.
-        var missionTofeed = _completedMissions.FirstOrDefault(x => x.Stars<3);
-        if (missionTofeed != null)
+        var missionToFeed = _completedMissions.FirstOrDefault(x => x.Stars<3);
+        if (missionToFeed != null)
         {
             // The stored score already holds the difficulty multiplier, so none is given here and
             // the merge keeps the stored one.
-            GamePlay.GameProgress.SetValue(missionTofeed.Planet, missionTofeed.MissionIndex, missionTofeed.Difficulty,
-                                           0f, missionTofeed.Stars + 1);    
+            GamePlay.GameProgress.SetValue(missionToFeed.Planet, missionToFeed.MissionIndex, missionToFeed.Difficulty,
+                                           0f, missionToFeed.Stars + 1);    
         }
         
-        return missionTofeed;
+        return missionToFeed;
     }
 }
