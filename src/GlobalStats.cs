@@ -98,14 +98,14 @@ public static class GlobalStats
             default:
                 // Other events are split by name: the last part is the event name and the leading
                 // parts become st1, st2, ...
-                var strStore = flurryEvents.ToString().Split('_');
-                var eventName = strStore[strStore.Length - 1];
+                var nameParts = flurryEvents.ToString().Split('_');
+                var eventName = nameParts[nameParts.Length - 1];
                 var eventParams = new Dictionary<string, string>();
                 // Example: A_B_C sends event C with st1 = A and st2 = B.
-                for (int i = 0; i < strStore.Length - 1; i++)
+                for (int i = 0; i < nameParts.Length - 1; i++)
                 {
                     var key = "st" + (i+1).ToString(CultureInfo.InvariantCulture);
-                    eventParams.Add(key, strStore[i]);
+                    eventParams.Add(key, nameParts[i]);
                 }
                 KontagentBinding.customEvent(eventName, eventParams);
                 break;
@@ -153,10 +153,10 @@ public static class GlobalStats
     }
 
 
-    public static void SendRevenue(float getCostForId, string productIdentifier)
+    public static void SendRevenue(float cost, string productIdentifier)
     {
         // Cost goes in hundredths, so 0.99 becomes 99, rounded to the nearest.
-        KontagentBinding.revenueTracking(Mathf.RoundToInt(getCostForId*100), new Dictionary<string, string>{{"tu", "direct"}, {"st1", ExtractRevenueId(productIdentifier)}});
+        KontagentBinding.revenueTracking(Mathf.RoundToInt(cost*100), new Dictionary<string, string>{{"tu", "direct"}, {"st1", ExtractRevenueId(productIdentifier)}});
     }
 
     private static string ExtractRevenueId(string productId)
