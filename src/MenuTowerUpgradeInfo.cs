@@ -33,9 +33,9 @@ public class MenuTowerUpgradeInfo : MenuBase
         image = ObjectPool.Get(imagePrefabs[(int)(type)]);
         image.WakeUp(imageContainer, Vector3.zero);
         // Reads the kit one above the current one, so the tower needs a higher kit to exist.
-        int r = (int)GameSettings.settings.parsed_building_list[type].parsed_kit_list[tower.Shoot.Ranking.CurrentKit + 1].cost_promote;
-        textMoney.Text = r.ToString();
-        textMoney.TextColor = (r > GamePlay.Money) ? Const.red : Const.green;
+        int promoteCost = (int)GameSettings.settings.parsed_building_list[type].parsed_kit_list[tower.Shoot.Ranking.CurrentKit + 1].cost_promote;
+        textMoney.Text = promoteCost.ToString();
+        textMoney.TextColor = (promoteCost > GamePlay.Money) ? Const.red : Const.green;
         textMoney.UpdateText();
         textTech.Text = (string.Empty);
         textTech.UpdateText();
