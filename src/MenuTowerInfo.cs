@@ -132,15 +132,15 @@ public class MenuTowerInfo : ContainerComponent
     }
 
     /// <summary>
-    /// Replaces any picture already shown; frame indexes imagePrefabs by tower type, so the array
+    /// Replaces any picture already shown; towerType indexes imagePrefabs, so the array
     /// must be ordered and sized by that enum.
     /// </summary>
-    private void showImage(int frame)
+    private void showImage(int towerType)
     {
         hideImage();
-        _image = ObjectPool.Get(imagePrefabs[frame]);
+        _image = ObjectPool.Get(imagePrefabs[towerType]);
         // The prefab's own position is reused as the local offset inside the container.
-        _image.WakeUp(imageContainer, imagePrefabs[frame].transform.position);
+        _image.WakeUp(imageContainer, imagePrefabs[towerType].transform.position);
     }
 
     private void hideImage()
