@@ -76,18 +76,18 @@ public class LoadedLevelTextBox : TextBox
 		currentTextBox.TextParamList = new List<string> { GamePlay.VictoryTrigger.MissionTask == VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled ? UnitsWave.getRemainingWavesCount().ToString() : string.Empty };
 		currentTextBox.UpdateText();
 		
-		int currentTipIndex;
+		int tipStringId;
 		// Picks a random tip other than the mission's own hint. This never ends if every hint
 		// matches it, and throws on an empty list.
 		do
 		{
-			int curIndex = Random.Range(0, GameSettings.settings.hints_list.Count());
-			currentTipIndex = GameSettings.settings.hints_list[curIndex].hint_string_id;
+			int hintIndex = Random.Range(0, GameSettings.settings.hints_list.Count());
+			tipStringId = GameSettings.settings.hints_list[hintIndex].hint_string_id;
 		}
-		while(currentTipIndex == currentMission.hint_string_id);
+		while(tipStringId == currentMission.hint_string_id);
 		
 		currentTextBox = _vals[1].myTransform.GetComponent<TextBox>();
-		currentTextBox.StringID = currentTipIndex;
+		currentTextBox.StringID = tipStringId;
 		currentTextBox.UpdateText();
 		
 		currentTextBox = _vals[2].myTransform.GetComponent<TextBox>();
@@ -109,7 +109,7 @@ public class LoadedLevelTextBox : TextBox
 			GamePlay.MissionIndex = index;
 		}
 							
-		gameObject.transform.position = new Vector3(512, YPosition, 0);
+		transform.position = new Vector3(512, YPosition, 0);
 		
 		if (UnpauseButton != null)
 		{
@@ -126,7 +126,7 @@ public class LoadedLevelTextBox : TextBox
 	private IEnumerator CheckPosition()
 	{
 		yield return new WaitForSeconds(1);
-		gameObject.transform.position = new Vector3(512, YPosition, 0);
+		transform.position = new Vector3(512, YPosition, 0);
 	}
 	
 	private void InstantiatePrefabs(GameObject[] prefabs, Vector2[] prefabPositions, out Container[] instances)
