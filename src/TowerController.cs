@@ -147,9 +147,9 @@ public class TowerController : ContainerComponent
 	{
 		if (towerColliderPrefab != null)
 		{
-			GameObject tower = Instantiate(towerColliderPrefab) as GameObject;
-			tower.transform.parent = myTransform;
-			tower.transform.localPosition = Vector3.zero;
+			GameObject towerCollider = Instantiate(towerColliderPrefab) as GameObject;
+			towerCollider.transform.parent = myTransform;
+			towerCollider.transform.localPosition = Vector3.zero;
 		}
 	}
 	
