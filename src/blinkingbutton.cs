@@ -240,14 +240,14 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
                 background = ObjectPool.Get(newImage);
                 if (background.Image != null)
                 {
-                    Vector2 v = ButtonSize;
-                    v.Scale(myTransform.lossyScale);
+                    Vector2 scaledSize = ButtonSize;
+                    scaledSize.Scale(myTransform.lossyScale);
 
                     // The first background after wake-up is sized in local units; later ones are
                     // multiplied by the world scale.
                     if (_beforeScale == false)
                     {
-                        background.Image.SetImageSize(v);
+                        background.Image.SetImageSize(scaledSize);
                     }
                     else
                     {
@@ -625,7 +625,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
     {
         if (buttonName == null)
         {
-            buttonName = Strings.Create(str, parentContainer.myGameObject.transform, Vector3.zero, HorizontalAlign.Center, VerticalAlign.Center, fontType, scale);
+            buttonName = Strings.Create(str, parentContainer.myTransform, Vector3.zero, HorizontalAlign.Center, VerticalAlign.Center, fontType, scale);
             // The label is parented to this button so it moves with it.
             buttonName.transform.parent = this.transform;
             buttonName.Mesh.color = color;
@@ -635,7 +635,7 @@ public abstract class ButtonBase : ContainerComponent, IColliderController
         else
         {
             buttonName.DrawLayer = SpriteLayer.l30_MenuText;
-            buttonName.SetTextProperties(str, parentContainer.myGameObject.transform, Vector3.zero, HorizontalAlign.Center, VerticalAlign.Center, scale);
+            buttonName.SetTextProperties(str, parentContainer.myTransform, Vector3.zero, HorizontalAlign.Center, VerticalAlign.Center, scale);
             buttonName.Mesh.color = color;
             buttonName.Mesh.Commit();
         }
