@@ -29,17 +29,17 @@ public class ButtonPrevNextMission : ButtonBase {
 			myTransform.parent.gameObject.GetComponentsInChildren<MenuMissionDetails>());		
 	}
 
-	public void ChangeMissionPreview(PlanetType planetType, MenuMissionDetails[] ioArray)
+	public void ChangeMissionPreview(PlanetType planetType, MenuMissionDetails[] previews)
 	{			
 		// The shared index is reloaded for this planet before stepping, then stored back for it
 		// afterwards.
 		MenuMissionSelection.CurrentPlanetMissionIndex = MenuMissionSelection.GetCurrentPlanetMissionIndex(planetType);	
 
-		List<MenuMissionDetails> earthPreviews = new List<MenuMissionDetails>(ioArray);
+		List<MenuMissionDetails> allPreviews = new List<MenuMissionDetails>(previews);
 
 		// Previews belong to a planet only when their object name starts with the planet name, so
 		// list order follows child order.
-		previewList = earthPreviews.FindAll(x => x.gameObject.name.StartsWith(planetType.ToString()));
+		previewList = allPreviews.FindAll(x => x.gameObject.name.StartsWith(planetType.ToString()));
 
 		if (IsNextMode) {
 			GoToNextPreview();
@@ -93,12 +93,12 @@ public class ButtonPrevNextMission : ButtonBase {
 	/// </summary>
 	private void ShowCurrentPreview() {
 		if (IsNextMode) {
-			previewList[NextIndex].gameObject.transform.position = _rightPreviewPosition;	
+			previewList[NextIndex].transform.position = _rightPreviewPosition;	
 			
 			iTween.MoveTo(previewList[NextIndex].gameObject, _middlePreviewPosition, 1.5f);
 			iTween.MoveTo(previewList[PreviousIndex].gameObject, _leftPreviewPosition, 1.5f);	
 		} else {
-			previewList[NextIndex].gameObject.transform.position = _leftPreviewPosition;	
+			previewList[NextIndex].transform.position = _leftPreviewPosition;	
 			
 			iTween.MoveTo(previewList[NextIndex].gameObject, _middlePreviewPosition, 1.5f);
 			iTween.MoveTo(previewList[PreviousIndex].gameObject, _rightPreviewPosition, 1.5f);	
