@@ -77,7 +77,7 @@ public class Doodad : ContainerComponent {
 		if (Water)
 			return;
 
-		Transform disturbChild = parentContainer.myGameObject.transform.Find("Disturb");
+		Transform disturbChild = parentContainer.myTransform.Find("Disturb");
 		if (disturbChild == null)
 			return;
 

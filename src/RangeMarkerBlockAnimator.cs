@@ -49,7 +49,7 @@ public class RangeMarkerBlockAnimator : MonoBehaviour
 	void Start ()
 	{
 		myTransform = transform;
-		gameObject.transform.localScale = new Vector3(0, Height, Width);
+		transform.localScale = new Vector3(0, Height, Width);
 	}
 	
 	void Update ()
