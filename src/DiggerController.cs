@@ -64,9 +64,9 @@ public class DiggerController : ContainerComponent {
 			// The timer only resets when the pool hands out a chunk, so an empty pool retries on
 			// the next frame.
 			if (chunkTimer < 0f) {
-				Container cont = ObjectPool.Get(chunkPrefab);
-				if (cont != null) {
-					cont.WakeUp(Map.Tiles[myCell].Center);
+				Container chunk = ObjectPool.Get(chunkPrefab);
+				if (chunk != null) {
+					chunk.WakeUp(Map.Tiles[myCell].Center);
 					chunkTimer = 0.15f;
 				}
 			}
@@ -77,10 +77,10 @@ public class DiggerController : ContainerComponent {
 		}
 	}
 
-	private void SpawnTurret(GameObject turr) {
+	private void SpawnTurret(GameObject turretPrefab) {
 		// The reservation is released before the turret wakes up, so the turret can take the cell.
 		Map.Tiles[myCell].Reserved = null;
-		Container turretCont = ObjectPool.Get(turr);
+		Container turretCont = ObjectPool.Get(turretPrefab);
 		turretCont.WakeUp(Map.Tiles[myCell].Center);
 		ReturnToPool();
 	}
