@@ -50,13 +50,13 @@ public class ChainLightningAmmo : LightningAmmo
             lightning = ObjectPool.Get(parentContainer.Prefab);
             lightning.WakeUp();
 
-            var cLight = lightning.Ammo as ChainLightningAmmo;
+            var nextBolt = lightning.Ammo as ChainLightningAmmo;
             // The new bolt starts from the current target and gets the hop count plus one, which
             // stops the chain once maxLeaps is reached.
-            if (cLight != null && this.target != null)
+            if (nextBolt != null && this.target != null)
             {
                 // spawn chain to next container with incremented totalUnitCount
-                cLight.shootNext(target, this.effects, this.target.myTransform, totalUnitCount + 1);
+                nextBolt.shootNext(target, this.effects, this.target.myTransform, totalUnitCount + 1);
             }
         }
 
@@ -73,20 +73,20 @@ public class ChainLightningAmmo : LightningAmmo
 
     private Container findRandomTarget()
     {
-        int ex, ez;
+        int maxX, maxZ;
         Cell cell;
         Container exclude = null, unit, randomUnit = null;
-        Container[] container = null;
-        int containerCount = 0;
+        Container[] candidates = null;
+        int candidateCount = 0;
 
         exclude = Map.Tiles[myTransform.position].Unit;
         cell = Map.Tiles[target.myTransform].myCell;
-        ex = cell.x + maxUnitInterval;
-        ez = cell.z + maxUnitInterval;
+        maxX = cell.x + maxUnitInterval;
+        maxZ = cell.z + maxUnitInterval;
         // Room for every cell in the square except the centre, e.g. 48 for radius 3.
-        container = new Container[(maxUnitInterval * 2 + 1) * (maxUnitInterval * 2 + 1) - 1];
-        for (int ix = cell.x - maxUnitInterval; ix <= ex; ix++)
-            for (int iz = cell.z - maxUnitInterval; iz <= ez; iz++)
+        candidates = new Container[(maxUnitInterval * 2 + 1) * (maxUnitInterval * 2 + 1) - 1];
+        for (int ix = cell.x - maxUnitInterval; ix <= maxX; ix++)
+            for (int iz = cell.z - maxUnitInterval; iz <= maxZ; iz++)
             {
                 unit = Map.Tiles[ix, iz].Unit;
                 // Collects living non-player units, leaving out the current target and the unit at
@@ -95,10 +95,10 @@ public class ChainLightningAmmo : LightningAmmo
                     && unit.HasFlag(ContainerFlags.OBJECT_UNIT)
                     && unit.FriendlyStatus != FriendlyStatuses.Player
                     && unit.alive && unit != target && unit != exclude)
-                    container[containerCount++] = unit;
+                    candidates[candidateCount++] = unit;
             }
-        if (containerCount > 0)
-            randomUnit = container[Random.Range(0, containerCount)];
+        if (candidateCount > 0)
+            randomUnit = candidates[Random.Range(0, candidateCount)];
         return randomUnit;
     }
 }
