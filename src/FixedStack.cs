@@ -43,8 +43,7 @@ public class FixedStack  {
 		if (this.index>0)
 		{
 			this.index--;
-			int val= this.stack[this.index];
-			return val;
+			return this.stack[this.index];
 		}
 		else
 		{
