@@ -14,7 +14,7 @@ public class Sprites : MonoBehaviour
 	{
 		inst = this;
 		// Has one slot per SpriteMaterials value, so every value cast to int must be below 15.
-		managers = new SpriteManager[15];
+		managers = new SpriteManager[(int)SpriteMaterials.MAX];
 	}
 
 	/// <summary>
