@@ -36,7 +36,7 @@ public class Sprites : MonoBehaviour
 			Camera CameraToUse = CameraGame.Get();
 			// The lambda captures CameraToUse, so the reassignment inside it is what InitInstance
 			// receives below. Interface materials go on layer 8 and the GUI camera.
-			DelegateVoidType VoidToApply = () =>
+			DelegateVoidType useGuiCamera = () =>
 			{
 				CameraToUse = CameraGUI.Get();
 				spriteHolder.layer = 8;
@@ -50,11 +50,11 @@ public class Sprites : MonoBehaviour
 					break;
 
 				case SpriteMaterials.GUI_Sprites1:
-					VoidToApply();
+					useGuiCamera();
 					break;
 
 				case SpriteMaterials.GUI_Sprites2:
-					VoidToApply();
+					useGuiCamera();
 					// The z offsets set the draw depth among interface sprites: higher z sits
 					// further back, for example the credits background at 0.3 behind the frame at
 					// -0.3.
@@ -62,43 +62,43 @@ public class Sprites : MonoBehaviour
 					break;
 
 				case SpriteMaterials.ImageScreen:
-					VoidToApply();
+					useGuiCamera();
 					break;
 
 				case SpriteMaterials.Menu_Background:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, 0.2f);
 					break;
 
 				case SpriteMaterials.Menu_Credits_Frame:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, -0.3f);
 					break;
 
 				case SpriteMaterials.Menu_Credits_Background:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, 0.3f);
 					break;
 
 				case SpriteMaterials.Menu_Skills:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, -0.11f);
 					break;
 
 				case SpriteMaterials.Planet1_Missions:
 				case SpriteMaterials.Planet2_Missions:
 				case SpriteMaterials.Planet3_Missions:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, -0.1f);
 					break;
 
 				case SpriteMaterials.Planet4_Missions:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, -0.11f);
 					break;
 
 				case SpriteMaterials.BunnySprite:
-					VoidToApply();
+					useGuiCamera();
 					spriteHolder.transform.position = new Vector3(0f, 0f, -0.11f);
 					break;
 
