@@ -433,19 +433,19 @@ public class HP : ContainerComponent, iHP
         if (parentContainer.FriendlyStatus == FriendlyStatuses.Player) return;
         if (Main.IsLightweightVersion) return;
 
-        Color ColorX = new Color(1f, 0f, 0f, 0.7f);
+        Color popupColor = new Color(1f, 0f, 0f, 0.7f);
     	if (ComboDamage > 0f)
         {
             var message = "+" + ((int)ComboDamage).ToString(CultureInfo.InvariantCulture)+Strings.Get(Const.StringIdPts);
             Vector3 offSet = new Vector3(-5f, 14f);
-            myGUI.HUD.ShowPopupStringMessage(message, myTransform.position, offSet, ColorX);
+            myGUI.HUD.ShowPopupStringMessage(message, myTransform.position, offSet, popupColor);
         }
 	    var totalDamage = TotalDamageKinetic + TotalDamageExplosive + TotalDamageEnergy;
         if (totalDamage > 0)
 	    {
             var message = ((int)totalDamage).ToString(CultureInfo.InvariantCulture);
 	        Vector3 offSet = new Vector3(-5f, 28f);
-	        myGUI.HUD.ShowPopupStringMessage(message, myTransform.position, offSet, ColorX);
+	        myGUI.HUD.ShowPopupStringMessage(message, myTransform.position, offSet, popupColor);
 	    }
 
 	    // Totals reset even when nothing was shown, so the next combo starts from zero.
