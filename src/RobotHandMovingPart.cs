@@ -63,16 +63,16 @@ public class RobotHandMovingPart : ContainerComponent, IRobotSlider, ISocketHold
 
             // The socket is moved on every read, to the image edge on the side given by _isLeft.
             // This needs Init to have created the image first.
-            Vector3 temp = _movingPartImage.myTransform.position;
+            Vector3 socketPosition = _movingPartImage.myTransform.position;
             if (_isLeft)
             {
-                temp.x += _movingPartImage.Image.width / 2;
+                socketPosition.x += _movingPartImage.Image.width / 2;
             }
             else
             {
-                temp.x -= _movingPartImage.Image.width / 2;
+                socketPosition.x -= _movingPartImage.Image.width / 2;
             }
-            _socket.position = temp;
+            _socket.position = socketPosition;
             return _socket;
         }
     }
