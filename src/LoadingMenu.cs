@@ -34,8 +34,7 @@ public class LoadingMenu : MenuBase {
 		base.PostWakeUp();
 
         instantiatePrefabs(commonPrefabs, commonPositions, out commonInstances);
-        Vector3 windowPos = new Vector3(Const.ScreenWidth * 0.5f, Const.ScreenHeight * 0.5f, 0);
-        this.myTransform.position = windowPos;
+        this.myTransform.position = new Vector3(Const.ScreenWidth * 0.5f, Const.ScreenHeight * 0.5f, 0);
 	}
     private void instantiatePrefabs(GameObject[] prefabs, Vector2[] prefabPositions, out Container[] instances) 
     {
@@ -48,19 +47,19 @@ public class LoadingMenu : MenuBase {
         instances = new Container[prefabs.Length];
 
         for (int i = 0; i < instances.Length; i++) {
-            Container tmp;
+            Container instance;
             if (prefabs[i] != null) {
-                tmp = ObjectPool.Get(prefabs[i]);
-                tmp.WakeUp(new Vector3(prefabPositions[i].x, prefabPositions[i].y, 0));
+                instance = ObjectPool.Get(prefabs[i]);
+                instance.WakeUp(new Vector3(prefabPositions[i].x, prefabPositions[i].y, 0));
 
-                if ( tmp.Button != null ) { // This only gets triggered if the instance has a button on it.
+                if ( instance.Button != null ) { // This only gets triggered if the instance has a button on it.
                     // Because we can have non-interactable buttons, or just plain art.
-                    tmp.Button.SetParentMenu(this);
+                    instance.Button.SetParentMenu(this);
                 }
             } else {
-                tmp = null;
+                instance = null;
             }
-            instances[i] = tmp;
+            instances[i] = instance;
         }
     }
 
