@@ -18,8 +18,7 @@ public class CameraMenuProperties : MonoBehaviour
 		yield return new WaitForSeconds(m_DeltaTime);
 		if(OrbitRotator.Instance!=null)
 		{
-			Camera theCamera = gameObject.GetComponent<Camera>();
-			theCamera.fieldOfView = m_FieldOfView;
+			gameObject.GetComponent<Camera>().fieldOfView = m_FieldOfView;
 		}
 		else
 		{
