@@ -63,24 +63,24 @@ public static class GlobalStats
             case FlurryEvents.Empty:
                 break;
             case FlurryEvents.Game_Start:
-                int md1;
-                if (ExtractMissionCriteria(paramsDict, out md1))
+                int startMissionCode;
+                if (ExtractMissionCriteria(paramsDict, out startMissionCode))
                 {
-                    KontagentBinding.goalCount(1, md1);
+                    KontagentBinding.goalCount(1, startMissionCode);
                 }
                 break;
             case FlurryEvents.Game_Win:
-                int md2;
-                if (ExtractMissionCriteria(paramsDict, out md2))
+                int winMissionCode;
+                if (ExtractMissionCriteria(paramsDict, out winMissionCode))
                 {
-                    KontagentBinding.goalCount(1, md2);
+                    KontagentBinding.goalCount(1, winMissionCode);
                 }
                 break;
             case FlurryEvents.Game_Lose:
-                int md3;
-                if (ExtractMissionCriteria(paramsDict, out md3))
+                int loseMissionCode;
+                if (ExtractMissionCriteria(paramsDict, out loseMissionCode))
                 {
-                    KontagentBinding.goalCount(1, md3);
+                    KontagentBinding.goalCount(1, loseMissionCode);
                 }
                 break;
             case FlurryEvents.Game_MenuEndMission_FacebookScreenshot:
