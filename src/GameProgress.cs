@@ -198,9 +198,9 @@ public class GameProgress
 
     public int GetStarsForMission(PlanetType planet, int missionIndex)
     {
-        var completedMi = _completedMissions.Find(x => x.Planet == planet && x.MissionIndex == missionIndex);
+        var completedMission = _completedMissions.Find(x => x.Planet == planet && x.MissionIndex == missionIndex);
 
-        return completedMi != null ? completedMi.Stars : 0;
+        return completedMission != null ? completedMission.Stars : 0;
     }
 
     public int GetTotalStars()
@@ -250,10 +250,10 @@ public class GameProgress
     {
         DifficultyType maxDifficulty = DifficultyType.Undefined;
         
-        var completedMiss = _completedMissions.FirstOrDefault(x => x.Planet == planet && x.MissionIndex == missionIndex);
-        if (completedMiss != null)
+        var completedMission = _completedMissions.FirstOrDefault(x => x.Planet == planet && x.MissionIndex == missionIndex);
+        if (completedMission != null)
         {
-            maxDifficulty = completedMiss.Difficulty;
+            maxDifficulty = completedMission.Difficulty;
         }
 
         return maxDifficulty; 
