@@ -95,14 +95,14 @@ public sealed class UnitMoverPath : iMove
 
       if (Time.deltaTime > 0f)
       {
-        // Despite its name this is half a unit of distance expressed as a path fraction; e.g.
+        // Half a unit of distance expressed as a path fraction; e.g.
         // pathLength 10 gives 0.05.
-        var oneOverPathLength = (0.5f / pathLength);
+        var halfUnitStep = (0.5f / pathLength);
 
         var deltaPosition = Time.deltaTime * pathMoveSpeed;
         // The frame's advance is split into sub-steps of at most half a unit so tile checks are
         // not skipped; e.g. 0.12 of the path with step 0.05 gives 3 sub-steps.
-        var positionCount = Mathf.CeilToInt(deltaPosition / oneOverPathLength);
+        var positionCount = Mathf.CeilToInt(deltaPosition / halfUnitStep);
 
         var deltaStep = deltaPosition / positionCount;
         // The loop ends early once Stop sets Idle.
