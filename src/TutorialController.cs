@@ -139,7 +139,7 @@ public class TutorialController : ContainerComponent
 		}
 	}
 
-	private void Focus (Container target, Vector3 screeenOffset, int messageStringId)
+	private void Focus (Container target, Vector3 screenOffset, int messageStringId)
 	{
 		if (target == null || FocusPrefab == null || MessagePrefab == null) {
 			return;
@@ -150,7 +150,7 @@ public class TutorialController : ContainerComponent
 		_cachedTimeScale = Time.timeScale;
 		Time.timeScale = 0;
 		CameraGame.EnableAutoRotate (target.myTransform.position, 55);
-		Vector3 screenPos = new Vector3(Const.ScreenWidth / 2, Const.ScreenHeight / 2, 0) + screeenOffset;
+		Vector3 screenPos = new Vector3(Const.ScreenWidth / 2, Const.ScreenHeight / 2, 0) + screenOffset;
 		_focusContainer = ObjectPool.Get (Main.IsIphoneVersion ? FocusPrefabIPhone : FocusPrefab);
 		_focusContainer.WakeUp (Map.TransformFX);
 		_focusContainer.myTransform.position = screenPos;
