@@ -70,13 +70,13 @@ public class TutorialController : ContainerComponent
 		}
 		// Every enum value gets a flag and a message id, so lookups by event never miss; -1 marks
 		// an event with no tutorial entry.
-		foreach (TutorialEvents te in System.Enum.GetValues(typeof(TutorialEvents))) {
-			_tutorialEventFlagDict.Add (te, false);
-			XmlTutorial xtd;
-			if (GameSettings.settings.parsed_tutorial_list.TryGetValue (te, out xtd)) {
-				_tutorialEventMessageDict.Add (te, xtd.message_string_id);
+		foreach (TutorialEvents tutorialEvent in System.Enum.GetValues(typeof(TutorialEvents))) {
+			_tutorialEventFlagDict.Add (tutorialEvent, false);
+			XmlTutorial xmlTutorial;
+			if (GameSettings.settings.parsed_tutorial_list.TryGetValue (tutorialEvent, out xmlTutorial)) {
+				_tutorialEventMessageDict.Add (tutorialEvent, xmlTutorial.message_string_id);
 			} else {
-				_tutorialEventMessageDict.Add (te, -1);
+				_tutorialEventMessageDict.Add (tutorialEvent, -1);
 			}
 		}
 	}
