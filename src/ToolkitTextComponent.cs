@@ -29,7 +29,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
     private Color _blinkColorStart = Color.white;
     private Color _blinkColorFinal = Color.white;
     private Single _blinkInterval;
-    private Single _curentBlinkTime;
+    private Single _currentBlinkTime;
 
     private Fader _fader;
     private Blinker _blinker;
@@ -165,7 +165,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
         _blinkColorStart = startColor;
         _blinkColorFinal = endColor;
         _blinkInterval = interval;
-        _curentBlinkTime = 0;
+        _currentBlinkTime = 0;
         _isBlinkPhaseInverted = false;
     }
 
@@ -246,16 +246,16 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
 
         if (_isBlinking)
         {
-            _curentBlinkTime += Time.deltaTime;
-            if (_curentBlinkTime > _blinkInterval)
+            _currentBlinkTime += Time.deltaTime;
+            if (_currentBlinkTime > _blinkInterval)
             {
                 // Taking the modulo instead of resetting to zero carries any overshoot into the
                 // next phase. Each flip reverses the lerp direction, so the colour moves back and
                 // forth instead of jumping.
-                _curentBlinkTime = _curentBlinkTime % _blinkInterval;
+                _currentBlinkTime = _currentBlinkTime % _blinkInterval;
                 _isBlinkPhaseInverted = !_isBlinkPhaseInverted;
             }
-            var t = _isBlinkPhaseInverted ? 1 - (_curentBlinkTime / _blinkInterval) : _curentBlinkTime / _blinkInterval;
+            var t = _isBlinkPhaseInverted ? 1 - (_currentBlinkTime / _blinkInterval) : _currentBlinkTime / _blinkInterval;
             Mesh.color = Color.Lerp(_blinkColorStart, _blinkColorFinal, t);
         }
 
