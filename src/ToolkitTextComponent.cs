@@ -239,7 +239,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
             // The first half of ScaleJumpTime grows the mesh from 1 to ScaleJumpValue. With 0.2
             // and 1.2, the mesh is at 1.1 at t = 0.05.
             if (t <= ScaleJumpTime/2f)
-                Mesh.gameObject.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one*ScaleJumpValue, t/(ScaleJumpTime/2f));
+                Mesh.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one*ScaleJumpValue, t/(ScaleJumpTime/2f));
             else
                 Mesh.transform.localScale = Vector3.Lerp(Vector3.one*ScaleJumpValue, Vector3.one, (t - ScaleJumpTime/2f)/(ScaleJumpTime/2f));
         }
