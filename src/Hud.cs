@@ -133,8 +133,8 @@ public class Hud : MenuBase
 		// The next-wave menu is parked at y = -100500 until the loaded-level text box is
 		// destroyed; HibernateWaveBackground tests y > -100499 to tell a parked menu from a
 		// visible one.
-		_menuNextWavePosition = MenuNextWave.Instance.gameObject.transform.position;
-		MenuNextWave.Instance.gameObject.transform.position = new Vector3(_menuNextWavePosition.x, -100500f, 0f);
+		_menuNextWavePosition = MenuNextWave.Instance.transform.position;
+		MenuNextWave.Instance.transform.position = new Vector3(_menuNextWavePosition.x, -100500f, 0f);
 		_loadedLevelTextBoxDestroyed = false;
 		
 		// Buttons anchored to the right edge shift right by the extra screen width and those on
@@ -203,7 +203,7 @@ public class Hud : MenuBase
 		// One-shot: after the first call the next-wave menu stays controlled by pause and unpause.
 		EventManager.onDestroyLoadedLevelTextBox -= new VoidEventHandler(OnDestroyLoadedLevelTextBox);
 		_loadedLevelTextBoxDestroyed = true;
-		MenuNextWave.Instance.gameObject.transform.position = _menuNextWavePosition;
+		MenuNextWave.Instance.transform.position = _menuNextWavePosition;
 		WakeUpWaveBackground();
 	}
 	
@@ -216,7 +216,7 @@ public class Hud : MenuBase
 		// position.
 		if (GamePlay.State != GameState.Game)
 			return;
-		MenuNextWave.Instance.gameObject.transform.position = _menuNextWavePosition;
+		MenuNextWave.Instance.transform.position = _menuNextWavePosition;
 		// Extra background width depends on the mission task, and the text box moves left by the
 		// same amount so it stays inside the background.
 		int width = Const.NextWaveOffsets[GamePlay.VictoryTrigger.MissionTask];
@@ -253,10 +253,10 @@ public class Hud : MenuBase
 	{
 		// Only a visible menu has its position saved; saving the parked one would lose the real
 		// position.
-		if (MenuNextWave.Instance.gameObject.transform.position.y > -100499f)
+		if (MenuNextWave.Instance.transform.position.y > -100499f)
 		{
-			_menuNextWavePosition = MenuNextWave.Instance.gameObject.transform.position;
-			MenuNextWave.Instance.gameObject.transform.position = new Vector3(_menuNextWavePosition.x, -100500f, 0f);
+			_menuNextWavePosition = MenuNextWave.Instance.transform.position;
+			MenuNextWave.Instance.transform.position = new Vector3(_menuNextWavePosition.x, -100500f, 0f);
 		}
 		
 		HibernateWaveBackgroundStaticElements();
@@ -517,7 +517,7 @@ public class Indicator
 		// no number is drawn.
 		if (_representation == null)
 		{
-			_representation = Strings.Create(_val.ToString(CultureInfo.InvariantCulture), _icon.myGameObject.transform, new Vector3(18f, 0f),
+			_representation = Strings.Create(_val.ToString(CultureInfo.InvariantCulture), _icon.myTransform, new Vector3(18f, 0f),
 				HorizontalAlign.Left, VerticalAlign.Center, FontType.Small, 1f, TextAnchor.MiddleLeft);
 			_representation.DrawLayer = SpriteLayer.l17_Hud;
 			_representation.Mesh.color = Color.white;
