@@ -502,9 +502,9 @@ public abstract class Shooter : ContainerComponent
 				Cell testCell = new Cell(i, j);
 				// The centre is not counted, as it is not kept below.
 				if (isCellInRadius(testCell, coverageRadius) && testCell != Cell.zero) {
-					int zarrX= i + coverageRadius;
-					int zarrY = j + coverageRadius;
-					coverageMap[zarrX*coverageSize+zarrY] = testCell;
+					int gridX= i + coverageRadius;
+					int gridZ = j + coverageRadius;
+					coverageMap[gridX*coverageSize+gridZ] = testCell;
 					k ++;
 				}
 			}
