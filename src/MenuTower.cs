@@ -94,8 +94,8 @@ public class MenuTower : MenuBase
 
 		HidePromoteButton();
 		HideSellButton();
-		HideUpdate1Button();
-		HideUpdate2Button();
+		HideUpgrade1Button();
+		HideUpgrade2Button();
 		HideOkButton();
 		HideCancelButton();
 		HidePromoteInfo();
@@ -158,8 +158,8 @@ public class MenuTower : MenuBase
 				_upgrade2Cost = (int)GameSettings.settings.parsed_building_list[theTower.Shoot.UnitType].upgrade_list[1].cost;
 				_upgrade1Tech = (int)GameSettings.settings.parsed_building_list[theTower.Shoot.UnitType].upgrade_list[0].tech;
 				_upgrade2Tech = (int)GameSettings.settings.parsed_building_list[theTower.Shoot.UnitType].upgrade_list[1].tech;
-				ShowUpdate1Button();
-				ShowUpdate2Button();
+				ShowUpgrade1Button();
+				ShowUpgrade2Button();
 				// Image index per unit type; any other type shows no image.
 				switch (theTower.Shoot.UnitType)
 				{
@@ -510,8 +510,8 @@ public class MenuTower : MenuBase
 	{
 		HidePromoteButton();
 		HideSellButton();
-		HideUpdate1Button();
-		HideUpdate2Button();
+		HideUpgrade1Button();
+		HideUpgrade2Button();
 		ShowOkButton();
 		ShowCancelButton();
 	}
@@ -610,7 +610,7 @@ public class MenuTower : MenuBase
 			_sellButton = null;
 		}
 	}
-	private void ShowUpdate1Button()
+	private void ShowUpgrade1Button()
 	{
 		if (_upgrade1ButtonContainer == null && upgrade1ButtonPrefab != null)
 		{
@@ -619,7 +619,7 @@ public class MenuTower : MenuBase
 			_upgrade1Button.SetCosts(_upgrade1Cost, _upgrade1Tech);
 		}
 	}
-	private void HideUpdate1Button()
+	private void HideUpgrade1Button()
 	{
 		if (_upgrade1ButtonContainer != null)
 		{
@@ -628,7 +628,7 @@ public class MenuTower : MenuBase
 			_upgrade1Button = null;
 		}
 	}
-	private void ShowUpdate2Button()
+	private void ShowUpgrade2Button()
 	{
 		if (_upgrade2ButtonContainer == null && upgrade2ButtonPrefab != null)
 		{
@@ -637,7 +637,7 @@ public class MenuTower : MenuBase
 			_upgrade2Button.SetCosts(_upgrade2Cost, _upgrade2Tech);
 		}
 	}
-	private void HideUpdate2Button()
+	private void HideUpgrade2Button()
 	{
 		if (_upgrade2ButtonContainer != null)
 		{
