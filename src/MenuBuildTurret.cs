@@ -381,10 +381,10 @@ public sealed class MenuBuildTurret : MenuBase
 		FocusLost = false;
 	}
 	
-	void OnMapSelectionRefreshed(bool param)
+	void OnMapSelectionRefreshed(bool selected)
 	{
 		// Only while a tower is being placed: the last cursor is kept after the placement ends.
-		if (param && State != MenuState.TurretSelect)
+		if (selected && State != MenuState.TurretSelect)
 		{
 			// Re-applies the current point so the cursor colour follows changes in the tile's
 			// buildability.
