@@ -148,9 +148,9 @@ public sealed class MenuBuildTurret : MenuBase
 			TowerCost.AddTurret(turretTag);
 			c.ReturnToPool();
 			
-			foreach(Container i in buttons.Where(x => x.Button is BuildMenuButtonItem))
+			foreach(Container button in buttons.Where(x => x.Button is BuildMenuButtonItem))
 			{
-				(i.Button as BuildMenuButtonItem).CheckState(true);
+				(button.Button as BuildMenuButtonItem).CheckState(true);
 			}
 			
 			// SpawnTurret only builds on a buildable tile, but by then cash has been taken and the
@@ -270,9 +270,9 @@ public sealed class MenuBuildTurret : MenuBase
 	
 	private void ResetItemsSelection()
 	{
-		foreach(Container i in buttons.Where(x => x.Button is BuildMenuButtonItem))
+		foreach(Container button in buttons.Where(x => x.Button is BuildMenuButtonItem))
 		{
-			(i.Button as BuildMenuButtonItem).CheckState(true);
+			(button.Button as BuildMenuButtonItem).CheckState(true);
 		}
 	}
 	
