@@ -26,7 +26,7 @@ public class GameSettings
     /// Runs only while settings are null; a missing bundled file returns and leaves Initialized
     /// false.
     /// </summary>
-    public static void initialize( MonoBehaviour fuckingGameObjectForFuckingDownload )
+    public static void initialize( MonoBehaviour coroutineHost )
     {
         if (settings == null)
         {
@@ -44,7 +44,7 @@ public class GameSettings
             {
                 // Downloading needs a coroutine, so the caller supplies a MonoBehaviour to host
                 // it.
-                fuckingGameObjectForFuckingDownload.StartCoroutine(DownloadXml());
+                coroutineHost.StartCoroutine(DownloadXml());
             }
         }
     }
@@ -96,10 +96,10 @@ public class GameSettings
 
     static private void init()
     {
-        TextAsset aChunkOfMeatForProgramming = Resources.Load("FileSystemSettings") as TextAsset;
+        TextAsset settingsText = Resources.Load("FileSystemSettings") as TextAsset;
         doc = new XmlDocument();
         doc.XmlResolver = null;
-        doc.LoadXml(aChunkOfMeatForProgramming.text);
+        doc.LoadXml(settingsText.text);
         root = doc.DocumentElement;
         cache = new Dictionary<string, float>();
     }
