@@ -12,7 +12,7 @@ public class BuildPlace : ContainerComponent
 	/// </summary>
 	public static int KitIndex;
 
-    private bool _expectedTowerBuilded = false;
+    private bool _expectedTowerBuilt = false;
     private Tile _cachedTile;
     private List<XmlTagsUnitType> _expectedTowerList = new List<XmlTagsUnitType>();
     private int _expectedTowerRank = 1;
@@ -21,15 +21,15 @@ public class BuildPlace : ContainerComponent
     /// Shared across all places; Reset must be called between levels, because nothing else sets it
     /// back to zero.
     /// </summary>
-    private static int _buildedCount = 0;
+    private static int _builtCount = 0;
     public static int BuildedCount
     {
-        get { return _buildedCount; }
+        get { return _builtCount; }
     }
 	
 	public static void Reset ()
 	{
-		_buildedCount = 0;
+		_builtCount = 0;
 	}
 	
 	public override void Init_DontCallMeManually ()
@@ -53,7 +53,7 @@ public class BuildPlace : ContainerComponent
 	{
         // Events compare tiles, so the tile is cached before subscribing.
         this._cachedTile = Map.Tiles[myTransform];
-        this._expectedTowerBuilded = false;
+        this._expectedTowerBuilt = false;
         // The first check runs at wake-up, so a tower already on the tile counts at once.
         this.updateBuildState();
         
@@ -66,7 +66,7 @@ public class BuildPlace : ContainerComponent
 
 	public override void Hibernate_DontCallMeManually ()
 	{
-        this._expectedTowerBuilded = false;
+        this._expectedTowerBuilt = false;
         this._cachedTile = null;
         
         EventManager.onTowerCreate -= onTowerCreate;
@@ -100,17 +100,17 @@ public class BuildPlace : ContainerComponent
     /// </summary>
     private void updateBuildState ()
     {
-        if (_expectedTowerBuilded != isExpectedTowerBuilded())
+        if (_expectedTowerBuilt != isExpectedTowerBuilt())
         {
-            _expectedTowerBuilded = !_expectedTowerBuilded;
-            if (_expectedTowerBuilded) 
+            _expectedTowerBuilt = !_expectedTowerBuilt;
+            if (_expectedTowerBuilt) 
             {
-                _buildedCount++;
+                _builtCount++;
                 raiseBuildTower();
             }
             else  
             {
-                _buildedCount--;
+                _builtCount--;
                 raiseDestroyTower();
             }
         }
@@ -126,7 +126,7 @@ public class BuildPlace : ContainerComponent
         if (EventManager.ExpectedTowerDestroyOnPlace != null) EventManager.ExpectedTowerDestroyOnPlace(parentContainer);
     }
 
-    private bool isExpectedTowerBuilded ()
+    private bool isExpectedTowerBuilt ()
     {
         Container container = this._cachedTile.Unit;
         // A container needs both a Shoot and a Tower component to count, and its rank must reach
