@@ -59,7 +59,7 @@ public class ChunksController : ContainerComponent
 		_speed.z = Mathf.Sin(angleH) * horSpeed;
 		_speed.y = Mathf.Sin(angleV) * StartSpeed;
 
-		_rotateSpeed = new Vector3((float) UnityEngine.Random.Range(_rotateSpeedLimitMin, _rotateSpeedLimitMax), (float) UnityEngine.Random.Range(_rotateSpeedLimitMin, _rotateSpeedLimitMax), (float) UnityEngine.Random.Range(_rotateSpeedLimitMin, _rotateSpeedLimitMax));
+		_rotateSpeed = new Vector3(UnityEngine.Random.Range(_rotateSpeedLimitMin, _rotateSpeedLimitMax), UnityEngine.Random.Range(_rotateSpeedLimitMin, _rotateSpeedLimitMax), UnityEngine.Random.Range(_rotateSpeedLimitMin, _rotateSpeedLimitMax));
 
 		if (willBounce)
 		{
