@@ -49,9 +49,8 @@ public class ChunksController : ContainerComponent
 		_isSinking = false;
 		_lifeTime = lifeTime;
 		
-		// 0.01745329318 converts degrees to radians.
-		float angleH = UnityEngine.Random.Range(0.0f, 359.0f) * 0.01745329318f;
-		float angleV = UnityEngine.Random.Range(_speedVerticalAngleMin, _speedVerticalAngleMax) * 0.01745329318f;
+		float angleH = UnityEngine.Random.Range(0.0f, 359.0f) * Mathf.Deg2Rad;
+		float angleV = UnityEngine.Random.Range(_speedVerticalAngleMin, _speedVerticalAngleMax) * Mathf.Deg2Rad;
 		
 		float horSpeed = Mathf.Cos(angleV) * StartSpeed;
 		
