@@ -199,64 +199,64 @@ public class TowerGunController : Shooter
 			targets.Add( new ShooterTarget( unit, priority ) );
 		}
 
-		IEnumerable<ShooterTarget> filteredCells = targets;
+		IEnumerable<ShooterTarget> filteredTargets = targets;
 
 		// ONLY ONE ENEMY, RETURN IT!
-		if (filteredCells.Count() == 1)
+		if (filteredTargets.Count() == 1)
 		{
-			return filteredCells.First().Unit;
+			return filteredTargets.First().Unit;
 		}
 		// NO ENEMIES, RETURN NULL!
-		else if (!filteredCells.Any())
+		else if (!filteredTargets.Any())
 		{
 			return null;
 		}
 
 		// HARDCODE!!! Choose crosshair first, cause crosshair
 		// has shity tiles, but have shielded units as targets.
-		var hasCrosshairs = filteredCells.Where( x => x.Unit.HP.Crosshair != null );
+		var hasCrosshairs = filteredTargets.Where( x => x.Unit.HP.Crosshair != null );
 		if( hasCrosshairs.Any() )
 		{
-			filteredCells = hasCrosshairs;
+			filteredTargets = hasCrosshairs;
 		}
 
 		// ONLY ONE ENEMY, RETURN IT!
-		if ( filteredCells.Count() == 1 )
+		if ( filteredTargets.Count() == 1 )
 		{
-			return filteredCells.First().Unit;
+			return filteredTargets.First().Unit;
 		}
 		// NO ENEMIES, RETURN NULL!
-		else if (!filteredCells.Any())
+		else if (!filteredTargets.Any())
 		{
 			return null;
 		}
 
 		// (Logic) find by priority
-		filteredCells = ( from x in filteredCells group x by x.Unit.HP.ShooterPriority into g orderby g.Key select g ).First();
+		filteredTargets = ( from x in filteredTargets group x by x.Unit.HP.ShooterPriority into g orderby g.Key select g ).First();
 
 		// ONLY ONE ENEMY, RETURN IT!
-		if (filteredCells.Count() == 1)
+		if (filteredTargets.Count() == 1)
 		{
-			return filteredCells.First().Unit;
+			return filteredTargets.First().Unit;
 		}
 		// NO ENEMIES, RETURN NULL!
-		else if (!filteredCells.Any())
+		else if (!filteredTargets.Any())
 		{
 			return null;
 		}
 
 		// (Logic) Go for the closest distance, but only if there any old creeps with move component.
-		var closestTargets = from x in filteredCells
+		var closestTargets = from x in filteredTargets
 											where x.Unit.Move != null
 											orderby x.Unit.Move.DistanceToBase
 											select x;
 
 		if( closestTargets.Any() )
 		{
-			filteredCells = closestTargets;
+			filteredTargets = closestTargets;
 		}
 
-		return filteredCells.Any() ? filteredCells.First().Unit : null;
+		return filteredTargets.Any() ? filteredTargets.First().Unit : null;
 	}
 
 	public override float Experience
