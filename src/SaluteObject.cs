@@ -60,13 +60,13 @@ public class SaluteObject : MonoBehaviour
 		}
 
 		_speed += _gravity * Time.deltaTime;
-		gameObject.transform.position += _speed * Time.deltaTime;
+		transform.position += _speed * Time.deltaTime;
 
 		// Bursts while |speed.y| is under 15, which is around the top of the arc.
 		IsInExplosionState = Mathf.Abs(_speed.y) < _explosionSpeedModule;
 
 		// Restarts once the firework is 10% below the viewport bottom.
-		if (_cameraGUI.WorldToViewportPoint(gameObject.transform.position).y < -0.1f)
+		if (_cameraGUI.WorldToViewportPoint(transform.position).y < -0.1f)
 		{
 			_waitingForReset = true;
 			_delay = Random.Range(2f, 10f);
@@ -148,6 +148,6 @@ public class SaluteObject : MonoBehaviour
 		// x is 0.15 to 0.84 of the viewport width, because the int range excludes 70.
 		float x = 0.15f + Random.Range(0, 70) / 100f;
 		// Depth 20 places the firework 20 units in front of the GUI camera.
-		gameObject.transform.position = _cameraGUI.ViewportToWorldPoint(new Vector3(x, -(isInit ? 0.7f : 0f), 20));
+		transform.position = _cameraGUI.ViewportToWorldPoint(new Vector3(x, -(isInit ? 0.7f : 0f), 20));
 	}
 }
