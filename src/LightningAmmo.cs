@@ -62,7 +62,7 @@ public class LightningAmmo : iAmmo
             frames[index].enabled = false;
         }
 
-        myLight = myTransform.gameObject.GetComponentInChildren<Light>();
+        myLight = myTransform.GetComponentInChildren<Light>();
         if (myLight != null)
         {
             myLight.enabled = false;
