@@ -251,10 +251,10 @@ public sealed class FingerManager : MonoBehaviour
                 };
                 
                 SendEventToCollider(hit.collider, TouchPhase.Moved, eventArgs);
-                var ht = hit.collider.gameObject.GetComponentInChildren<BuildCellCollider>();
-                if (ht != null)
+                var buildCellCollider = hit.collider.gameObject.GetComponentInChildren<BuildCellCollider>();
+                if (buildCellCollider != null)
                 {
-                    ht.WorldPointOfHit(hit.point);
+                    buildCellCollider.WorldPointOfHit(hit.point);
                 }
             }
            
