@@ -406,23 +406,23 @@ public sealed class FingerManager : MonoBehaviour
 	{
 		// Every MonoBehaviour on the object that implements IColliderController receives the
 		// event.
-		foreach (IColliderController tColliderMsg in theCollider.gameObject.GetComponents(typeof(MonoBehaviour)).OfType<IColliderController>())
+		foreach (IColliderController receiver in theCollider.gameObject.GetComponents(typeof(MonoBehaviour)).OfType<IColliderController>())
 		{
             switch (evt)
 			{
 				case TouchPhase.Began:
-                    tColliderMsg.OnTouchDown();
+                    receiver.OnTouchDown();
 					break;
 				case TouchPhase.Moved:
                     // This overload has no drag details, so drag receivers get null and have to
                     // accept it.
-                    tColliderMsg.OnTouchDrag(null);
+                    receiver.OnTouchDrag(null);
                     break;
                 case TouchPhase.Ended:
-                    tColliderMsg.OnTouchUp();
+                    receiver.OnTouchUp();
 					break;
 				case TouchPhase.Canceled:
-                    tColliderMsg.OnTouchCancel();
+                    receiver.OnTouchCancel();
 					break;
 			}
 		}
@@ -430,21 +430,21 @@ public sealed class FingerManager : MonoBehaviour
 
 	private void SendEventToCollider(Collider _collider, TouchPhase evt, TouchEventArgs eventArgs)
 	{
-        foreach (IColliderController tColliderMsg in _collider.gameObject.GetComponents(typeof(MonoBehaviour)).OfType<IColliderController>())
+        foreach (IColliderController receiver in _collider.gameObject.GetComponents(typeof(MonoBehaviour)).OfType<IColliderController>())
 		{
             switch (evt)
 			{
 				case TouchPhase.Began:
-					tColliderMsg.OnTouchDown();
+					receiver.OnTouchDown();
 					break;
 				case TouchPhase.Moved:
-					tColliderMsg.OnTouchDrag(eventArgs);
+					receiver.OnTouchDrag(eventArgs);
 					break;
 				case TouchPhase.Ended:
-					tColliderMsg.OnTouchUp();
+					receiver.OnTouchUp();
 					break;
 				case TouchPhase.Canceled:
-					tColliderMsg.OnTouchCancel();
+					receiver.OnTouchCancel();
 					break;
 			}
 		}
