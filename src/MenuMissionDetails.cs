@@ -202,18 +202,18 @@ public class MenuMissionDetails : FadeableContainerComponent {
 		var starsEarned = GamePlay.GameProgress.GetStarsForMission(xmlMission.planet, xmlMission.code);
 		var scoreEarned = GamePlay.GameProgress.GetScores(xmlMission.planet, xmlMission.code);
         var completedDifficulty = GamePlay.GameProgress.GetMaxDifficulty(xmlMission.planet, xmlMission.code);
-        int maxDifficulty = Const.StringIdUnknownDifficulty;
+        int difficultyTitleStringId = Const.StringIdUnknownDifficulty;
         // Difficulties below Undefined have a configured title; otherwise the unknown-difficulty
         // string is shown. First throws if no entry matches.
         if (completedDifficulty < DifficultyType.Undefined) {
-            maxDifficulty = GameSettings.settings.difficulty_list.First(x => x.value == completedDifficulty).title_string_id;
+            difficultyTitleStringId = GameSettings.settings.difficulty_list.First(x => x.value == completedDifficulty).title_string_id;
         }
 
         // Scores are rounded up before display.
-        ttx.SetMisionInfo(starsEarned, Mathf.Ceil(scoreEarned), maxDifficulty);
+        ttx.SetMisionInfo(starsEarned, Mathf.Ceil(scoreEarned), difficultyTitleStringId);
 
-		var lb = LockerBox.GetComponent<MenuMissionLockerBox>();		
-		lb.IsLocked = IsLockerNeeded;
-		lb.SetLockerBoxInfo(xmlMission.stars_req);
+		var lockerBox = LockerBox.GetComponent<MenuMissionLockerBox>();		
+		lockerBox.IsLocked = IsLockerNeeded;
+		lockerBox.SetLockerBoxInfo(xmlMission.stars_req);
 	}
 }
