@@ -17,7 +17,7 @@ public class GameSettings
     static private XmlDocument doc;
     static private XmlNode root;
     static private Dictionary<string, float> cache;
-    static float garbageValue = float.MaxValue;
+    static float notFoundValue = float.MaxValue;
     
     public static XmlFileSystemSettings settings;
     public static bool Initialized;
@@ -205,7 +205,7 @@ public class GameSettings
             {
                 // float.MaxValue means "not found", so a setting that is really float.MaxValue is
                 // reported as missing.
-                returnVal = garbageValue;
+                returnVal = notFoundValue;
             } else {
                 returnVal = GetValue(node.InnerText);
             }
@@ -213,7 +213,7 @@ public class GameSettings
             GC.Collect();
         }
 
-        if ( returnVal != garbageValue )
+        if ( returnVal != notFoundValue )
         {
             number = returnVal;
             return true;
