@@ -17,7 +17,7 @@ public class GameSettings
     static private XmlDocument doc;
     static private XmlNode root;
     static private Dictionary<string, float> cache;
-    static float garbageValue = float.MaxValue;
+    static float notFoundValue = float.MaxValue;
     
     public static XmlFileSystemSettings settings;
     public static bool Initialized;
@@ -26,7 +26,7 @@ public class GameSettings
     /// Runs only while settings are null; a missing bundled file returns and leaves Initialized
     /// false.
     /// </summary>
-    public static void initialize( MonoBehaviour fuckingGameObjectForFuckingDownload )
+    public static void initialize( MonoBehaviour coroutineHost )
     {
         if (settings == null)
         {
@@ -44,7 +44,7 @@ public class GameSettings
             {
                 // Downloading needs a coroutine, so the caller supplies a MonoBehaviour to host
                 // it.
-                fuckingGameObjectForFuckingDownload.StartCoroutine(DownloadXml());
+                coroutineHost.StartCoroutine(DownloadXml());
             }
         }
     }
@@ -96,10 +96,10 @@ public class GameSettings
 
     static private void init()
     {
-        TextAsset aChunkOfMeatForProgramming = Resources.Load("FileSystemSettings") as TextAsset;
+        TextAsset settingsText = Resources.Load("FileSystemSettings") as TextAsset;
         doc = new XmlDocument();
         doc.XmlResolver = null;
-        doc.LoadXml(aChunkOfMeatForProgramming.text);
+        doc.LoadXml(settingsText.text);
         root = doc.DocumentElement;
         cache = new Dictionary<string, float>();
     }
@@ -205,7 +205,7 @@ public class GameSettings
             {
                 // float.MaxValue means "not found", so a setting that is really float.MaxValue is
                 // reported as missing.
-                returnVal = garbageValue;
+                returnVal = notFoundValue;
             } else {
                 returnVal = GetValue(node.InnerText);
             }
@@ -213,7 +213,7 @@ public class GameSettings
             GC.Collect();
         }
 
-        if ( returnVal != garbageValue )
+        if ( returnVal != notFoundValue )
         {
             number = returnVal;
             return true;

@@ -29,7 +29,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
     private Color _blinkColorStart = Color.white;
     private Color _blinkColorFinal = Color.white;
     private Single _blinkInterval;
-    private Single _curentBlinkTime;
+    private Single _currentBlinkTime;
 
     private Fader _fader;
     private Blinker _blinker;
@@ -165,7 +165,7 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
         _blinkColorStart = startColor;
         _blinkColorFinal = endColor;
         _blinkInterval = interval;
-        _curentBlinkTime = 0;
+        _currentBlinkTime = 0;
         _isBlinkPhaseInverted = false;
     }
 
@@ -239,23 +239,23 @@ public class ToolkitTextComponent : ContainerComponent, IBlinkable, IFadeable, I
             // The first half of ScaleJumpTime grows the mesh from 1 to ScaleJumpValue. With 0.2
             // and 1.2, the mesh is at 1.1 at t = 0.05.
             if (t <= ScaleJumpTime/2f)
-                Mesh.gameObject.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one*ScaleJumpValue, t/(ScaleJumpTime/2f));
+                Mesh.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.one*ScaleJumpValue, t/(ScaleJumpTime/2f));
             else
                 Mesh.transform.localScale = Vector3.Lerp(Vector3.one*ScaleJumpValue, Vector3.one, (t - ScaleJumpTime/2f)/(ScaleJumpTime/2f));
         }
 
         if (_isBlinking)
         {
-            _curentBlinkTime += Time.deltaTime;
-            if (_curentBlinkTime > _blinkInterval)
+            _currentBlinkTime += Time.deltaTime;
+            if (_currentBlinkTime > _blinkInterval)
             {
                 // Taking the modulo instead of resetting to zero carries any overshoot into the
                 // next phase. Each flip reverses the lerp direction, so the colour moves back and
                 // forth instead of jumping.
-                _curentBlinkTime = _curentBlinkTime % _blinkInterval;
+                _currentBlinkTime = _currentBlinkTime % _blinkInterval;
                 _isBlinkPhaseInverted = !_isBlinkPhaseInverted;
             }
-            var t = _isBlinkPhaseInverted ? 1 - (_curentBlinkTime / _blinkInterval) : _curentBlinkTime / _blinkInterval;
+            var t = _isBlinkPhaseInverted ? 1 - (_currentBlinkTime / _blinkInterval) : _currentBlinkTime / _blinkInterval;
             Mesh.color = Color.Lerp(_blinkColorStart, _blinkColorFinal, t);
         }
 

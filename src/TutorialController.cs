@@ -70,13 +70,13 @@ public class TutorialController : ContainerComponent
 		}
 		// Every enum value gets a flag and a message id, so lookups by event never miss; -1 marks
 		// an event with no tutorial entry.
-		foreach (TutorialEvents te in System.Enum.GetValues(typeof(TutorialEvents))) {
-			_tutorialEventFlagDict.Add (te, false);
-			XmlTutorial xtd;
-			if (GameSettings.settings.parsed_tutorial_list.TryGetValue (te, out xtd)) {
-				_tutorialEventMessageDict.Add (te, xtd.message_string_id);
+		foreach (TutorialEvents tutorialEvent in System.Enum.GetValues(typeof(TutorialEvents))) {
+			_tutorialEventFlagDict.Add (tutorialEvent, false);
+			XmlTutorial xmlTutorial;
+			if (GameSettings.settings.parsed_tutorial_list.TryGetValue (tutorialEvent, out xmlTutorial)) {
+				_tutorialEventMessageDict.Add (tutorialEvent, xmlTutorial.message_string_id);
 			} else {
-				_tutorialEventMessageDict.Add (te, -1);
+				_tutorialEventMessageDict.Add (tutorialEvent, -1);
 			}
 		}
 	}
@@ -139,7 +139,7 @@ public class TutorialController : ContainerComponent
 		}
 	}
 
-	private void Focus (Container target, Vector3 screeenOffset, int messageStringId)
+	private void Focus (Container target, Vector3 screenOffset, int messageStringId)
 	{
 		if (target == null || FocusPrefab == null || MessagePrefab == null) {
 			return;
@@ -150,7 +150,7 @@ public class TutorialController : ContainerComponent
 		_cachedTimeScale = Time.timeScale;
 		Time.timeScale = 0;
 		CameraGame.EnableAutoRotate (target.myTransform.position, 55);
-		Vector3 screenPos = new Vector3(Const.ScreenWidth / 2, Const.ScreenHeight / 2, 0) + screeenOffset;
+		Vector3 screenPos = new Vector3(Const.ScreenWidth / 2, Const.ScreenHeight / 2, 0) + screenOffset;
 		_focusContainer = ObjectPool.Get (Main.IsIphoneVersion ? FocusPrefabIPhone : FocusPrefab);
 		_focusContainer.WakeUp (Map.TransformFX);
 		_focusContainer.myTransform.position = screenPos;
