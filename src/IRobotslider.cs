@@ -7,6 +7,6 @@ public interface IRobotSlider
 {
     void SlideOut(float time, Vector2 offset);
     void SlideIn(float time);
-    bool IsLetf { get; set; }
+    bool IsLeft { get; set; }
     GameObject GameObject { get; }
 }

@@ -88,7 +88,7 @@ public class RobotHand : ContainerComponent, IRobotSlider
     /// </summary>
     private static float _defaultOnSideXPosition = 1000f * IPhoneMultiplyer;
 
-    public bool IsLetf 
+    public bool IsLeft 
     {
         get;
         set;
@@ -153,9 +153,9 @@ public class RobotHand : ContainerComponent, IRobotSlider
         _movingPart.Anchor = _basePart;
         _contentHolderPart.Anchor = _movingPart;
         
-        _basePart.IsLetf = _isLeft;
-        _movingPart.IsLetf = _isLeft;
-        _contentHolderPart.IsLetf = _isLeft;
+        _basePart.IsLeft = _isLeft;
+        _movingPart.IsLeft = _isLeft;
+        _contentHolderPart.IsLeft = _isLeft;
 
         if (_isLeft)
         {

@@ -50,7 +50,7 @@ public class RobotHandBasePart : ContainerComponent, IRobotSlider, ISocketHolder
         get { return gameObject; }
     }
 
-    public bool IsLetf
+    public bool IsLeft
     {
         get
         {

@@ -81,7 +81,7 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
 
     public ISocketHolder Anchor { get; set; }
 
-    public bool IsLetf
+    public bool IsLeft
     {
         get
         {

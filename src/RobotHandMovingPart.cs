@@ -39,7 +39,7 @@ public class RobotHandMovingPart : ContainerComponent, IRobotSlider, ISocketHold
         set;
     }
 
-    public bool IsLetf
+    public bool IsLeft
     {
         get
         {
