@@ -283,7 +283,7 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
             // Expects the anchor to be a RobotHandMovingPart; the two gears turn in opposite
             // directions.
             ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).TopGear, _slideTime, new Vector3(0f, 0, -offset.y*_gearRotationSpeed));
-            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).BottomGearGear, _slideTime, new Vector3(0f, 0, offset.y*_gearRotationSpeed));
+            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).BottomGear, _slideTime, new Vector3(0f, 0, offset.y*_gearRotationSpeed));
         }
     }
 
@@ -303,7 +303,7 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
         if (offset > 0)
         {
             ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).TopGear, _slideTime, new Vector3(0f, 0f, offset*2*_gearRotationSpeed));
-            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).BottomGearGear, _slideTime, new Vector3(0f, 0f, -offset*2*_gearRotationSpeed));
+            ZImageRotator.RotateAdd((Anchor as RobotHandMovingPart).BottomGear, _slideTime, new Vector3(0f, 0f, -offset*2*_gearRotationSpeed));
         }
         
         y = -_heightDefaultOffset;

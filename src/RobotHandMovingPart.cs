@@ -85,7 +85,7 @@ public class RobotHandMovingPart : ContainerComponent, IRobotSlider, ISocketHold
         }
     }
 
-    public GameObject BottomGearGear
+    public GameObject BottomGear
     {
         get
         {
