@@ -48,7 +48,7 @@ public class RobotHand : ContainerComponent, IRobotSlider
     /// iPhone builds scale the arm's layout constants by 0.59 and other builds by 1; every part
     /// offset multiplies by it.
     /// </summary>
-    public static readonly float IPhoneMultiplyer = Main.IsIphoneVersion ? 0.59f : 1f;
+    public static readonly float IPhoneMultiplier = Main.IsIphoneVersion ? 0.59f : 1f;
 
     
     [SerializeField]
@@ -86,7 +86,7 @@ public class RobotHand : ContainerComponent, IRobotSlider
     /// <summary>
     /// Parking distance beyond the screen edge: 1000 units, or 590 on iPhone builds.
     /// </summary>
-    private static float _defaultOnSideXPosition = 1000f * IPhoneMultiplyer;
+    private static float _defaultOnSideXPosition = 1000f * IPhoneMultiplier;
 
     public bool IsLeft 
     {

@@ -26,9 +26,9 @@ public class RobotHandBasePart : ContainerComponent, IRobotSlider, ISocketHolder
     /// Offsets are given in full-size units times the iPhone factor, e.g. the gear's -55 becomes
     /// about -32.5 on iPhone.
     /// </summary>
-    private static readonly Vector3 _gearOffset = new Vector3(0f, -55, 0f)*RobotHand.IPhoneMultiplyer;
-    private static readonly Vector3 _basementOffset = new Vector3(-50f, 0f, 0f)*RobotHand.IPhoneMultiplyer;
-    private static readonly Vector3 _sparksEmitterOffset = new Vector3(-2f, -40f, -6f)*RobotHand.IPhoneMultiplyer;
+    private static readonly Vector3 _gearOffset = new Vector3(0f, -55, 0f)*RobotHand.IPhoneMultiplier;
+    private static readonly Vector3 _basementOffset = new Vector3(-50f, 0f, 0f)*RobotHand.IPhoneMultiplier;
+    private static readonly Vector3 _sparksEmitterOffset = new Vector3(-2f, -40f, -6f)*RobotHand.IPhoneMultiplier;
 
     /// <summary>
     /// The gear turns 45 degrees (360/8) per 19 units of slide, so the default 80-unit slide turns

@@ -49,14 +49,14 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
     /// </summary>
     private Vector2 _targetSize = _minContentBackgroundSize;
 
-    private static readonly float _heightDefaultOffset = 28f*RobotHand.IPhoneMultiplyer;
-    private static readonly float _nearWidthDefaultOffset = -19f*RobotHand.IPhoneMultiplyer;
-    private static readonly float _farWidthDefaultOffset = 44f*RobotHand.IPhoneMultiplyer;
-    private static readonly float _farHeightOffset = 5f*RobotHand.IPhoneMultiplyer;
+    private static readonly float _heightDefaultOffset = 28f*RobotHand.IPhoneMultiplier;
+    private static readonly float _nearWidthDefaultOffset = -19f*RobotHand.IPhoneMultiplier;
+    private static readonly float _farWidthDefaultOffset = 44f*RobotHand.IPhoneMultiplier;
+    private static readonly float _farHeightOffset = 5f*RobotHand.IPhoneMultiplier;
 
-    private static readonly float _verticalResizableOffset = -21f*RobotHand.IPhoneMultiplyer;
-    private static readonly float _horizontalResizableOffset = 5f*RobotHand.IPhoneMultiplyer;
-    private static readonly float _resizableLength = 30f*RobotHand.IPhoneMultiplyer;
+    private static readonly float _verticalResizableOffset = -21f*RobotHand.IPhoneMultiplier;
+    private static readonly float _horizontalResizableOffset = 5f*RobotHand.IPhoneMultiplier;
+    private static readonly float _resizableLength = 30f*RobotHand.IPhoneMultiplier;
 
     /// <summary>
     /// Gear degrees per unit of vertical opening: a 100-unit opening turns each gear 360 degrees,
@@ -64,12 +64,12 @@ public class RobotHandContentHolderPart : ContainerComponent, IRobotSlider, ISoc
     /// </summary>
     private static float _gearRotationSpeed = 3.6f;
 
-    private static readonly Vector3 _contentSocketOffset = new Vector3(5f, 0f, 0f)*RobotHand.IPhoneMultiplyer;
+    private static readonly Vector3 _contentSocketOffset = new Vector3(5f, 0f, 0f)*RobotHand.IPhoneMultiplier;
 
     /// <summary>
     /// Smallest frame: 51x51, about 30.09x30.09 on iPhone builds.
     /// </summary>
-    private static readonly Vector2 _minContentBackgroundSize = new Vector2(51f, 51f)*RobotHand.IPhoneMultiplyer;
+    private static readonly Vector2 _minContentBackgroundSize = new Vector2(51f, 51f)*RobotHand.IPhoneMultiplier;
     
     public event EventHandler<EventArgs> SlidedOut;
     public event EventHandler<EventArgs> SlidedIn;

@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public class RobotHandMovingPart : ContainerComponent, IRobotSlider, ISocketHolder
 {
-    private static Vector3 _topGearOffset = new Vector3(67, 23, 0) * RobotHand.IPhoneMultiplyer;
-    private static Vector3 _movingPartOffset = new Vector3(-141, 0, 0) * RobotHand.IPhoneMultiplyer;
-    private static Vector3 _bottomGearOffset = new Vector3(82, -22) * RobotHand.IPhoneMultiplyer;
+    private static Vector3 _topGearOffset = new Vector3(67, 23, 0) * RobotHand.IPhoneMultiplier;
+    private static Vector3 _movingPartOffset = new Vector3(-141, 0, 0) * RobotHand.IPhoneMultiplier;
+    private static Vector3 _bottomGearOffset = new Vector3(82, -22) * RobotHand.IPhoneMultiplier;
     private bool _isLeft = false;
     [SerializeField]
     private GameObject _movingPartImagePrefab;
