@@ -91,7 +91,7 @@ public class Crosshair : ContainerComponent
             yield break;
 
 		// Re-checked after the delay: the target may have died or been marked meanwhile.
-		if (hp == null || !hp.CanGotCrosshair || hp.Crosshair != null || !hp.isAlive)
+		if (hp == null || !hp.CanGetCrosshair || hp.Crosshair != null || !hp.isAlive)
 		    yield break;
 
 		Container instance = ObjectPool.Get(myGUI.HUD.CrosshairPrefab);

@@ -221,7 +221,7 @@ public class Crystal : ContainerComponent, iHP
 
     public Crosshair Crosshair { get; set; }
 
-    public bool CanGotCrosshair
+    public bool CanGetCrosshair
     {
         get
         {

@@ -54,7 +54,7 @@ public class HP : ContainerComponent, iHP
   
     public Crosshair Crosshair { get; set; }
 
-    public virtual bool CanGotCrosshair
+    public virtual bool CanGetCrosshair
     {
         get { return true; }
     }

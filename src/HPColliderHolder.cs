@@ -55,7 +55,7 @@ public class HPColliderHolder : ContainerComponent, IColliderController
     public override void WakeUp_DontCallMeManually()
     {
         // Objects that can't take a crosshair are left unset, so touches on them do nothing.
-        if (parentContainer.HP != null && parentContainer.HP.CanGotCrosshair)
+        if (parentContainer.HP != null && parentContainer.HP.CanGetCrosshair)
             _myUnit = parentContainer.HP;
     }
 

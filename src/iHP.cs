@@ -59,7 +59,7 @@ public interface iHP {
     /// <summary>
     /// Whether a Crosshair may be attached to this object.
     /// </summary>
-    bool CanGotCrosshair
+    bool CanGetCrosshair
     {
         get;
     }
