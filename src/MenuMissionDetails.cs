@@ -210,7 +210,7 @@ public class MenuMissionDetails : FadeableContainerComponent {
         }
 
         // Scores are rounded up before display.
-        ttx.SetMisionInfo(starsEarned, Mathf.Ceil(scoreEarned), difficultyTitleStringId);
+        ttx.SetMissionInfo(starsEarned, Mathf.Ceil(scoreEarned), difficultyTitleStringId);
 
 		var lockerBox = LockerBox.GetComponent<MenuMissionLockerBox>();		
 		lockerBox.IsLocked = IsLockerNeeded;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The mission's record on its preview: stars earned, best score and the hardest difficulty it
-/// was won on. SetMisionInfo writes to the prefab, as the other parts of MenuMissionDetails do, so
+/// was won on. SetMissionInfo writes to the prefab, as the other parts of MenuMissionDetails do, so
 /// the values show on the copies taken from the pool after it.
 /// All prefab elements are optional.
 /// </summary>
@@ -37,7 +37,7 @@ public class MenuMissionTTX : MenuBase
 		base.Init_DontCallMeManually();
 	}
 
-	public void SetMisionInfo(int starsEarned, float scoreRoundedUp, int difficultyTitleStringId)
+	public void SetMissionInfo(int starsEarned, float scoreRoundedUp, int difficultyTitleStringId)
 	{
 		_starsEarned = starsEarned;
 		_score = scoreRoundedUp;
