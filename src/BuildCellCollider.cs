@@ -14,9 +14,9 @@ public sealed class BuildCellCollider : MonoBehaviour, IColliderController
 	public void OnTouchUp()
 	{
 		Map.Tiles.ResetTilePriorities();
-		if(EventManager.onTilePriotiryRemoved != null)
+		if(EventManager.onTilePriorityRemoved != null)
 		{
-			EventManager.onTilePriotiryRemoved(transform);
+			EventManager.onTilePriorityRemoved(transform);
 		}
 		
 		Tile tile = Map.Tiles[myCell];
@@ -90,9 +90,9 @@ public sealed class BuildCellCollider : MonoBehaviour, IColliderController
 		if(eventArgs.DeltaPosition.sqrMagnitude > 25)
 		{
 			Map.Tiles.ResetTilePriorities();
-			if(EventManager.onTilePriotiryRemoved != null)
+			if(EventManager.onTilePriorityRemoved != null)
 			{
-				EventManager.onTilePriotiryRemoved(transform);
+				EventManager.onTilePriorityRemoved(transform);
 			}
 		}
 		
@@ -124,9 +124,9 @@ public sealed class BuildCellCollider : MonoBehaviour, IColliderController
 		if(!myGUI.IsAnyBlockingMenuActive)
 		{
 			Map.Tiles.ResetTilePriorities();
-			if(EventManager.onTilePriotiryRemoved != null)
+			if(EventManager.onTilePriorityRemoved != null)
 			{
-				EventManager.onTilePriotiryRemoved(transform);
+				EventManager.onTilePriorityRemoved(transform);
 			}
 		}
 		

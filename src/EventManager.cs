@@ -23,7 +23,7 @@ public class EventManager {
 	public static NumberEventHandler onSkillPointsChange;
 	public static VoidEventHandler onDifficultChanged;
 	public static TransformEventHandler onTilePrioritySet;
-	public static TransformEventHandler onTilePriotiryRemoved;
+	public static TransformEventHandler onTilePriorityRemoved;
 	public static VoidEventHandler onGameStateChanged;
 	public static VoidEventHandler UpdateMissionTaskIndicator;
 	public static VoidEventHandler PersistSlotCleared;
@@ -96,7 +96,7 @@ public class EventManager {
 		onMoneyChange = null;
 		onTechChange = null;
 		onTilePrioritySet = null;
-		onTilePriotiryRemoved = null;
+		onTilePriorityRemoved = null;
 		onSkillPointsChange = null;
 		onGameStateChanged = null;
 		UpdateMissionTaskIndicator = null;
