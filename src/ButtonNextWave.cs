@@ -9,7 +9,7 @@ public class ButtonNextWave : ButtonHinted
 	void Update()
 	{
 		float x = myTransform.position.x;
-		SetAlpha(Mathf.Clamp01((x - MenuNextWave.INDICATORS_LEFT_TRESHOLD) / (MenuNextWave.INDICATORS_FULL_ALPHA_TRESHOLD - MenuNextWave.INDICATORS_LEFT_TRESHOLD)));
+		SetAlpha(Mathf.Clamp01((x - MenuNextWave.INDICATORS_LEFT_THRESHOLD) / (MenuNextWave.INDICATORS_FULL_ALPHA_THRESHOLD - MenuNextWave.INDICATORS_LEFT_THRESHOLD)));
 		if (x >= MenuNextWave.INDICATORS_RIGHT_THRESHOLD && MenuNextWave.State == WaveState.CountDownToNextWave)
 		{
 			MenuNextWave.State = WaveState.Start;

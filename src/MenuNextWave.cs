@@ -34,7 +34,7 @@ public class MenuNextWave : MenuBase
 			return (Main.IsIphoneVersion ? 675 : 820) - MissionTaskOffset + AndroidScreenOffset;
 		}
 	}
-	public static float INDICATORS_LEFT_TRESHOLD // min x for indicator
+	public static float INDICATORS_LEFT_THRESHOLD // min x for indicator
 	{
 		get
 		{
@@ -42,7 +42,7 @@ public class MenuNextWave : MenuBase
 		}
 	}
 	
-	public static float INDICATORS_FULL_ALPHA_TRESHOLD // full_alpha_treshold
+	public static float INDICATORS_FULL_ALPHA_THRESHOLD // full_alpha_treshold
 	{
 		get
 		{
