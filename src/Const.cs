@@ -85,7 +85,7 @@ using UnityEngine;
         public static readonly int StringIdUnknownDifficulty = 2403;
         public static readonly int StringIdMissionHint = 3000;
         public static readonly int StringIdGameHint = 3100;
-        public static readonly int StringIdMisionTargetTemplate = 794;
+        public static readonly int StringIdMissionTargetTemplate = 794;
         public static readonly int StringIdUnlimitedWaves = 793;
         public static readonly int StringIdWaveInfo = 799;
         public static readonly int StringIdEnemyFactoryInfo = 790;

@@ -63,7 +63,7 @@ public class LoadedLevelTextBox : TextBox
 		currentTextBox.UpdateText();
 		
 		currentTextBox = _headers[4].myTransform.GetComponent<TextBox>();
-		currentTextBox.Text = string.Format(Strings.Get(Const.StringIdMisionTargetTemplate), Strings.Get(Const.MissionTargetsDictionary[currentMission.task]));
+		currentTextBox.Text = string.Format(Strings.Get(Const.StringIdMissionTargetTemplate), Strings.Get(Const.MissionTargetsDictionary[currentMission.task]));
 		// Without the waves row, the target line is moved up by 10 units.
 		if (GamePlay.VictoryTrigger.MissionTask != VictoryTrigger.VictoryTriggerTypes.AllUnitsKilled)
 		{
