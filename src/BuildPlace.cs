@@ -22,7 +22,7 @@ public class BuildPlace : ContainerComponent
     /// back to zero.
     /// </summary>
     private static int _builtCount = 0;
-    public static int BuildedCount
+    public static int BuiltCount
     {
         get { return _builtCount; }
     }

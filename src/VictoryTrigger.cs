@@ -116,7 +116,7 @@ public class VictoryTrigger
       return;
     }
 
-    if (BuildPlace.BuildedCount >= (int)_triggerParameterList[VictoryTriggerTypes.TowerPlaceBuilding])
+    if (BuildPlace.BuiltCount >= (int)_triggerParameterList[VictoryTriggerTypes.TowerPlaceBuilding])
     {
       if (OnTrigger != null)
       {
