@@ -39,21 +39,21 @@ public sealed class MenuBuildTurret : MenuBase
 	/// Shared across instances; Init and OnMenuShow add to it, Update counts it down and hides the
 	/// menu when it drops below zero.
 	/// </summary>
-	public static float TimeUntillFade {get;set;}
+	public static float TimeUntilFade {get;set;}
 	public static bool Visible {get;private set;}
 	
 	public override void Init_DontCallMeManually()
 	{
 		base.Init_DontCallMeManually();
 		// Added rather than assigned, so any time left from before carries over.
-		TimeUntillFade += Const.InitialMenuBuildTurretDelay;
+		TimeUntilFade += Const.InitialMenuBuildTurretDelay;
 		Visible = true;
 	}
 	
 	protected override void OnMenuShow()
 	{
 		base.OnMenuShow();
-		TimeUntillFade += Const.AdditionalMenuBuildTurretDelay;
+		TimeUntilFade += Const.AdditionalMenuBuildTurretDelay;
 		Visible = true;
 	}
 	
@@ -163,16 +163,16 @@ public sealed class MenuBuildTurret : MenuBase
 	{
 		if (Main.IsIphoneVersion && Visible)
 		{	
-			if (TimeUntillFade < 0)
+			if (TimeUntilFade < 0)
 			{
-				TimeUntillFade = Const.AdditionalMenuBuildTurretDelay;	
+				TimeUntilFade = Const.AdditionalMenuBuildTurretDelay;	
 			}
 			
 			// Divided by timeScale so the countdown runs in real time. A paused frame (timeScale 0)
 			// is skipped, as the division would make the timer NaN.
 			if (Time.timeScale > 0)
-				TimeUntillFade -= Time.deltaTime / Time.timeScale;	
-			if (TimeUntillFade < 0)
+				TimeUntilFade -= Time.deltaTime / Time.timeScale;	
+			if (TimeUntilFade < 0)
 			{
 				myGUI.HideMenu("MenuBuildTurret");		
 			}
@@ -191,9 +191,9 @@ public sealed class MenuBuildTurret : MenuBase
 			{
 				// After the first tower is built, the fade timer is capped at the additional delay
 				// so the menu cannot stay up longer.
-				if (TimeUntillFade > Const.AdditionalMenuBuildTurretDelay)
+				if (TimeUntilFade > Const.AdditionalMenuBuildTurretDelay)
 				{
-					TimeUntillFade = Const.AdditionalMenuBuildTurretDelay;		
+					TimeUntilFade = Const.AdditionalMenuBuildTurretDelay;		
 				}
 			}
 		}
