@@ -80,7 +80,7 @@ public abstract class BlinkingButton : ButtonBase, IBlinkable
 public abstract class ButtonBase : ContainerComponent, IColliderController
 {
     protected static bool screenSave = false;
-    protected static bool sowMenuScreen;
+    protected static bool showMenuScreen;
     public static bool AreButtonsDisabled;
     /// <summary>
     /// icon image
