@@ -4,7 +4,7 @@ public class SoundManager : MonoBehaviour
 {
 	public static SoundManager instance;
 
-	public static readonly int LightVershionDeathEffectSkips = 2;
+	public static readonly int LightVersionDeathEffectSkips = 2;
 	public static readonly float LightVersionSoundDelay = 300;
 	public static float LightVersionCurrentSoundDelay;
 
