@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -20,12 +19,7 @@ public class TowerPartsTests
 
 	private static object Get(object target, string field)
 	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, Private | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(target);
-		}
-		throw new ArgumentException(field);
+		return Prefab.Field(target.GetType(), field).GetValue(target);
 	}
 
 	private static object Call(object target, string method, params object[] args)
